@@ -1,0 +1,7 @@
+namespace tiffserver
+{
+    public partial class setcookie
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}
