@@ -14,7 +14,7 @@ internal sealed class PdfFileHelper {
     internal static iTextSharp.text.pdf.PdfNumber GetDictionaryNumber<T0, T1>(T1 dictionary, T0 name, char key1, short key2) where T0 : iTextSharp.text.pdf.PdfName where T1 : iTextSharp.text.pdf.PdfDictionary {
         return dictionary.GetAsNumber(name);
     }
-    internal static iTextSharp.text.pdf.PRTokeniser GetParserTokeniser<T0>(T0 parser, short key1, int key2) where T0 : iTextSharp.text.pdf.PdfContentParser {
+    internal static iTextSharp.text.pdf.PrTokeniser GetParserTokeniser<T0>(T0 parser, short key1, int key2) where T0 : iTextSharp.text.pdf.PdfContentParser {
         return parser.Tokeniser;
     }
     /// <summary>

@@ -198,13 +198,13 @@ internal sealed class ReflectionHelpers
         internal static void AppendInput<T0, T1>(T1 rasterizer, T0 input, int startPage, int pageCount, short key, int salt) where T0 : ceTe.DynamicPDF.Rasterizer.InputPdf where T1 : ceTe.DynamicPDF.Rasterizer.PdfRasterizer
         {
             // Appends pageCount pages of the input, beginning at startPage.
-            rasterizer.Append(input, startPage, pageCount);
+            rasterizer.AppendPdf(input, startPage, pageCount);
         }
 
         [SecuritySafeCritical]
         internal static void AppendText<T0, T1>(T1 rasterizer, T0 fileName, char key, short salt) where T0 : class where T1 : ceTe.DynamicPDF.Rasterizer.PdfRasterizer
         {
-            rasterizer.Append(fileName as string);
+            rasterizer.AppendPdf(fileName as string);
         }
 
         [SecuritySafeCritical]

@@ -204,7 +204,7 @@ internal sealed class RasterHelpers
 		{
 			if ((keyB ^ keyA) == 54)
 			{
-				rasterizer.Append((string)(object)filePath, startPage, pageCount);
+				rasterizer.AppendPdf((string)(object)filePath, startPage, pageCount);
 			}
 		}
 
@@ -213,7 +213,7 @@ internal sealed class RasterHelpers
 		{
 			if ((keyA ^ keyB) == 26)
 			{
-				rasterizer.Append(inputPdf);
+				rasterizer.AppendPdf(inputPdf);
 			}
 		}
 

@@ -10,7 +10,7 @@ namespace pdf2tiff
         private bool ValidateLicenseKey(string f)
         {
             bool o = false;
-            IsLicense50.IsLicenseMgr p = (IsLicense50.IsLicenseMgr)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000000-0000-0000-0000-000000000000")));
+            IsLicense50.IsLicenseMgr p = new IsLicense50.IsLicenseMgr();
             p.DefineProduct(10, "PRODUCT10_PUBLIC_KEY", 3, 3, "PRODUCT10_SECRET", "PRODUCT10_SALT");
             object l = p.ValidateLicense(f);
             int s = p.GetStatus();
@@ -82,7 +82,7 @@ namespace pdf2tiff
         {
             string c = string.Empty;
             string n = Assembly.GetAssembly(this.GetType()).CodeBase;
-            n = n.Substring(n.IndexOf("file:///") + 8);
+            n = new Uri(n).LocalPath;
             string h = n.Substring(0, n.IndexOf("pdf2tiff.exe"));
             string j = h + "LastUsed\\LastUsed.txt";
             FileInfo i = new FileInfo(j);
@@ -140,7 +140,7 @@ namespace pdf2tiff
             bool v = false;
             string c = "DEFAULT_LICENSE_KEY";
             string n = Assembly.GetAssembly(this.GetType()).CodeBase;
-            n = n.Substring(n.IndexOf("file:///") + 8);
+            n = new Uri(n).LocalPath;
             n = n.Substring(0, n.IndexOf("pdf2tiff.exe"));
             FileInfo i = new FileInfo(n + "license.txt");
             if (i.Exists)
@@ -155,7 +155,7 @@ namespace pdf2tiff
             {
                 Console.WriteLine("License file not found.");
             }
-            IsLicense50.IsLicenseMgr d = (IsLicense50.IsLicenseMgr)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("00000000-0000-0000-0000-000000000000")));
+            IsLicense50.IsLicenseMgr d = new IsLicense50.IsLicenseMgr();
             d.DefineProduct(2, "PRODUCT2_PUBLIC_KEY", 3, 0, "PRODUCT2_SECRET", "PRODUCT2_SALT");
             var o = d.ValidateLicense(c);
             int s = d.GetStatus();

@@ -133,7 +133,7 @@ namespace pdf2tiff
 
                 // Both temp paths must be set before ConvertPdf, because BrandImage writes to them
                 // in trial mode.
-                tempPdfFile = tempDir + "\\trial.pdf";
+                tempPdfFile = Path.Combine(tempDir, "trial.pdf");
                 tempImageFile = Path.Combine(tempDir, "trial.png");
 
                 ConvertPdf(inputfile);
@@ -192,6 +192,7 @@ namespace pdf2tiff
                 if (Path.GetFileNameWithoutExtension(Compression) == "TIFF")
                 {
                     ConvertToTiff(f);
+                    return;
                 }
 
                 if (IsVerbose)
@@ -330,14 +331,15 @@ namespace pdf2tiff
                     iDPI = 150;
 
                 Generator g = new Generator(File.FullName, 1, numberOfPages, 150, iDPI, true, reader);
+                g.TempFolder = tempDir;
                 List<string> OutputFiles = new List<string>();
 
                 for (int j = 1; j <= numberOfPages; j++)
                 {
-                    string pBase = tempDir + "\\page" + j + ".tif";
+                    string pBase = Path.Combine(tempDir, "page" + j + ".tif");
                     // Pages the generator fails to convert are skipped and are not counted as
                     // frames.
-                    if (!g.ConvertPage(j, pBase))
+                    if (!g.CreatePageImage(j, pBase))
                         continue;
 
                     OutputFiles.Add(pBase);
@@ -427,8 +429,8 @@ namespace pdf2tiff
         }
 
         /// <summary>
-        /// Returns the compression scheme already stored in a page TIFF, so each frame is re-saved
-        /// with the same scheme the generator used.
+        /// Returns the GDI+ encoder value of the compression scheme already stored in a page TIFF,
+        /// so each frame is re-saved with the same scheme the generator used.
         /// </summary>
         public static int GetCompressionType(string imagePath)
         {
@@ -440,7 +442,8 @@ namespace pdf2tiff
             int nType = System.BitConverter.ToInt16(pi.Value, 0);
             oImage.Dispose();
 
-            return nType;
+            // The tag holds 4 for CCITT Group 4 and 5 for LZW; the encoder numbers them otherwise.
+            return (int)(nType == 4 ? EncoderValue.CompressionCCITT4 : nType == 5 ? EncoderValue.CompressionLZW : EncoderValue.CompressionNone);
         }
 
         public static ImageCodecInfo GetEncoderInfo(string mimeType)
@@ -499,7 +502,7 @@ namespace pdf2tiff
             bitmap.Save(tempImageFile);
 
             iTextSharp.text.Document document =
-            new iTextSharp.text.Document(iTextSharp.text.PageSize.LETTER.Rotate(), 0, 0, 0, 0);
+            new iTextSharp.text.Document(iTextSharp.text.PageSize.Letter.Rotate(), 0, 0, 0, 0);
 
             System.IO.FileStream fsSave = new System.IO.FileStream(tempPdfFile, System.IO.FileMode.Create);
 
@@ -522,7 +525,7 @@ namespace pdf2tiff
             {
                 // With no fileoutput, the name is the input's base name plus .tif inside the
                 // output folder.
-                strTifPath = stat + "\\" + Path.GetFileNameWithoutExtension(f.FullName) + ".tif";
+                strTifPath = Path.Combine(stat, Path.GetFileNameWithoutExtension(f.FullName) + ".tif");
             }
             else
             {
@@ -530,7 +533,7 @@ namespace pdf2tiff
                 // "%filename%_out.tif" with input report.pdf gives report_out.tif.
                 newName = fileOutput.Replace("%filename%", Path.GetFileNameWithoutExtension(f.FullName));
                 newName = newName.Replace("%FILENAME%", Path.GetFileNameWithoutExtension(f.FullName));
-                strTifPath = stat + "\\" + newName;
+                strTifPath = Path.Combine(stat, newName);
             }
 
             WriteMessage(MessageTypes.INFORMATION, "Output file: " + strTifPath, "", "");

@@ -59,10 +59,13 @@ namespace Welsavex.PdfToImageDynamicRasterizer
             try
             {
                 result = Parser.GetPageDetails(pageNumber);
-                if (result && !vIncludeText)
+                if (result)
                 {
-                    result = Parser.StripPdfText(outputPath, pageNumber, StartPage);
-                    vUseStrippedFile = true;
+                    if (!vIncludeText)
+                    {
+                        result = Parser.StripPdfText(outputPath, pageNumber, StartPage);
+                        vUseStrippedFile = true;
+                    }
 
                     if (result)
                     {
@@ -98,9 +101,7 @@ namespace Welsavex.PdfToImageDynamicRasterizer
                 if (result)
                 {
                     // Every GeneratePageImage call writes to "image.tif" in TempFolder, so the
-                    // copy takes the most recent render. If result is true while text is kept, no
-                    // render ran in this call, and the copy picks up whatever an earlier call left
-                    // there.
+                    // copy takes the most recent render.
                     File.Copy(TempFolder + Path.DirectorySeparatorChar + "image.tif", output, true);
                     if (!File.Exists(output))
                     {
@@ -241,15 +242,15 @@ namespace Welsavex.PdfToImageDynamicRasterizer
 
                 var pdfin = new InputPdf(source, ownerPassword);
                 PdfRasterizer _raster = new PdfRasterizer(pdfin);
-                // The input is upper-cased, but the case labels are mixed-case, so neither label
-                // can match. Every value falls through to the CCITT Group 4 monochrome default.
+                // The input is upper-cased, so the labels are too. Any other value falls through
+                // to the CCITT Group 4 monochrome default.
                 switch (compression.ToUpper())
                 {
-                    case "CompressionLZW":
+                    case "COMPRESSIONLZW":
                         imageFormat = ImageFormat.TiffWithLzw;
                         break;
 
-                    case "CompressionCCITT4":
+                    case "COMPRESSIONCCITT4":
                     default:
                         var mono = new TiffMonochromeColorFormat(TiffMonochromeCompressionType.CcittGroup4, DitheringAlgorithm.None, 50);
                         imageFormat = new TiffImageFormat(mono);
