@@ -170,8 +170,8 @@ namespace TextExtraction
 			try
 			{
 				// Page numbers are passed zero-based, so "-f 2 -t 5" reaches ExtractText as
-				// indices 1 and 4.
-				processor.ExtractText(mInputFile.FullName, OutputFileName, mPDFUserPassword, (mFromPage - 1), (mToPage - 1), mPDFOwnerPassword, (prcCodePage)(-4));
+				// indices 1 and 4. Either password opens the document.
+				processor.ExtractText(mInputFile.FullName, OutputFileName, mPDFOwnerPassword ?? mPDFUserPassword, (mFromPage - 1), (mToPage - 1), null, (prcCodePage)(-4));
 
 				// Write Lic Message
 				if (IsEnabled)
@@ -215,14 +215,14 @@ namespace TextExtraction
 			if (mOutputFile == null)
 			{
 				// Without a prefix, a.pdf becomes <path>\a.txt.
-				OutputFileName = mOutputPath + "\\" + Path.GetFileNameWithoutExtension(inputFile.FullName) + ".txt";
+				OutputFileName = Path.Combine(mOutputPath, Path.GetFileNameWithoutExtension(inputFile.FullName) + ".txt");
 			} 
 			else 
 			{
 				// With "-o out", a.pdf becomes <path>\out_a, and no .txt extension is added in
 				// this branch.
 				string FileName = mOutputFile + "_" + Path.GetFileNameWithoutExtension(inputFile.FullName);
-				OutputFileName = mOutputPath + "\\" + FileName;
+				OutputFileName = Path.Combine(mOutputPath, FileName);
 			}
 
 			WriteMessage(MessageTypes.INFORMATION, "Output file: " + OutputFileName, "", "");

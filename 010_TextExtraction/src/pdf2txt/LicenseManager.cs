@@ -126,8 +126,7 @@ namespace pdf2txt
 			}
 
 			IsLicense50.IIsLicenseMgr objLic;
-			objLic = (IsLicense50.IsLicenseMgr)Activator.
-				CreateInstance(Type.GetTypeFromCLSID(new Guid("{307F3AF9-A55B-11D3-B575-D6B590C8A66F}")));
+			objLic = new IsLicense50.IsLicenseMgr();
 			objLic.DefineProduct(2, "PRODUCT_CODE_2", 3, 0, "0", "0");
 			
 			object objStrOut = objLic.ValidateLicense(strKey);
@@ -205,8 +204,7 @@ namespace pdf2txt
             int nStatus;
 
             IsLicense50.IIsLicenseMgr objLic;
-            objLic = (IsLicense50.IsLicenseMgr)Activator.
-                CreateInstance(Type.GetTypeFromCLSID(new Guid("{903CC53A-AF7A-4AD8-BD2F-39DC190D2938}")));
+            objLic = new IsLicense50.IsLicenseMgr();
             objLic.DefineProduct(10, "PRODUCT_CODE_10", 3, 3, "Developer", "machine01");
 
             objStrOut = (object)objLic.ValidateLicense(m);
