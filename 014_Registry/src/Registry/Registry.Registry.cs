@@ -45,9 +45,11 @@ namespace Registry
         internal static Hashtable GetReaderInfo<T0>(T0 reader, char tag, int code)
             where T0 : PdfReader
         {
-            object info = reader.Info;
-            // Returns null if Info is not a Hashtable.
-            return info as Hashtable;
+            // The reader's Info is a generic dictionary; its entries are copied into a Hashtable.
+            Hashtable info = new Hashtable();
+            foreach (var entry in reader.Info)
+                info[entry.Key] = entry.Value;
+            return info;
         }
 
         [SecuritySafeCritical]
