@@ -79,7 +79,7 @@ namespace SolraTro
     {
       // Using System.Drawing this method can be extended to scale, resize or write these images to a server location
       System.Drawing.Bitmap bImage = new System.Drawing.Bitmap(msImageSection);
-      bImage.Save("c:/temp/y.tif", System.Drawing.Imaging.ImageFormat.Tiff);
+      bImage.Save(HttpContext.Current.Session["ts_zone_file"].ToString(), System.Drawing.Imaging.ImageFormat.Tiff);
 
       return true;
     }

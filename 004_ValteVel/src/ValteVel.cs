@@ -103,7 +103,7 @@ namespace ValteVel
 			isLicensed = ValidateLicense();
 			string appPath =	Assembly.GetAssembly(this.GetType()).CodeBase.ToString();
 
-			appDir = appPath.Substring(appPath.IndexOf("file:///")+8);
+			appDir = new Uri(appPath).LocalPath;
 			appDir = appDir.Substring(0,appDir.IndexOf("/bin/"));
 			tempDir = appDir + "/temp/" + System.Guid.NewGuid().ToString();
 		}
@@ -150,7 +150,7 @@ namespace ValteVel
 			//Get the real document location
 
 			string appPath =	System.Reflection.Assembly.GetAssembly(this.GetType()).CodeBase.ToString();
-			string serverHomeDirectory = appPath.Substring(appPath.IndexOf("file:///")+8);
+			string serverHomeDirectory = new Uri(appPath).LocalPath;
 			serverHomeDirectory = serverHomeDirectory.Substring(0,serverHomeDirectory.IndexOf("/bin/"));
 			
 
@@ -1155,8 +1155,9 @@ namespace ValteVel
                 Photometric photo = (Photometric)value[0].ToInt();
 
 
+                // Orientation is optional; a page without it is top-left.
                 value = image.GetField(TiffTag.ORIENTATION);
-                Orientation photoOrientation = (Orientation)value[0].ToInt();
+                Orientation photoOrientation = value == null ? Orientation.TOPLEFT : (Orientation)value[0].ToInt();
 
                 if ((photo == Photometric.MINISWHITE || photo == Photometric.MINISBLACK)
                     && samples == 1
@@ -1479,7 +1480,7 @@ namespace ValteVel
 				string lineStr = "";
 				StreamReader lineRead;
 				string appPath =	System.Reflection.Assembly.GetAssembly(this.GetType()).CodeBase.ToString();
-				string serverHomeDirectory = appPath.Substring(appPath.IndexOf("file:///")+8);
+				string serverHomeDirectory = new Uri(appPath).LocalPath;
 				serverHomeDirectory = serverHomeDirectory.Substring(0,serverHomeDirectory.IndexOf("/bin/"));
 				licenseCheck = "TIFF Server Version " + tsVersion + " <BR>";
 				licenseCheck = licenseCheck + "Installation Directory : " + serverHomeDirectory + "<BR>";

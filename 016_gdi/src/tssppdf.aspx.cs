@@ -708,7 +708,7 @@ using org.apache.pdfbox.pdmodel.encryption;
   iTextSharp.text.Document document =  new iTextSharp.text.Document(iTextSharp.text.PageSize.A4);
   if (ts_gen_pagesize == "LETTER") {
    document.Close(); 
-   document =  new iTextSharp.text.Document(iTextSharp.text.PageSize.LETTER);
+   document =  new iTextSharp.text.Document(iTextSharp.text.PageSize.Letter);
   }
   iTextSharp.text.pdf.PdfWriter writer;
   writer = iTextSharp.text.pdf.PdfWriter.GetInstance(document, m);

@@ -283,11 +283,12 @@ namespace gdi {
 			value = tif.GetField(TiffTag.PHOTOMETRIC);
 			Photometric photo = (Photometric)value[0].ToInt();
 		
+			// The resolution tags are optional; without them the bitmap keeps its 96 dpi.
 			value = tif.GetField(TiffTag.XRESOLUTION);
-			int xResolution = (int)value[0].ToInt();
+			int xResolution = value == null ? 96 : (int)value[0].ToInt();
 		
 			value = tif.GetField(TiffTag.YRESOLUTION);
-			int yResolution = (int)value[0].ToInt();
+			int yResolution = value == null ? 96 : (int)value[0].ToInt();
 		
 			int[] raster = new int[imageHeight * imageWidth];
 			if (!tif.ReadRGBAImage(imageWidth, imageHeight, raster))

@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using System.Web.UI;
+
+namespace gdi
+{
+    /// <summary>
+    /// The viewer page. For the document FN it answers the image of page PN at WI x HI, turned by
+    /// RO and stamped by SN/SV (a PNG), the page count with PC=Y, or the page size with SS=Y; a
+    /// document that is not there gives the error image.
+    /// </summary>
+    public class tsview : Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (String.IsNullOrEmpty(Session["ts_net_backend"] + ""))
+                Server.Execute("includevariables.aspx");
+            ValteVel.ValteVel t = new ValteVel.ValteVel();
+            string doc = Request["FN"] + "";
+            t.fileName = doc;
+            t.pageNumber = Request["PN"] ?? "1";
+            t.imageWidth = Request["WI"] + "";
+            t.imageHeight = Request["HI"] + "";
+            t.imageRotation = Request["RO"] + "";
+            t.stampName = Request["SN"] + "";
+            t.stampValue = Request["SV"] + "";
+            FenmeVio.TIFFServerAudit.logAction("VIEW");
+
+            if (!doc.StartsWith("http") && Session["ts_net_backend"] + "" != "CUSTOM" && !File.Exists(doc))
+                t.renderMessage("The document " + doc + " was not found.");
+            else if (Request["PC"] == "Y")
+                t.renderPCFromFile(doc);
+            else if (Request["SS"] == "Y")
+                t.renderSSFromFile(int.Parse(t.pageNumber) - 1, doc);
+            else if (Session["ts_net_backend"] + "" == "LIBTIFF")
+                t.renderLibTiff(doc);
+            else
+                t.renderImageGDI(doc, false);
+        }
+    }
+}
