@@ -46,9 +46,10 @@ namespace Welsavex.Tiffserver
                 {
                     List<string> acceptedImages = new List<string> { ".tif", ".tiff" };
                     // The extension is lower-cased before the match, so ".TIF" and ".Tiff" are
-                    // accepted too. Files in subfolders are never read.
+                    // accepted too. Files in subfolders are never read. They are taken in name
+                    // order, which the file system does not promise everywhere.
                     IEnumerable<string> imageFiles = Directory.GetFiles(source, "*.*", SearchOption.TopDirectoryOnly)
-                                                              .Where(s => acceptedImages.Contains(Path.GetExtension(s).ToLower()));
+                                                              .Where(s => acceptedImages.Contains(Path.GetExtension(s).ToLower())).OrderBy(s => s);
 
                     if (imageFiles == null || imageFiles.Count() == 0)
                     {

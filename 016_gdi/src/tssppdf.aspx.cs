@@ -55,7 +55,7 @@ using org.apache.pdfbox.pdmodel.encryption;
     String VersionDirective=Request["VD"];
     String NTI=Request["NTI"];
     String MultiDocIndex=Request["MD"];
-    tempPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), @"northbeam\tiffserver\" + System.Guid.NewGuid().ToString());
+    tempPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "northbeam", "tiffserver", System.Guid.NewGuid().ToString());
 
     if (Request["PS"] != null && Request["PS"] != "undefined"){
       FenmeVio.TIFFServerAudit.logAction("PRINT");
@@ -339,7 +339,7 @@ using org.apache.pdfbox.pdmodel.encryption;
     System.Net.HttpWebRequest req=(System.Net.HttpWebRequest)System.Net.WebRequest.Create(docFiles[i].ToString());
     req.Credentials = System.Net.CredentialCache.DefaultCredentials;
     System.Net.HttpWebResponse webResponse=(System.Net.HttpWebResponse) req.GetResponse();
-    System.IO.FileStream fs=new System.IO.FileStream(tempDir+"/"+(1000000+i)+".tif",System.IO.FileMode.Create,System.IO.FileAccess.Write);
+    System.IO.FileStream fs=new System.IO.FileStream(tempDir+"/"+(100000+i)+".tif",System.IO.FileMode.Create,System.IO.FileAccess.Write);
     ReadWriteStream(webResponse.GetResponseStream(), fs);
    
     req = null;
@@ -793,6 +793,7 @@ using org.apache.pdfbox.pdmodel.encryption;
       annotationFile=an;
       if(annotationFile!="") 
        annotationFile=annotationFile.Replace(System.IO.Path.GetPathRoot(annotationFile).ToString(),Session["alt_annotation_location"].ToString());
+      an=annotationFile;
      }
     }
    }  

@@ -60,13 +60,16 @@ namespace Welsavex.Tiffserver
                 if (File.Exists(newFile)) File.Delete(newFile);
                 File.Copy(originalFile, newFile);
                 PdfReader pdfReader = new PdfReader(newFile);
-                PdfStamper stamper = new PdfStamper(pdfReader, new System.IO.FileStream(originalFile, System.IO.FileMode.Create));
+                // The stamper leaves its output stream open, so the stream is closed here.
+                System.IO.FileStream output = new System.IO.FileStream(originalFile, System.IO.FileMode.Create);
+                PdfStamper stamper = new PdfStamper(pdfReader, output);
                 for (int i = 1; i <= pdfReader.NumberOfPages; i++)
                 {
                     PdfContentByte cb = stamper.GetOverContent(i);
                     ColumnText.ShowTextAligned(cb, Element.ALIGN_LEFT, new Phrase("Welsavex Evaluation", FontFactory.GetFont("Courier", 30)), 20, 20f, 0);
                 }
                 stamper.Close();
+                output.Close();
                 pdfReader.Close();
                 if (File.Exists(newFile)) File.Delete(newFile);
 
@@ -127,7 +130,8 @@ namespace Welsavex.Tiffserver
             if (File.Exists(newFile)) File.Delete(newFile);
             File.Copy(originalFile, newFile);
             PdfReader pdfReader = new PdfReader(newFile);
-            PdfStamper stamper = new PdfStamper(pdfReader, new System.IO.FileStream(originalFile, System.IO.FileMode.Create));
+            System.IO.FileStream output = new System.IO.FileStream(originalFile, System.IO.FileMode.Create);
+            PdfStamper stamper = new PdfStamper(pdfReader, output);
             int n = pdfReader.NumberOfPages;
             List<int> pages = GetPageNumbers(stamp, n);
             foreach (int pageNumber in pages)
@@ -142,6 +146,7 @@ namespace Welsavex.Tiffserver
                
             }
             stamper.Close();
+            output.Close();
             pdfReader.Close();
         }
         private static float GetXaxis(string pos, float PageWidth, float stringWidth)
@@ -202,7 +207,8 @@ namespace Welsavex.Tiffserver
             {
                 try
                 {
-                    end = int.Parse(stamp.EndPage);
+                    // The end page is stamped too, as the viewer does.
+                    end = int.Parse(stamp.EndPage) + 1;
                     if (end > numbeOfPages) end = numbeOfPages + 1;
                 }
                 catch (Exception ex)
