@@ -91,6 +91,9 @@ namespace QualaRix
                     {
                     }
                     
+                    // With neither size given, the page is 750 pixels wide, as in the TIFF viewer.
+                    if (width == 0 && height == 0)
+                        width = 750;
                     if (width == 0)
                     {
                         width = (int)(source.Pages[page].Width * ((height * 1000) / source.Pages[page].Height)) / 1000;

@@ -47,6 +47,25 @@ namespace Welsavex.Tests
         }
 
         [Fact]
+        public void Viewer_draws_PDF_pages_and_turns_them()
+        {
+            string pdf = Suite.MakePdf(Suite.NewFolder(), "two.pdf", null, "one", "two");
+            Client client = new Client(server);
+            Assert.StartsWith("afPageCount=2;", client.Text("tsview.aspx?FN=" + pdf + "&PC=Y").Trim());
+            using (Bitmap page = new Bitmap(new MemoryStream(client.Get("tsview.aspx?FN=" + pdf + "&PN=2&WI=200&HI=300"))))
+            {
+                Assert.True(page.Width <= 200 && page.Width >= 198);
+                Assert.True(page.Height <= 300 && page.Height > 250);
+                Assert.Equal(System.Drawing.Imaging.ImageFormat.Png, page.RawFormat);
+            }
+            using (Bitmap page = new Bitmap(new MemoryStream(client.Get("tsview.aspx?FN=" + pdf + "&PN=2&WI=200&HI=300&RO=90"))))
+            {
+                Assert.True(page.Width > 250 && page.Height >= 198);
+                Assert.Equal(System.Drawing.Imaging.ImageFormat.Jpeg, page.RawFormat);
+            }
+        }
+
+        [Fact]
         public void Viewer_answers_a_missing_file_with_the_error_image()
         {
             Client client = new Client(server);

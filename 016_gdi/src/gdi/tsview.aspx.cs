@@ -7,7 +7,7 @@ namespace gdi
     /// <summary>
     /// The viewer page. For the document FN it answers the image of page PN at WI x HI, turned by
     /// RO and stamped by SN/SV (a PNG), the page count with PC=Y, or the page size with SS=Y; a
-    /// document that is not there gives the error image.
+    /// document that is not there gives the error image. PDF documents are drawn by 017 QualaRix.
     /// </summary>
     public class tsview : Page
     {
@@ -28,6 +28,8 @@ namespace gdi
 
             if (!doc.StartsWith("http") && Session["ts_net_backend"] + "" != "CUSTOM" && !File.Exists(doc))
                 t.renderMessage("The document " + doc + " was not found.");
+            else if (Path.GetExtension(doc).ToLower() == ".pdf")
+                QualaRix.TIFFServerRender.renderImage(t.defaultRes.ToString(), "", t.appDir, t.isLicensed);
             else if (Request["PC"] == "Y")
                 t.renderPCFromFile(doc);
             else if (Request["SS"] == "Y")
