@@ -1,7 +1,9 @@
 using System;
 using System.Data;
 using System.Drawing.Drawing2D;
-using System.Data.SqlClient;
+using SqlConnection = MySqlConnector.MySqlConnection;
+using SqlCommand = MySqlConnector.MySqlCommand;
+using SqlDataReader = MySqlConnector.MySqlDataReader;
 using System.Collections;
 using System.Reflection;
 using System.Text;
@@ -888,6 +890,7 @@ namespace ValteVel
 				myCon.Open();
 
 				SqlCommand myCmd = new SqlCommand(Query, myCon);
+				myCmd.Parameters.AddWithValue("@FN", HttpContext.Current.Request["FN"] + "");
 
 				SqlDataReader myData = myCmd.ExecuteReader();
 				myData.Read();

@@ -1,7 +1,9 @@
 using System;
 using System.Web;
 using System.Web.UI;
-using System.Data.SqlClient;
+using SqlConnection = MySqlConnector.MySqlConnection;
+using SqlCommand = MySqlConnector.MySqlCommand;
+using SqlDataReader = MySqlConnector.MySqlDataReader;
 using System.Data;
 using ValteVel;
 using MelmeMex;

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Web.UI;
 
@@ -8,6 +9,7 @@ namespace gdi
     /// The viewer page. For the document FN it answers the image of page PN at WI x HI, turned by
     /// RO and stamped by SN/SV (a PNG), the page count with PC=Y, or the page size with SS=Y; a
     /// document that is not there gives the error image. PDF documents are drawn by 017 QualaRix.
+    /// With the DB back end, FN is the key of a document kept in the database.
     /// </summary>
     public class tsview : Page
     {
@@ -26,7 +28,19 @@ namespace gdi
             t.stampValue = Request["SV"] + "";
             FenmeVio.TIFFServerAudit.logAction("VIEW");
 
-            if (!doc.StartsWith("http") && Session["ts_net_backend"] + "" != "CUSTOM" && !File.Exists(doc))
+            if (Session["ts_backend"] + "" == "DB")
+            {
+                // FN is the document's key in the image table.
+                t.loadImageFromDB(Session["ts_cstring"] + "", "SELECT " + Session["ts_image_column"] + " FROM " + Session["ts_image_table"] + " WHERE " + Session["ts_image_table_key"] + "=@FN");
+                if (Request["PC"] == "Y")
+                    t.renderPC();
+                else
+                {
+                    t.b.SelectActiveFrame(new FrameDimension(t.b.FrameDimensionsList[0]), int.Parse(t.pageNumber) - 1);
+                    t.renderImage(doc);
+                }
+            }
+            else if (!doc.StartsWith("http") && Session["ts_net_backend"] + "" != "CUSTOM" && !File.Exists(doc))
                 t.renderMessage("The document " + doc + " was not found.");
             else if (Path.GetExtension(doc).ToLower() == ".pdf")
                 QualaRix.TIFFServerRender.renderImage(t.defaultRes.ToString(), "", t.appDir, t.isLicensed);
