@@ -191,8 +191,6 @@ namespace SolraTro
       {
           try
           {
-            sFileIn = sFileIn + ".enc";
-            
               // make output stream - do not close
               FileStream obfsInStream = new FileStream(sFileIn, FileMode.Open, FileAccess.Read);
               MemoryStream obfsOutStream = new MemoryStream();

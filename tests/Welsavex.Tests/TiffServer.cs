@@ -30,8 +30,11 @@ namespace Welsavex.Tests
             if (changeWebConfig != null)
             {
                 string copy = Suite.NewFolder();
+                // The pages' own temp folder is left out: other tests write there meanwhile.
                 foreach (string file in Directory.GetFiles(Web, "*", SearchOption.AllDirectories))
                 {
+                    if (file.StartsWith(Path.Combine(Web, "temp")))
+                        continue;
                     string target = Path.Combine(copy, file.Substring(Web.Length + 1));
                     Directory.CreateDirectory(Path.GetDirectoryName(target));
                     File.Copy(file, target);

@@ -1,0 +1,82 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Welsavex.Tests
+{
+    /// <summary>A TIFF server whose web.config selects one back end for files.</summary>
+    public class CustomServer : TiffServer
+    {
+        public CustomServer() : base(config => File.WriteAllText(config, File.ReadAllText(config).Replace("value=\"GDI\"", "value=\"CUSTOM\""))) { }
+    }
+
+    public class LibTiffServer : TiffServer
+    {
+        public LibTiffServer() : base(config => File.WriteAllText(config, File.ReadAllText(config).Replace("value=\"GDI\"", "value=\"LIBTIFF\""))) { }
+    }
+
+    public class CustomBackEndTests : IClassFixture<CustomServer>
+    {
+        private readonly CustomServer server;
+
+        public CustomBackEndTests(CustomServer server)
+        {
+            this.server = server;
+        }
+
+        [Fact]
+        public void Serves_a_page_and_its_annotations_from_encoded_files_and_saves_them_back()
+        {
+            // The CUSTOM back end keeps each byte lowered by 0x35.
+            string dir = Suite.NewFolder();
+            string tif = Path.Combine(dir, "doc.tif");
+            File.WriteAllBytes(tif, File.ReadAllBytes(TiffServer.MakeTiff(dir, "plain.tif")).Select(b => (byte)(b - 0x35)).ToArray());
+            Client client = new Client(server);
+            using (Bitmap page = new Bitmap(new MemoryStream(client.Get("tsview.aspx?FN=" + tif + "&PN=2&WI=200&HI=250"))))
+                Assert.Equal(200, page.Width);
+
+            string annotations = Path.Combine(dir, "doc_ann.xml");
+            Assert.Contains("tsMessage(2001", client.Text("tsspan.aspx", "an_save=an_save&anfile=" + annotations + "&annots=" + Uri.EscapeDataString("<ts_annot><b/></ts_annot>")));
+            Assert.Equal((byte)('<' - 0x35), File.ReadAllBytes(annotations)[0]);
+            Assert.Equal("<ts_annot><b/></ts_annot>", client.Text("tsspan.aspx?an_path=" + annotations));
+        }
+    }
+
+    public class EditTests : IClassFixture<LibTiffServer>
+    {
+        private readonly LibTiffServer server;
+
+        public EditTests(LibTiffServer server)
+        {
+            this.server = server;
+        }
+
+        /// <summary>
+        /// The pages list splits into documents at each X. Writing them back needs multi-page
+        /// TIFF saving, which Mono's libgdiplus does not have, so the save stops there.
+        /// </summary>
+        [Fact]
+        public void A_save_splits_the_pages_into_documents()
+        {
+            string tif = TiffServer.MakeTiff(Suite.NewFolder(), "doc.tif");
+            string answer = new Client(server).Started().Text("Edit.aspx?filename=" + tif + "&pages=1:3:X:2&rotations=1:0:0:0");
+            Assert.Contains("Document #0 has Pages : 1,3<BR>Document #1 has Pages : 2", answer);
+            Assert.Contains("<BR>Pages=3<BR>", answer);
+        }
+
+        [Fact]
+        public void A_redaction_archives_the_original_first()
+        {
+            string dir = Suite.NewFolder();
+            string tif = TiffServer.MakeTiff(dir, "doc.tif");
+            byte[] original = File.ReadAllBytes(tif);
+            File.WriteAllText(Path.Combine(dir, "doc_ann.xml"), "<ts_annot><annot_page page=\"1\"><pdf_params>0.1 0.9 0.5 0.5</pdf_params><jso>redact</jso></annot_page></ts_annot>");
+            string archive = Path.Combine(dir, "archive");
+            Directory.CreateDirectory(archive);
+            new Client(server).Started().Text("tsspan.aspx", "an_save=REDACT&annots=&red_tiff=" + tif + "&red_ann=" + Path.Combine(dir, "doc_ann.xml") + "&red_arch=" + archive);
+            Assert.Equal(original, File.ReadAllBytes(Directory.GetFiles(archive).Single()));
+        }
+    }
+}
