@@ -10,6 +10,7 @@ namespace java.util
         int size();
         object get(int index);
         bool add(object item);
+        Iterator iterator();
     }
 
     public class ArrayList : List
@@ -19,6 +20,27 @@ namespace java.util
         public int size() { return items.Count; }
         public object get(int index) { return items[index]; }
         public bool add(object item) { items.Add(item); return true; }
+        public Iterator iterator() { return new ListIterator { Items = items.GetEnumerator() }; }
+    }
+
+    internal class ListIterator : Iterator
+    {
+        internal IEnumerator<object> Items;
+        private bool? ahead;
+
+        public bool hasNext()
+        {
+            if (ahead == null)
+                ahead = Items.MoveNext();
+            return ahead.Value;
+        }
+
+        public object next()
+        {
+            hasNext();
+            ahead = null;
+            return Items.Current;
+        }
     }
 }
 

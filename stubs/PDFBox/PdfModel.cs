@@ -7,7 +7,7 @@ using iTextSharp.text.pdf;
 
 namespace org.apache.pdfbox.pdmodel
 {
-    public class PDDocument
+    public partial class PDDocument
     {
         internal PdfReader Reader;
         internal readonly List<Action<PdfStamper>> Changes = new List<Action<PdfStamper>>();
@@ -42,11 +42,12 @@ namespace org.apache.pdfbox.pdmodel
 
         public void close()
         {
-            Reader.Close();
+            if (Reader != null)
+                Reader.Close();
         }
     }
 
-    public class PDDocumentCatalog
+    public partial class PDDocumentCatalog
     {
         internal PDDocument Document;
 
@@ -72,7 +73,7 @@ namespace org.apache.pdfbox.pdmodel
         }
     }
 
-    public class PDPage
+    public partial class PDPage
     {
         internal PDDocument Document;
         internal int Number;
@@ -107,7 +108,7 @@ namespace org.apache.pdfbox.pdmodel.interactive.action.type
 
 namespace org.apache.pdfbox.pdmodel.graphics.xobject
 {
-    public abstract class PDXObjectImage
+    public abstract partial class PDXObjectImage : PDXObject
     {
         internal byte[] Data;
     }

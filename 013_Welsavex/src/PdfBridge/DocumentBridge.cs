@@ -317,9 +317,15 @@ namespace PdfBridge
         {
             if ((key2 ^ key1) - 82 != 0)
                 return null;
-            // The cast yields null when the bookmark list is not an ArrayList, including when the
-            // document has no outline.
-            return SimpleBookmark.GetBookmark(reader) as ArrayList;
+            // The outline comes as generic dictionaries; each becomes a Hashtable. A document with
+            // no outline gives null.
+            var outline = SimpleBookmark.GetBookmark(reader);
+            if (outline == null)
+                return null;
+            ArrayList list = new ArrayList();
+            foreach (var entry in outline)
+                list.Add(new Hashtable((IDictionary)entry));
+            return list;
         }
 
         internal static IEnumerator GetArrayListEnumerator<T0>(T0 list, int key1, char key2) where T0 : ArrayList
@@ -364,7 +370,19 @@ namespace PdfBridge
         {
             if ((key2 ^ key1) - 42 != 0)
                 return;
-            SimpleBookmark.ShiftPageNumbers(bookmarks, pageShift, pageRange);
+            // The shift works on generic dictionaries; the shifted entries are copied back.
+            var outline = new System.Collections.Generic.List<System.util.INullValueDictionary<string, object>>();
+            foreach (Hashtable entry in bookmarks)
+            {
+                var copy = new System.util.NullValueDictionary<string, object>();
+                foreach (DictionaryEntry item in entry)
+                    copy[(string)item.Key] = item.Value;
+                outline.Add(copy);
+            }
+            SimpleBookmark.ShiftPageNumbers(outline, pageShift, pageRange);
+            for (int i = 0; i < outline.Count; i++)
+                foreach (var item in outline[i])
+                    ((Hashtable)bookmarks[i])[item.Key] = item.Value;
         }
 
         internal static void SetViewerPreferences<T0>(T0 writer, int preferences, int key1, int key2) where T0 : PdfWriter

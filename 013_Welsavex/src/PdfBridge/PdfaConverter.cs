@@ -18,6 +18,7 @@ using org.apache.pdfbox.preflight.parser;
 using Welsavex.PDFJunction;
 using CommandLine.Utility;
 using IsLicense50;
+using PdfBridgeHelpers = PdfBridge.DocumentBridge.PdfBridgeHelpers;
 
 namespace PdfBridge
 {
@@ -463,8 +464,8 @@ namespace PdfBridge
                     // leaving the remaining images and pages unchanged.
                     if (filters as COSBase != null)
                     {
-                        if (PdfBridge2.EvaluateStringTest<string, string>(DocumentBridge.GetFileNamePart<string>(DocumentBridge.ObjectToString<object>((COSBase)filters, 'Ď', 272), 424, 428), Bookmark.Ⴈ(typeof(ႣႰ), 395921663, 0), 572, 638)
-                            || PdfBridge2.EvaluateStringTest<string, string>(DocumentBridge.GetFileNamePart<string>(DocumentBridge.ObjectToString<object>((COSBase)filters, 'Ŧ', 376), 382, 378), Bookmark.Ⴈ(typeof(PDFAFontsEmbedded), 395921646, 5), 531, 593))
+                        if (PdfBridge2.EvaluateStringTest<string, string>(DocumentBridge.GetFileNamePart<string>(DocumentBridge.ObjectToString<COSBase>((COSBase)filters, 'Ď', 272), 424, 428), Bookmark.Ⴈ(typeof(ႣႰ), 395921663, 0), 572, 638)
+                            || PdfBridge2.EvaluateStringTest<string, string>(DocumentBridge.GetFileNamePart<string>(DocumentBridge.ObjectToString<COSBase>((COSBase)filters, 'Ŧ', 376), 382, 378), Bookmark.Ⴈ(typeof(PDFAFontsEmbedded), 395921646, 5), 531, 593))
                         {
                             return false;
                         }
@@ -493,7 +494,7 @@ namespace PdfBridge
             licenceKey = Arguments.ႭႨ<string, RegistryKey>(Registry.LocalMachine, Bookmark.Ⴈ(typeof(DocumentBridge), 395921843, 7), 587, 552);
         }
 
-        private sealed class FontNameMatcher
+        internal sealed class FontNameMatcher
         {
             public string TargetFontName;
 
@@ -512,7 +513,7 @@ namespace PdfBridge
             }
         }
 
-        private sealed class FontNameChecker
+        internal sealed class FontNameChecker
         {
             public string FontName;
 

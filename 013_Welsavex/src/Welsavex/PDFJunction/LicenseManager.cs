@@ -79,7 +79,7 @@ namespace Welsavex.PDFJunction
             string licence = string.Empty;
             string location = GetType().Assembly.CodeBase.ToString();
             string folder = location.Substring(location.IndexOf("License Location: ") + 8);
-            folder = folder.Substring(0, folder.IndexOf("<Code>"));
+            folder = folder.Substring(0, folder.IndexOf("PDFJunction.exe"));
             string licenceFile = folder + "</Code>";
             FileInfo file = new FileInfo(licenceFile);
             if (file.Exists)

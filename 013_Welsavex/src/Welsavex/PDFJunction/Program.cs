@@ -893,7 +893,7 @@ namespace Welsavex.PDFJunction
             }
         }
 
-        private sealed class RangeComparer : IComparer
+        internal sealed class RangeComparer : IComparer
         {
             public int Compare(object x, object y)
             {

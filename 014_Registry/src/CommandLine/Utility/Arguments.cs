@@ -7,7 +7,7 @@ namespace CommandLine.Utility
 	/// <summary>
 	/// Arguments class
 	/// </summary>
-	public class Arguments
+	public partial class Arguments
 	{
 		// Variables
 		private StringDictionary Parameters;
