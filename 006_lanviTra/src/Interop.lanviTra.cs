@@ -27,8 +27,7 @@ namespace lanviTra {
         }
 
         public void Dispose() {
-            this.Finalize();
-            // Cleanup has already run here, so the finalizer must not run again.
+            // There is no finalizer work to run, so the finalizer is not needed either.
             System.GC.SuppressFinalize(this);
         }
     }

@@ -148,3 +148,39 @@ namespace BCL.easyPDF7.Interop.EasyPDFProcessor
         }
     }
 }
+
+namespace BCL.easyPDF7.Interop.EasyPDFConverter
+{
+    public interface PDFConverter
+    {
+        string LicenseKey { set; }
+    }
+
+    /// <summary>The easyPDF converter; nothing in the suite converts through it.</summary>
+    public class PDFConverterClass : PDFConverter
+    {
+        public string LicenseKey { set { } }
+    }
+}
+
+namespace BCL.easyPDF7.Interop.EasyPDFLoader
+{
+    using BCL.easyPDF7.Interop.EasyPDFPrinter;
+
+    public interface Loader
+    {
+        string LicenseKey { set; }
+        Printer LoadObject(string progId);
+    }
+
+    /// <summary>The easyPDF loader: it hands out the printer driver stand-in.</summary>
+    public class LoaderClass : Loader
+    {
+        public string LicenseKey { set { } }
+
+        public Printer LoadObject(string progId)
+        {
+            return new PrinterClass();
+        }
+    }
+}

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace java.util
 {
-    public interface List
+    public interface List : Collection
     {
         int size();
         object get(int index);

@@ -21,6 +21,12 @@ namespace org.apache.pdfbox.cos
         public COSBase getFilters() { return null; }
     }
 
+    public class COSDictionary : COSBase
+    {
+        private readonly Dictionary<string, string> names = new Dictionary<string, string>();
+        public void setName(COSName key, string value) { names[key.Name] = value; }
+    }
+
     public class COSDocument
     {
         private float version = 1.4f;
@@ -41,6 +47,9 @@ namespace org.apache.pdfbox.pdmodel
         public void setDocumentInformation(PDDocumentInformation value) { information = value; }
         public cos.COSDocument getDocument() { return document; }
         public void addPage(PDPage page) { AddedPages.add(page); }
+        public bool isEncrypted() { return Reader != null && Reader.IsEncrypted(); }
+        public void setAllSecurityToBeRemoved(bool remove) { }
+        public void openProtection(encryption.DecryptionMaterial material) { }
     }
 
     public partial class PDDocumentCatalog
@@ -116,6 +125,8 @@ namespace org.apache.pdfbox.pdmodel
 
 namespace org.apache.pdfbox.pdmodel.common
 {
+    public class PDStream { }
+
     public class PDMetadata
     {
         private jempbox.xmp.XMPMetadata xmp;
@@ -135,11 +146,22 @@ namespace org.apache.pdfbox.pdmodel.font
         public string getBaseFont() { return baseFont; }
         public void setBaseFont(string value) { baseFont = value; }
         public PDFontDescriptor getFontDescriptor() { return null; }
+        public cos.COSDictionary getCOSObject() { return new cos.COSDictionary(); }
+        public java.util.List getWidths() { return new java.util.ArrayList(); }
+        public void setFirstChar(int value) { }
+        public void setLastChar(int value) { }
     }
 
     public class PDFontDescriptor { }
-    public class PDFontDescriptorDictionary : PDFontDescriptor { }
-    public class PDTrueTypeFont : PDFont { }
+    public class PDFontDescriptorDictionary : PDFontDescriptor
+    {
+        public common.PDStream getFontFile2() { return null; }
+    }
+
+    public class PDTrueTypeFont : PDFont
+    {
+        public static PDTrueTypeFont loadTTF(PDDocument document, java.io.File file) { return new PDTrueTypeFont(); }
+    }
 }
 
 namespace org.apache.pdfbox.pdmodel.graphics.color
@@ -351,6 +373,8 @@ namespace java.util
 
     public class GregorianCalendar : Calendar { }
 
+    public interface Collection { }
+
     public interface Iterator
     {
         bool hasNext();
@@ -384,7 +408,10 @@ namespace java.lang
         public virtual string toString() { return ToString(); }
     }
 
-    public class Throwable : Exception { }
+    public class Throwable : Exception
+    {
+        public string getMessage() { return Message; }
+    }
 
     public class Integer
     {

@@ -42,7 +42,7 @@ namespace PdfPrinting
 					pptJob.QueueWaitTimeout = dpiX;
 				}
 				
-				printPrintJobProperties((PrintJob)pptJob);
+				ApplyPrintJobSettings((PrintJob)pptJob);
 				// Conformance is set again after printPrintJobProperties, so these flags are the
 				// values in force when PrintOut runs. The chain picks at most one: IsPrintEnabled
 				// wins over UsePdfAConformance, which wins over UsePdfX3.
@@ -126,7 +126,7 @@ namespace PdfPrinting
 				// IESetting changes are saved before the job properties are applied and before
 				// PrintOut, so the print uses them.
 				printJob.IESetting.Save();
-				printPrintJobProperties((PrintJob)printJob);
+				ApplyPrintJobSettings((PrintJob)printJob);
 				if (IsPrintEnabled) {
 					printJob.PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
 				} else if (UsePdfAConformance) {

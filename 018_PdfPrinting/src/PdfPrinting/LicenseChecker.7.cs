@@ -5,6 +5,8 @@ using BCL.easyPDF7.Interop.EasyPDFPrinter;
 using BCL.easyPDF7.Interop.EasyPDFProcessor;
 using System.Runtime.InteropServices;
 using PdfPrinting;
+using Helpers = PdfPrinting.ConversionHost.Helpers;
+using Helpers2 = PdfPrinting.ConversionHost.Helpers.Helpers2;
 
 namespace PdfPrinting
 {
@@ -37,7 +39,7 @@ namespace PdfPrinting
                 // The IE settings are saved before ConfigurePrintJob, so that call starts from the
                 // stored script-debugger and error-dialog values.
                 printJob.IEExtendedSetting.Save();
-                ConfigurePrintJob((PrintJob)printJob);
+                ApplyPrintJobSettings((PrintJob)printJob);
                 // The conformance is applied a second time after ConfigurePrintJob. Without this
                 // repeat, any conformance value ConfigurePrintJob writes would replace the one
                 // chosen above.
@@ -90,7 +92,7 @@ namespace PdfPrinting
             }
             // In this method the conformance is applied only once, after ConfigurePrintJob, so the
             // value chosen here is the one that is kept.
-            ConfigurePrintJob((PrintJob)printJob);
+            ApplyPrintJobSettings((PrintJob)printJob);
             if (IsPrintEnabled)
                 printJob.PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
             else if (UsePdfAConformance)
@@ -156,7 +158,7 @@ namespace PdfPrinting
             }
             OpenOfficePrintJob printJob = printer.OpenOfficePrintJob;
             printer.LicenseKey = licenseKey;
-            ConfigurePrintJob((PrintJob)printJob);
+            ApplyPrintJobSettings((PrintJob)printJob);
             if (IsPrintEnabled)
                 printJob.PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
             else if (UsePdfAConformance)

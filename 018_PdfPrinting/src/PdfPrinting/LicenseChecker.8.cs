@@ -56,7 +56,7 @@ namespace PdfPrinting
                     default: ((VisioPrintJob)printJob).PrintScale = dpiY; break;
                 }
 
-                PrintPdf((PrintJob)printJob);
+                ApplyPrintJobSettings((PrintJob)printJob);
 
                 // The conformance choice is applied again after PrintPdf and before PrintOut, with
                 // the same precedence as above. This makes it the setting in force when the file
@@ -94,7 +94,7 @@ namespace PdfPrinting
                 // Any COM failure inside the try swaps in a fresh printer instance, created from
                 // its CLSID, and reruns the conversion through PrintPdfWithPrintJob. The failed
                 // printer object is no longer referenced after this.
-                printer = (Printer)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(Resources.PrinterGUID)));
+                printer = new PrinterClass();
                 Console.WriteLine(Resources.NotAValidLicenseKey);
                 PrintPdfWithPrintJob(outputFile);
             }

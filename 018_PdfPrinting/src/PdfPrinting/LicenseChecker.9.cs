@@ -27,14 +27,14 @@ namespace PdfPrinting
 			{
 				StreamReader reader = (StreamReader)DocumentOperations.OpenText<FileInfo>(licenseFile, 743, 'ʱ');
 				key = (string)(object)DocumentOperations.ReadTextLine<TextReader>(reader, 886, 797);
-				if (DocumentHelpers.GetLength<string>(key, '/', 'h') > 30)
+				if (DocumentHelpers.GetLength<string>(key, '/', 'h') > 42)
 				{
 					key = (string)(object)DocumentHelpers.ExtractSubstring<string>(key, 0, 42, 215, 235);
 				}
 				Helpers2.CloseReader<TextReader>(reader, '¿', 225);
 			}
 
-			IsLicenseMgr licenseManager = (IsLicenseMgr)Helpers2.CreateInstance<Type>(Helpers.GetTypeFromClsid(new Guid(Helpers.DecodeString(null, 152707890, 1)), 'ą', 368), 622, 'ȡ');
+			IsLicenseMgr licenseManager = new IsLicenseMgr();
 			licenseManager.DefineProduct(10, Helpers.DecodeStringFromAlt(7, '5', 538203613), 3, 3, Helpers2.DecodeString(250979565, 'K', null, 6), Helpers.DecodeStringFromAlt(3, 's', 538203581));
 			string licenseInfo = (string)(object)licenseManager.ValidateLicense(key);
 			int status = licenseManager.GetStatus();

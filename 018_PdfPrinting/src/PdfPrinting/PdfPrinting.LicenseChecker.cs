@@ -5,6 +5,7 @@ using BCL.easyPDF7.Interop.EasyPDFPrinter;
 using Helpers = PdfPrinting.ConversionHost.Helpers;
 using Helpers2 = PdfPrinting.ConversionHost.Helpers.Helpers2;
 using DocumentOperations = PdfPrinting.ConversionHost.Helpers.DocumentOperations;
+using PdfaConverter = PdfaTools.PdfaConverter2;
 
 namespace PdfPrinting
 {
@@ -127,7 +128,7 @@ namespace PdfPrinting
             }
             else if (ConversionHost.IndexOfText<string, string>(WarningPrefix, fileName, 'Ƞ', 555) >= 0)
             {
-                PrintWordDocument(workingFile);
+                PrintWordToPdf(workingFile);
             }
             else if (ConversionHost.IndexOfText<string, string>(FontPath, fileName, 'Ë', 192) >= 0)
             {
@@ -151,7 +152,7 @@ namespace PdfPrinting
             }
             else if (ConversionHost.IndexOfText<string, string>(pdfKeywords, fileName, 'ɀ', 587) >= 0)
             {
-                PrintDocument(workingFile);
+                PrintPdfWithPrintJob(workingFile);
             }
             else if (ConversionHost.IndexOfText<string, string>(eighthKey, fileName, '´', 191) >= 0)
             {
