@@ -24,7 +24,7 @@ namespace PDFJunction.UI
 
                 bool status = false;
 
-                IsLicenseMgr License = (IsLicenseMgr)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("D7C6C53B-C335-417F-ABB8-F5A157F92EA0")));
+                IsLicenseMgr License = new IsLicenseMgr();
                 License.DefineProduct(10, "PDF Junction Professional", 3, 3, "pjp", "{4BA7259C-E880-420B-8A2A-5725094CC8F7}");
 
                 String strMsg = License.ValidateLicense(key);
