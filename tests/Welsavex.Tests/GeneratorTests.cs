@@ -61,6 +61,7 @@ namespace Welsavex.Tests
         {
             string dir = Suite.NewFolder();
             string pdf = MakeTextLayers(dir);
+            int[] dark = new int[2];
             foreach (bool includeText in new[] { true, false })
             {
                 Generator generator = new Generator(pdf, 1, 3, 150, 200, includeText, new PdfReader(pdf));
@@ -72,7 +73,14 @@ namespace Welsavex.Tests
                     Assert.Equal(150f, tiff.GetField(TiffTag.XRESOLUTION)[0].ToFloat());
                     Assert.Equal(1275, tiff.GetField(TiffTag.IMAGEWIDTH)[0].ToInt());
                 }
+                using (System.Drawing.Bitmap page = new System.Drawing.Bitmap(output))
+                    for (int y = 0; y < page.Height; y += 2)
+                        for (int x = 0; x < page.Width; x += 2)
+                            if (page.GetPixel(x, y).GetBrightness() < 0.5f)
+                                dark[includeText ? 0 : 1]++;
             }
+            // Without its text the page keeps only the filled square.
+            Assert.True(dark[1] > 0 && dark[1] < dark[0], dark[0] + " " + dark[1]);
             Assert.False(File.Exists(Path.Combine(dir, "1.tif")));
         }
 
