@@ -37,8 +37,10 @@ namespace Welsavex.Tests
         {
             string dir = Suite.NewFolder();
             string pdf = Suite.MakePdf(dir, "five.pdf", null, "p1", "p2", "p3", "p4", "p5");
-            Assert.Equal(0, Suite.Run("013_Welsavex", "PDFJunction.exe", out string output, "-split", "-i=" + pdf, "-o=" + Path.Combine(dir, "repeat"), "-r", "1-2", "-g", "3"));
+            Assert.Equal(0, Suite.Run("013_Welsavex", "PDFJunction.exe", out string output, "-split", "-i=" + pdf, "-o=" + Path.Combine(dir, "repeat"), "-r", "1-2,4", "-g", "3"));
             Assert.Equal("p4 p5", Pages(Path.Combine(dir, "repeat", "five_2.pdf")));
+            Assert.Equal("p4", Pages(Path.Combine(dir, "repeat", "five_3.pdf")));
+            Assert.Equal(3, Directory.GetFiles(Path.Combine(dir, "repeat")).Length);
             Assert.Equal(0, Suite.Run("013_Welsavex", "PDFJunction.exe", out output, "-split", "-i=" + pdf, "-o=" + Path.Combine(dir, "single"), "-s"));
             Assert.Equal("p3", Pages(Path.Combine(dir, "single", "five_3.pdf")));
             Assert.Equal(5, Directory.GetFiles(Path.Combine(dir, "single")).Length);

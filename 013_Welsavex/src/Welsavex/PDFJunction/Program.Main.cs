@@ -88,8 +88,8 @@ namespace Welsavex.PDFJunction
         }
 
         /// <summary>
-        /// Ranges such as "1-2,4,7-": a missing end is the last page, a single page ends where it
-        /// starts.
+        /// Ranges such as "1-2,4,7-": a single page ends where it starts; a missing end lies past
+        /// any last page, so that ProcessDocument cuts it back to the last page, with or without -g.
         /// </summary>
         private static void ReadRanges(string text)
         {
@@ -101,7 +101,7 @@ namespace Welsavex.PDFJunction
             {
                 string[] bounds = ranges[r].Split('-');
                 RangeStarts[r] = int.Parse(bounds[0]);
-                RangeEnds[r] = bounds.Length == 1 ? 0 : bounds[1].Trim().Length == 0 ? -1 : int.Parse(bounds[1]);
+                RangeEnds[r] = bounds.Length == 1 ? RangeStarts[r] : bounds[1].Trim().Length == 0 ? int.MaxValue / 2 : int.Parse(bounds[1]);
                 RangeSteps[r] = 1;
             }
         }
