@@ -41,8 +41,14 @@ namespace Welsavex.Tests
         {
             string dir = Suite.NewFolder();
             string pdf = Suite.MakePdf(dir, "six.pdf", null, Pages(6));
-            Assert.Equal(0, Suite.Run("010_TextExtraction", "pdf2txt.exe", out string output, "-i=" + pdf, "-p=" + dir, "-f=2", "-t=6"));
+            Assert.Equal(0, Suite.Run("010_TextExtraction", "pdf2txt.exe", out string output, "-i=" + pdf, "-p=" + dir));
             string text = ReadText(Path.Combine(dir, "six.txt"));
+            Assert.Contains("Page 1 text.", text);
+            Assert.Contains("Page 4 text.", text);
+            Assert.DoesNotContain("Page 5 text.", text);
+
+            Assert.Equal(0, Suite.Run("010_TextExtraction", "pdf2txt.exe", out output, "-i=" + pdf, "-p=" + dir, "-f=2", "-t=6", "-o=picked"));
+            text = ReadText(Path.Combine(dir, "picked_six"));
             Assert.DoesNotContain("Page 1 text.", text);
             Assert.Contains("Page 5 text.", text);
             Assert.DoesNotContain("Page 6 text.", text);

@@ -285,7 +285,7 @@ namespace TextExtraction
 			mOutputPath = null;
 			mOutputFile = null;
 			mPrinterName = null;
-			mFromPage = 0;
+			mFromPage = 1;
 			// Without -t, this large default lets the range run to the end of the document.
 			mToPage = 10000000;
 			mPDFOwnerPassword = null;
