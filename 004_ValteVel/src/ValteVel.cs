@@ -788,7 +788,7 @@ namespace ValteVel
                 else
                 {
 
-                    if (!isTIFFImage(doc))
+                    if (HttpContext.Current.Session["ts_net_backend"].ToString() != "CUSTOM" && !isTIFFImage(doc))
                     {
                         HttpContext.Current.Response.ContentType = "text/html";
                         HttpContext.Current.Response.Write("afPageCount=1;isJPEGTIFF=0;isPNG=1;");
@@ -801,7 +801,8 @@ namespace ValteVel
                         int pC = 0;
                         try
                         {
-                            pC = GetPageCountLibtiff(doc);
+                            b = Bitmap.FromStream(SolraTro.SolraTro.GetStream(doc));
+                            pC = b.GetFrameCount(new FrameDimension(b.FrameDimensionsList[0]));
                         }
                         catch (Exception ex)
                         {
@@ -820,7 +821,6 @@ namespace ValteVel
                         }
                         HttpContext.Current.Response.ContentType = "text/html";
                         HttpContext.Current.Response.Write("afPageCount=" + pC + ";isJPEGTIFF=0;");
-                        HttpContext.Current.Response.End();
 
                         b.Dispose();
                         return;

@@ -88,6 +88,18 @@ namespace Welsavex.Tests
             Assert.StartsWith("afPageCount=3;", client.Text("tsview.aspx?FN=" + key + "&PC=Y").Trim());
             using (Bitmap page = new Bitmap(new MemoryStream(client.Get("tsview.aspx?FN=" + key + "&PN=2&WI=200&HI=250"))))
                 Assert.Equal(200, page.Width);
+            Assert.Contains("<width>400</width> <dpi>100</dpi><page>1</page>", client.Text("tsview.aspx?FN=" + key + "&PN=2&SS=Y"));
+            using (Bitmap page = new Bitmap(new MemoryStream(client.Get("tsview.aspx?FN=" + key + "&PN=1"))))
+            using (Bitmap stamped = new Bitmap(new MemoryStream(client.Get("tsview.aspx?FN=" + key + "&PN=1&SN=APPROVED&SV=Alice"))))
+            {
+                // The "Approved by Alice" stamp is drawn over the top of the page.
+                int stampedPixels = 0;
+                for (int y = 0; y < page.Height / 2; y++)
+                    for (int x = 0; x < page.Width; x++)
+                        if (page.GetPixel(x, y) != stamped.GetPixel(x, y))
+                            stampedPixels++;
+                Assert.True(stampedPixels > 1000, stampedPixels + " pixels stamped");
+            }
             client.Get("tsview.aspx?FN=missing-key&PN=1");
             Assert.Equal("image/gif", client.ContentType);
         }

@@ -34,9 +34,12 @@ namespace gdi
                 t.loadImageFromDB(Session["ts_cstring"] + "", "SELECT " + Session["ts_image_column"] + " FROM " + Session["ts_image_table"] + " WHERE " + Session["ts_image_table_key"] + "=@FN");
                 if (Request["PC"] == "Y")
                     t.renderPC();
+                else if (Request["SS"] == "Y")
+                    t.renderSS(int.Parse(t.pageNumber) - 1, doc);
                 else
                 {
                     t.b.SelectActiveFrame(new FrameDimension(t.b.FrameDimensionsList[0]), int.Parse(t.pageNumber) - 1);
+                    t.afReadStampFile(doc);
                     t.renderImage(doc);
                 }
             }
