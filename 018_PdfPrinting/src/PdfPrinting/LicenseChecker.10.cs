@@ -5,6 +5,8 @@ using BCL.easyPDF7.Interop.EasyPDFLoader;
 using BCL.easyPDF7.Interop.EasyPDFPrinter;
 using BCL.easyPDF7.Interop.EasyPDFProcessor;
 using IsLicense50;
+using Helpers = PdfPrinting.ConversionHost.Helpers;
+using Helpers2 = PdfPrinting.ConversionHost.Helpers.Helpers2;
 
 namespace PdfPrinting
 {
@@ -72,13 +74,13 @@ namespace PdfPrinting
             return (T)Enum.ToObject(typeof(T), value);
         }
 
-        /// <summary>Validates the key of license.txt beside the program as a client or server key.</summary>
+        /// <summary>Validates the key of the licence file beside the program as a client or server key.</summary>
         private bool CheckLicense()
         {
             return ValidateLicenseFile(2, 4);
         }
 
-        /// <summary>Validates the key of license.txt beside the program as a deployment key.</summary>
+        /// <summary>Validates the key of the licence file beside the program as a deployment key.</summary>
         private bool CheckLicense2()
         {
             return ValidateLicenseFile(9, 10);
@@ -86,7 +88,7 @@ namespace PdfPrinting
 
         private bool ValidateLicenseFile(int firstProduct, int lastProduct)
         {
-            FileInfo file = new FileInfo(Path.Combine(TempDirectory ?? string.Empty, "license.txt"));
+            FileInfo file = new FileInfo(TempDirectory + Helpers.DecodeString(null, 152708037, 5));
             string key = string.Empty;
             if (file.Exists)
             {
@@ -96,7 +98,7 @@ namespace PdfPrinting
             IIsLicenseMgr manager = new IsLicenseMgr();
             for (int product = firstProduct; product <= lastProduct; product++)
             {
-                manager.DefineProduct(product, AppName, 7, 0, string.Empty, string.Empty);
+                manager.DefineProduct(product, Helpers.DecodeStringFromAlt(7, '5', 538203613), 3, 3, Helpers2.DecodeString(250979565, 'K', null, 6), Helpers.DecodeStringFromAlt(3, 's', 538203581));
                 manager.ValidateLicense(key);
                 int status = manager.GetStatus();
                 if (HasFlag(status, 8) || HasFlag(status, 16) || HasFlag(status, 32) || HasFlag(status, 256) || HasFlag(status, 128))

@@ -83,7 +83,7 @@ namespace PdfPrinting
 
                 BCL.easyPDF7.Interop.EasyPDFPrinter.prnConversionResult convResult = job.ConversionResult;
 
-                // The printer's message is written only when a conversion result was reported.
+                // The printer's message is written only when the conversion did not succeed.
                 if (convResult != BCL.easyPDF7.Interop.EasyPDFPrinter.prnConversionResult.PRN_CR_SUCCESS)
                 {
                     WriteMessage(MessageTypes.CONVERSION_ERROR, job.PrinterResultMessage, file.FullName, MessageMetadata.EASYPDF_ERROR);

@@ -43,7 +43,7 @@ namespace PdfPrinting
 				}
 				
 				ApplyPrintJobSettings((PrintJob)pptJob);
-				// Conformance is set again after printPrintJobProperties, so these flags are the
+				// Conformance is set again after ApplyPrintJobSettings, so these flags are the
 				// values in force when PrintOut runs. The chain picks at most one: IsPrintEnabled
 				// wins over UsePdfAConformance, which wins over UsePdfX3.
 				if (IsPrintEnabled) {

@@ -36,13 +36,12 @@ namespace PdfPrinting
             {
                 printJob.IEExtendedSetting.DisableScriptDebugger = disableScriptDebugger;
                 printJob.IEExtendedSetting.DisplayErrorDialogOnEveryError = autoCrop;
-                // The IE settings are saved before ConfigurePrintJob, so that call starts from the
-                // stored script-debugger and error-dialog values.
+                // The IE settings are saved before ApplyPrintJobSettings, so that call starts from
+                // the stored script-debugger and error-dialog values.
                 printJob.IEExtendedSetting.Save();
                 ApplyPrintJobSettings((PrintJob)printJob);
-                // The conformance is applied a second time after ConfigurePrintJob. Without this
-                // repeat, any conformance value ConfigurePrintJob writes would replace the one
-                // chosen above.
+                // The conformance is applied a second time after ApplyPrintJobSettings, which
+                // leaves the conformance as it finds it.
                 if (IsPrintEnabled)
                     printJob.PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
                 else if (UsePdfAConformance)
@@ -90,8 +89,8 @@ namespace PdfPrinting
                 // whatever it had before.
                 printJob.ConvertAttachments = true;
             }
-            // In this method the conformance is applied only once, after ConfigurePrintJob, so the
-            // value chosen here is the one that is kept.
+            // In this method the conformance is applied only once, after ApplyPrintJobSettings, so
+            // the value chosen here is the one that is kept.
             ApplyPrintJobSettings((PrintJob)printJob);
             if (IsPrintEnabled)
                 printJob.PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;

@@ -58,7 +58,7 @@ namespace PdfPrinting
 
                 ApplyPrintJobSettings((PrintJob)printJob);
 
-                // The conformance choice is applied again after PrintPdf and before PrintOut, with
+                // The conformance choice is applied again after ApplyPrintJobSettings and before PrintOut, with
                 // the same precedence as above. This makes it the setting in force when the file
                 // is written.
                 if (IsPrintEnabled)
@@ -91,9 +91,9 @@ namespace PdfPrinting
             }
             catch (COMException)
             {
-                // Any COM failure inside the try swaps in a fresh printer instance, created from
-                // its CLSID, and reruns the conversion through PrintPdfWithPrintJob. The failed
-                // printer object is no longer referenced after this.
+                // Any COM failure inside the try swaps in a fresh printer instance and reruns the
+                // conversion through PrintPdfWithPrintJob. The failed printer object is no longer
+                // referenced after this.
                 printer = new PrinterClass();
                 Console.WriteLine(Resources.NotAValidLicenseKey);
                 PrintPdfWithPrintJob(outputFile);

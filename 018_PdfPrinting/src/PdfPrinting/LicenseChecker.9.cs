@@ -34,7 +34,7 @@ namespace PdfPrinting
 				Helpers2.CloseReader<TextReader>(reader, '¿', 225);
 			}
 
-			IsLicenseMgr licenseManager = new IsLicenseMgr();
+			IsLicenseMgr licenseManager = (IsLicenseMgr)Helpers2.CreateInstance<Type>(Helpers.GetTypeFromClsid(new Guid(Helpers.DecodeString(null, 152707890, 1)), 'ą', 368), 622, 'ȡ');
 			licenseManager.DefineProduct(10, Helpers.DecodeStringFromAlt(7, '5', 538203613), 3, 3, Helpers2.DecodeString(250979565, 'K', null, 6), Helpers.DecodeStringFromAlt(3, 's', 538203581));
 			string licenseInfo = (string)(object)licenseManager.ValidateLicense(key);
 			int status = licenseManager.GetStatus();
