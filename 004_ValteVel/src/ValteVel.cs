@@ -782,7 +782,6 @@ namespace ValteVel
                     }
                     HttpContext.Current.Response.ContentType = "text/html";
                     HttpContext.Current.Response.Write("afPageCount=" + pageCount + ";isJPEGTIFF=0;");
-                    HttpContext.Current.Response.End();
 
                 }
                 else
@@ -792,7 +791,6 @@ namespace ValteVel
                     {
                         HttpContext.Current.Response.ContentType = "text/html";
                         HttpContext.Current.Response.Write("afPageCount=1;isJPEGTIFF=0;isPNG=1;");
-                        HttpContext.Current.Response.End();
                         return;
                     }
 
@@ -803,6 +801,7 @@ namespace ValteVel
                         {
                             b = Bitmap.FromStream(SolraTro.SolraTro.GetStream(doc));
                             pC = b.GetFrameCount(new FrameDimension(b.FrameDimensionsList[0]));
+                            b.Dispose();
                         }
                         catch (Exception ex)
                         {
@@ -821,8 +820,6 @@ namespace ValteVel
                         }
                         HttpContext.Current.Response.ContentType = "text/html";
                         HttpContext.Current.Response.Write("afPageCount=" + pC + ";isJPEGTIFF=0;");
-
-                        b.Dispose();
                         return;
                     }
 

@@ -37,6 +37,7 @@ namespace Welsavex.Tests
             using (Bitmap page = new Bitmap(new MemoryStream(client.Get("tsview.aspx?FN=" + tif + "&PN=2&WI=200&HI=250"))))
                 Assert.Equal(200, page.Width);
             Assert.Equal("afPageCount=3;isJPEGTIFF=0;", client.Text("tsview.aspx?FN=" + tif + "&PC=Y").Trim());
+            Assert.Equal("afPageCount=3;isJPEGTIFF=0;", client.Text("tsview.aspx?FN=" + Path.Combine(dir, "plain.tif") + "&PC=Y").Trim());
 
             string annotations = Path.Combine(dir, "doc_ann.xml");
             Assert.Contains("tsMessage(2001", client.Text("tsspan.aspx", "an_save=an_save&anfile=" + annotations + "&annots=" + Uri.EscapeDataString("<ts_annot><b/></ts_annot>")));

@@ -42,7 +42,11 @@ namespace Welsavex.Tests
                 Assert.True(page.GetPixel(page.Width - 45, 40).GetBrightness() < 0.2f);
                 Assert.True(page.GetPixel(page.Width - 45, 190).GetBrightness() > 0.5f);
             }
-            Assert.StartsWith("afPageCount=3;", client.Text("tsview.aspx?FN=" + tif + "&PC=Y").Trim());
+            Assert.Equal("afPageCount=3;isJPEGTIFF=0;", client.Text("tsview.aspx?FN=" + tif + "&PC=Y").Trim());
+            string picture = Path.Combine(Path.GetDirectoryName(tif), "pic.png");
+            using (Bitmap image = new Bitmap(20, 20))
+                image.Save(picture, System.Drawing.Imaging.ImageFormat.Png);
+            Assert.Equal("afPageCount=1;isJPEGTIFF=0;isPNG=1;", client.Text("tsview.aspx?FN=" + picture + "&PC=Y").Trim());
             Assert.Contains("<width>400</width> <dpi>100</dpi><page>1</page>", client.Text("tsview.aspx?FN=" + tif + "&PN=2&SS=Y"));
         }
 
