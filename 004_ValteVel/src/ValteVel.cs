@@ -15,6 +15,7 @@ using System.Net.Security;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
+using System.Globalization;
 
 using BitMiracle.LibTiff.Classic;
 
@@ -108,6 +109,16 @@ namespace ValteVel
 			appDir = new Uri(appPath).LocalPath;
 			appDir = appDir.Substring(0,appDir.IndexOf("/bin/"));
 			tempDir = appDir + "/temp/" + System.Guid.NewGuid().ToString();
+		}
+
+		/// <summary>
+		/// Whether a file or folder named in a request lies inside the document folder of the
+		/// settings (ts_doc_folder), once "." and ".." are resolved.
+		/// </summary>
+		public static bool isInDocFolder(string file)
+		{
+			string folder = Path.GetFullPath(HttpContext.Current.Session["ts_doc_folder"] + "").TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+			return Path.GetFullPath(file).StartsWith(folder);
 		}
 
 		internal sealed class TestingCertificatePolicy : ICertificatePolicy
@@ -454,7 +465,7 @@ namespace ValteVel
 								annFile = annFile + "\n" + XYwh[2];
 								annFile = annFile + "\n" + XYwh[3];
 
-								doRedact(g, r, Convert.ToSingle(XYwh[0]), Convert.ToSingle(XYwh[1]), Convert.ToSingle(XYwh[2]), Convert.ToSingle(XYwh[3]), rotation);
+								doRedact(g, r, Convert.ToSingle(XYwh[0], CultureInfo.InvariantCulture), Convert.ToSingle(XYwh[1], CultureInfo.InvariantCulture), Convert.ToSingle(XYwh[2], CultureInfo.InvariantCulture), Convert.ToSingle(XYwh[3], CultureInfo.InvariantCulture), rotation);
 							}
 						}
 					}
@@ -591,9 +602,10 @@ namespace ValteVel
 					fd = new FrameDimension(b.FrameDimensionsList[0]); 
 
 				}
-				catch (Exception)
+				catch (Exception e)
 				{
-
+					renderMessage(e.ToString());
+					HttpContext.Current.Response.End();
 				}
 
 
@@ -699,7 +711,7 @@ namespace ValteVel
 
             try
             {
-                fs = new FileStream(file, FileMode.Open);
+                fs = new FileStream(file, FileMode.Open, FileAccess.Read);
                 if (fs.Length > 0)
                 {
                     //Read first 30 bytes of stream
@@ -883,17 +895,20 @@ namespace ValteVel
 		{
 			try
 			{
-				SqlConnection myCon = new SqlConnection(CString);
+				using (SqlConnection myCon = new SqlConnection(CString))
+				{
 				myCon.Open();
 
 				SqlCommand myCmd = new SqlCommand(Query, myCon);
 				myCmd.Parameters.AddWithValue("@FN", HttpContext.Current.Request["FN"] + "");
 
-				SqlDataReader myData = myCmd.ExecuteReader();
+				using (SqlDataReader myData = myCmd.ExecuteReader())
+				{
 				myData.Read();
 				
 					b = Bitmap.FromStream(new MemoryStream((byte[])(myData[0])));
-				
+				}
+				}
 			}
 			catch(Exception e)
 			{renderMessage(e.ToString());
