@@ -110,7 +110,9 @@ using org.apache.pdfbox.pdmodel.encryption;
       anPath = Request["AN"].ToString();
     }
     
-    if(Backend==".NET") {
+    if(Backend==".NET" && (Request["VD"]!="session" && !ValteVel.ValteVel.isInDocFolder(Request["FN"]+"") || anPath!="" && !ValteVel.ValteVel.isInDocFolder(anPath))) {
+      Response.Write("PDF Conversion was aborted due to custum security settings.");
+    } else if(Backend==".NET") {
       if(NTI=="Y") {
         createPDFFromNTI(Request["FN"].ToString(),anPath,Request["RX"]);
       }
@@ -150,7 +152,7 @@ using org.apache.pdfbox.pdmodel.encryption;
   } catch(System.Threading.ThreadAbortException) {
      } catch (Exception ex) {
     t.writeToTSLog(ex.Message+":"+ex.Source+":"+ex.InnerException+":"+ex.StackTrace);
-    HttpContext.Current.Response.Write(ex.Message);
+    HttpContext.Current.Response.Write(HttpUtility.HtmlEncode(ex.Message));
     Response.End();
   } 
  }
@@ -269,7 +271,7 @@ using org.apache.pdfbox.pdmodel.encryption;
   if (Request["VD"] == "session") {
     xmlreader = new System.Xml.XmlTextReader(strXML, System.Xml.XmlNodeType.Element, null);
   } else { 
-     System.IO.FileStream fileStream=new System.IO.FileStream(str,System.IO.FileMode.Open);  
+     System.IO.FileStream fileStream=new System.IO.FileStream(str,System.IO.FileMode.Open,System.IO.FileAccess.Read);  
     xmlreader=new System.Xml.XmlTextReader(fileStream);
   }
   xmlreader.XmlResolver=null;
@@ -444,7 +446,7 @@ using org.apache.pdfbox.pdmodel.encryption;
        annotationFile=annotationFile+"\n"+parray[1];
        annotationFile=annotationFile+"\n"+parray[2];
        annotationFile=annotationFile+"\n"+parray[3];
-       doRedact(g,Height,Width,Convert.ToSingle(parray[0]),Convert.ToSingle(parray[1]),Convert.ToSingle(parray[2]),Convert.ToSingle(parray[3]));
+       doRedact(g,Height,Width,Convert.ToSingle(parray[0],System.Globalization.CultureInfo.InvariantCulture),Convert.ToSingle(parray[1],System.Globalization.CultureInfo.InvariantCulture),Convert.ToSingle(parray[2],System.Globalization.CultureInfo.InvariantCulture),Convert.ToSingle(parray[3],System.Globalization.CultureInfo.InvariantCulture));
       }
      }
     }                 
@@ -507,6 +509,7 @@ using org.apache.pdfbox.pdmodel.encryption;
   System.Drawing.Bitmap b1;
   System.Drawing.Bitmap b2;
   System.Drawing.Bitmap b3;
+  int firstFrame=0;
   if(!System.IO.Directory.Exists(t.tempDir)){
    System.IO.DirectoryInfo di=System.IO.Directory.CreateDirectory(t.tempDir);
   }
@@ -519,7 +522,8 @@ using org.apache.pdfbox.pdmodel.encryption;
   Dimension = new System.Drawing.Imaging.FrameDimension(Frame.FrameDimensionsList[0]);
   if(Request["PSX"]!=null && Request["PSX"].ToString()!="") {
    pages=1;
-   Frame.SelectActiveFrame(Dimension,int.Parse(Request["PS"]));
+   firstFrame=int.Parse(Request["PS"]);
+   Frame.SelectActiveFrame(Dimension,firstFrame);
   } else {
    pages=Frame.GetFrameCount(Dimension);
    Frame.SelectActiveFrame(Dimension,0);
@@ -535,7 +539,7 @@ using org.apache.pdfbox.pdmodel.encryption;
   g=System.Drawing.Graphics.FromImage(ltemp);
   g.DrawImage(Frame, recDest,0,0,Frame.Width,Frame.Height, System.Drawing.GraphicsUnit.Pixel);
   ltemp.SetResolution(Frame.HorizontalResolution,Frame.VerticalResolution);
-  renderRedact(g,Frame.Height,Frame.Width,0,an);
+  renderRedact(g,Frame.Height,Frame.Width,firstFrame,an);
   tiffInfo = GetEncoderInfo("image/tiff");
   enc = System.Drawing.Imaging.Encoder.SaveFlag;
   encoderParameters = new System.Drawing.Imaging.EncoderParameters(2);
@@ -636,7 +640,6 @@ using org.apache.pdfbox.pdmodel.encryption;
      Frame=System.Drawing.Image.FromStream(fsInput);
     }
    }
-   fsInput.Close();
    String tempPath=t.tempDir+"/temp.tif";
    if(!System.IO.Directory.Exists(t.tempDir)){
     System.IO.DirectoryInfo di=System.IO.Directory.CreateDirectory(t.tempDir);
@@ -657,15 +660,16 @@ using org.apache.pdfbox.pdmodel.encryption;
    if(multiImage) {
     for(i=1;i<fileList.Length;i++) {
      System.Drawing.Image img=null;
+     System.IO.FileStream fsImage=null;
      if(Session["ts_net_backend"]+""=="CUSTOM") {
       img=System.Drawing.Image.FromStream(SolraTro.SolraTro.GetStream(fileList[i]));
      } else {
-      fsInput=new System.IO.FileStream(fileList[i],System.IO.FileMode.Open,System.IO.FileAccess.Read);
-      img=System.Drawing.Image.FromStream(fsInput);
-      fsInput.Close();
+      fsImage=new System.IO.FileStream(fileList[i],System.IO.FileMode.Open,System.IO.FileAccess.Read);
+      img=System.Drawing.Image.FromStream(fsImage);
      }
      Frame.SaveAdd(img,encoderParameters);
      img.Dispose();
+     if(fsImage!=null) fsImage.Close();
     }
    }
    eparam = new EncoderParameter(enc, (long)EncoderValue.Flush);
@@ -690,8 +694,8 @@ using org.apache.pdfbox.pdmodel.encryption;
      step=5;
      fs.Close();
     } catch(Exception ex) {
-     Response.Write("STEP "+step+" : AnFile="+an+"<BR>"+ex.Message);
-     Response.Write(ex.StackTrace);
+     Response.Write("STEP "+step+" : AnFile="+HttpUtility.HtmlEncode(an)+"<BR>"+HttpUtility.HtmlEncode(ex.Message));
+     t.writeToTSLog(ex.StackTrace);
      fs.Close();
      Response.End();
     }
@@ -771,7 +775,7 @@ using org.apache.pdfbox.pdmodel.encryption;
       if (Request["AR"] == "1") {
          Response.ContentType = "application/pdf";
          Response.AddHeader("content-disposition", "attachment;filename=save.pdf");
-         Response.WriteFile(Request["FN"]);
+         Response.WriteFile(doc);
          Response.End();
          return;
       }
@@ -1120,7 +1124,7 @@ using org.apache.pdfbox.pdmodel.encryption;
   SqlCommand myCommand = new SqlCommand(Query1,myConnection);
   myCommand.Parameters.AddWithValue("@FN", Request["FN"]+"");
   myConnection.Open();
-  
+  try {
   SqlDataReader myReader = myCommand.ExecuteReader();
   myReader.Read();
 
@@ -1168,6 +1172,10 @@ using org.apache.pdfbox.pdmodel.encryption;
     }
    }
    myReader.Close();
+  }
+  } finally {
+   // createPDFFromFile ends the response, so the connection is closed before it.
+   myConnection.Close();
   }
   createPDFFromFile(tempPath,annxmlPath,"");
      
@@ -1217,8 +1225,8 @@ using org.apache.pdfbox.pdmodel.encryption;
    step=5;
    fsAnn.Close();
   } catch(Exception ex) {
-   Response.Write("STEP "+step+" : AnFile="+AnFile+"<BR>"+ex.Message);
-   Response.Write(ex.StackTrace);
+   Response.Write("STEP "+step+" : AnFile="+HttpUtility.HtmlEncode(AnFile)+"<BR>"+HttpUtility.HtmlEncode(ex.Message));
+   t.writeToTSLog(ex.StackTrace);
    fsAnn.Close();
    Response.End();
   }

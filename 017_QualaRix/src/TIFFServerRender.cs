@@ -16,10 +16,15 @@ namespace QualaRix
             int page = 0;
             int rot = 0;
             int step = 0;
+            ceTe.DynamicPDF.Rasterizer.InputPdf source = null;
+            ceTe.DynamicPDF.Rasterizer.PdfRasterizer converter = null;
             try
             {
                 HttpContext.Current.Response.Clear();
                 fn = HttpContext.Current.Request["FN"].ToString();
+                // Only documents inside the folder given as path are drawn.
+                if (!System.IO.Path.GetFullPath(fn).StartsWith(System.IO.Path.GetFullPath(path).TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar))
+                    throw new UnauthorizedAccessException("The document is not in the document folder.");
                 if (HttpContext.Current.Request["PC"] != null)
                 {
                     pc = HttpContext.Current.Request["PC"].ToString();
@@ -54,9 +59,9 @@ namespace QualaRix
                 }
                 
                 step = 2;
-                ceTe.DynamicPDF.Rasterizer.InputPdf source = new ceTe.DynamicPDF.Rasterizer.InputPdf(fn);
+                source = new ceTe.DynamicPDF.Rasterizer.InputPdf(fn);
                 step = 3;
-                ceTe.DynamicPDF.Rasterizer.PdfRasterizer converter = new ceTe.DynamicPDF.Rasterizer.PdfRasterizer(source);
+                converter = new ceTe.DynamicPDF.Rasterizer.PdfRasterizer(source);
                 ceTe.DynamicPDF.Rasterizer.PdfRasterizer.AddLicense("YOUR-DYNAMICPDF-RASTERIZER-LICENSE-KEY");
                 step = 1;
 
@@ -124,7 +129,9 @@ namespace QualaRix
                     }
                     else
                     {
-                        Bitmap bitmap = new Bitmap(converter.Pages[page].DrawToBitmap(ceTe.DynamicPDF.Rasterizer.BitmapColorFormat.Bgr, maxSize,false));
+                        Bitmap drawn = converter.Pages[page].DrawToBitmap(ceTe.DynamicPDF.Rasterizer.BitmapColorFormat.Bgr, maxSize,false);
+                        Bitmap bitmap = new Bitmap(drawn);
+                        drawn.Dispose();
 
                         if (rot == 90)
                         {
@@ -139,15 +146,21 @@ namespace QualaRix
                             bitmap.RotateFlip(RotateFlipType.Rotate270FlipNone);
                         }
                         bitmap.Save(HttpContext.Current.Response.OutputStream, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        bitmap.Dispose();
                     }
                 }
-                source.Dispose();
-                converter.Dispose();
             }
             catch (Exception ex)
             {
-                HttpContext.Current.Response.Write("STEP " + step + "<BR>" + ex.Message + "<BR>" + ex.StackTrace);
+                HttpContext.Current.Response.Write("STEP " + step + "<BR>" + HttpUtility.HtmlEncode(ex.Message));
                 HttpContext.Current.Response.End();
+            }
+            finally
+            {
+                if (source != null)
+                    source.Dispose();
+                if (converter != null)
+                    converter.Dispose();
             }
             HttpContext.Current.Response.End();
         }

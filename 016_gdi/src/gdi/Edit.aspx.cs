@@ -28,6 +28,7 @@ namespace gdi {
 			string EndX=Request["ZEX"];
 			string StartY=Request["ZSY"];
 			string EndY=Request["ZEY"];
+			if(!ValteVel.ValteVel.isInDocFolder(FileName)) throw new UnauthorizedAccessException(FileName+" is not in the document folder.");
 
 			System.Drawing.Image i=null;
 			FrameDimension fd = null;
@@ -98,9 +99,10 @@ namespace gdi {
 					Response.End();
 				}
 				string checkLock=Request["checklock"];
-				string Splits=Request["splits"];
-				string Pages=Request["pages"];
-				string Rotations=Request["rotations"];
+				// These lists are only echoed and read as numbers, so they are kept HTML-encoded.
+				string Splits=HttpUtility.HtmlEncode(Request["splits"]);
+				string Pages=HttpUtility.HtmlEncode(Request["pages"]);
+				string Rotations=HttpUtility.HtmlEncode(Request["rotations"]);
 				string FileName=Request["filename"];
 
 				string[] splits=new string[100];
@@ -122,7 +124,7 @@ namespace gdi {
 					t.writeToTSLog("Not Checking Lock...");
 				}	
 
-				Response.Write("<BR>Filename="+FileName);
+				Response.Write("<BR>Filename="+HttpUtility.HtmlEncode(FileName));
 				Response.Write("<BR>Splits="+Splits);
 				Response.Write("<BR>Pages="+Pages);
 				Response.Write("<BR>Rotations="+Rotations);
@@ -147,6 +149,7 @@ namespace gdi {
 				}
 				System.GC.Collect();
 				t.writeToTSLog("Editing File "+FileName);
+				if(!ValteVel.ValteVel.isInDocFolder(FileName)) throw new UnauthorizedAccessException(FileName+" is not in the document folder.");
 				doSave(FileName, pagesSplit, rotationsSplit, pages);
 
 			} catch(System.Threading.ThreadAbortException) {
@@ -337,7 +340,7 @@ namespace gdi {
 
 			ImageCodecInfo info;
 			string annfile=TIFFFileName.Substring(0, TIFFFileName.LastIndexOf("."))+"_ann.xml";
-			Response.Write("Anfile="+annfile);
+			Response.Write("Anfile="+HttpUtility.HtmlEncode(annfile));
 			string[] AnnString=new string[docCount+1];
 			MemoryStream[] TIFFStreams=new MemoryStream[docCount+1];
 			// Create the Encoder and EncoderParameter objects for the Encoder

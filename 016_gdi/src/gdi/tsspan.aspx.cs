@@ -134,9 +134,11 @@ namespace gdi
         {
             try
             {
-                HttpContext.Current.Response.Write("RED_TIFF=" + red_tiff + "<BR>");
-                HttpContext.Current.Response.Write("RED_ANN=" + red_ann + "<BR>");
-                HttpContext.Current.Response.Write("RED_ARCH=" + red_arch + "<BR>");
+                HttpContext.Current.Response.Write("RED_TIFF=" + HttpUtility.HtmlEncode(red_tiff) + "<BR>");
+                HttpContext.Current.Response.Write("RED_ANN=" + HttpUtility.HtmlEncode(red_ann) + "<BR>");
+                HttpContext.Current.Response.Write("RED_ARCH=" + HttpUtility.HtmlEncode(red_arch) + "<BR>");
+                if (!ValteVel.ValteVel.isInDocFolder(red_tiff) || !ValteVel.ValteVel.isInDocFolder(red_ann) || (red_arch != "" && !ValteVel.ValteVel.isInDocFolder(red_arch)))
+                    throw new UnauthorizedAccessException("The document, its annotations and the archive folder must be in the document folder.");
 
                 String tiff_arch_loc;
 
@@ -165,7 +167,7 @@ namespace gdi
                 objAF.redactTIFFFile(red_tiff, red_ann, tiff_arch_loc );
 
             }catch(Exception e){
-                HttpContext.Current.Response.Write("<SCRIPT>alert(\"An error occurred during redaction.  The Error is : "+e.Message.Replace("\"", "").Replace("\\","/").Replace("\n","").Replace("\r","")+"\")</SCRIPT>");
+                HttpContext.Current.Response.Write("<SCRIPT>alert(\"An error occurred during redaction.  The Error is : "+HttpUtility.JavaScriptStringEncode(e.Message.Replace("\"", "").Replace("\\","/").Replace("\n","").Replace("\r",""))+"\")</SCRIPT>");
                 HttpContext.Current.Response.End();
             }
         }
@@ -223,7 +225,7 @@ namespace gdi
             }
             else if (Request["an_path"] != null)
             {
-                if (Session["ts_net_backend"].ToString() == "CUSTOM" || File.Exists( Request["an_path"]))
+                if (ValteVel.ValteVel.isInDocFolder(Request["an_path"]) && (Session["ts_net_backend"].ToString() == "CUSTOM" || File.Exists( Request["an_path"])))
                 {
                     if (Session["ts_net_backend"].ToString() == "CUSTOM")
                     {
@@ -355,6 +357,8 @@ namespace gdi
         public void saveAnnotationsToFile()
         {
             String filename = Request["anfile"].ToString();
+            if (!ValteVel.ValteVel.isInDocFolder(filename))
+                throw new UnauthorizedAccessException(filename + " is not in the document folder.");
 
             if (Session["alt_annotation_location"].ToString() != "") 
                 filename=filename.Replace(Path.GetPathRoot(filename).ToString(), Session["alt_annotation_location"].ToString()) ; 
@@ -399,7 +403,7 @@ namespace gdi
                 }
                 catch (Exception e)
                 {
-                    HttpContext.Current.Response.Write("<SCRIPT>tsMessage(1014,\"" + filename.Replace("\\", "/") + ". " + e.Message + "\",\"\");location='tsspan.aspx';</SCRIPT>");
+                    HttpContext.Current.Response.Write("<SCRIPT>tsMessage(1014,\"" + HttpUtility.JavaScriptStringEncode(filename.Replace("\\", "/") + ". " + e.Message) + "\",\"\");location='tsspan.aspx';</SCRIPT>");
                     HttpContext.Current.Response.End();
                 }
                     fs = new FileStream(filename, FileMode.Truncate, FileAccess.Write);

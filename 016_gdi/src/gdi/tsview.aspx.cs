@@ -8,7 +8,8 @@ namespace gdi
     /// <summary>
     /// The viewer page. For the document FN it answers the image of page PN at WI x HI, turned by
     /// RO and stamped by SN/SV (a PNG), the page count with PC=Y, or the page size with SS=Y; a
-    /// document that is not there gives the error image. PDF documents are drawn by 017 QualaRix.
+    /// document that is not there, or not in the document folder, gives the error image. PDF
+    /// documents are drawn by 017 QualaRix.
     /// With the DB back end, FN is the key of a document kept in the database.
     /// </summary>
     public class tsview : Page
@@ -46,7 +47,9 @@ namespace gdi
             else if (!doc.StartsWith("http") && Session["ts_net_backend"] + "" != "CUSTOM" && !File.Exists(doc))
                 t.renderMessage("The document " + doc + " was not found.");
             else if (Path.GetExtension(doc).ToLower() == ".pdf")
-                QualaRix.TIFFServerRender.renderImage(t.defaultRes.ToString(), "", t.appDir, t.isLicensed);
+                QualaRix.TIFFServerRender.renderImage(t.defaultRes.ToString(), "", Session["ts_doc_folder"] + "", t.isLicensed);
+            else if (!doc.StartsWith("http") && !ValteVel.ValteVel.isInDocFolder(doc))
+                t.renderMessage("The document " + doc + " was not found.");
             else if (Request["PC"] == "Y")
                 t.renderPCFromFile(doc);
             else if (Request["SS"] == "Y")

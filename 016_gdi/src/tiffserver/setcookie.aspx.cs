@@ -10,7 +10,10 @@ namespace tiffserver
             {
                 string name = Request["name"];
                 string value = Request["value"];
-                Response.Cookies[name].Value = value;
+                // The session and sign-in cookies belong to the server: a page may not set them.
+                string sessionCookie = ((System.Web.Configuration.SessionStateSection)System.Configuration.ConfigurationManager.GetSection("system.web/sessionState")).CookieName;
+                if (!string.Equals(name, sessionCookie, StringComparison.OrdinalIgnoreCase) && !string.Equals(name, System.Web.Security.FormsAuthentication.FormsCookieName, StringComparison.OrdinalIgnoreCase))
+                    Response.Cookies[name].Value = value;
             }
             catch (System.Threading.ThreadAbortException)
             {

@@ -120,8 +120,12 @@ namespace Welsavex.Tiffserver
             else if (stamp.Diagonal.ToUpper().Contains("DOWN"))
                 diagonalflag = 200;
 
-            Graphics g = Graphics.FromImage(new System.Drawing.Bitmap(fontStamp));
+            System.Drawing.Bitmap stampImage = new System.Drawing.Bitmap(fontStamp);
+            Graphics g = Graphics.FromImage(stampImage);
             SizeF size = g.MeasureString(stamp.Text.Replace("%s", stampText+"   "), pagefont);
+            g.Dispose();
+            stampImage.Dispose();
+            pagefont.Dispose();
             int padX = 0;
             int Width = (int)size.Width + padX;
             int Height = (int)size.Height + 3;
@@ -132,22 +136,28 @@ namespace Welsavex.Tiffserver
             PdfReader pdfReader = new PdfReader(newFile);
             System.IO.FileStream output = new System.IO.FileStream(originalFile, System.IO.FileMode.Create);
             PdfStamper stamper = new PdfStamper(pdfReader, output);
-            int n = pdfReader.NumberOfPages;
-            List<int> pages = GetPageNumbers(stamp, n);
-            foreach (int pageNumber in pages)
+            try
             {
-                string Txt = stamp.Text.Replace("%s", stampText);
-                Txt = Txt.Replace("%p",pageNumber.ToString());
-                float posX = GetXaxis(stamp.HPos, pdfReader.GetPageSize(pageNumber).Width,Width);
-                float posY = GetYaxis(stamp.VPos, pdfReader.GetPageSize(pageNumber).Height,Height);
+                int n = pdfReader.NumberOfPages;
+                List<int> pages = GetPageNumbers(stamp, n);
+                foreach (int pageNumber in pages)
+                {
+                    string Txt = stamp.Text.Replace("%s", stampText);
+                    Txt = Txt.Replace("%p",pageNumber.ToString());
+                    float posX = GetXaxis(stamp.HPos, pdfReader.GetPageSize(pageNumber).Width,Width);
+                    float posY = GetYaxis(stamp.VPos, pdfReader.GetPageSize(pageNumber).Height,Height);
 
-                PdfContentByte cb = stamper.GetOverContent(pageNumber);
-                ColumnText.ShowTextAligned(cb, Element.ALIGN_LEFT, new Phrase(Txt, FontFactory.GetFont(font, pagefontSize)), posX, posY, diagonalflag);
-               
+                    PdfContentByte cb = stamper.GetOverContent(pageNumber);
+                    ColumnText.ShowTextAligned(cb, Element.ALIGN_LEFT, new Phrase(Txt, FontFactory.GetFont(font, pagefontSize)), posX, posY, diagonalflag);
+                   
+                }
             }
-            stamper.Close();
-            output.Close();
-            pdfReader.Close();
+            finally
+            {
+                stamper.Close();
+                output.Close();
+                pdfReader.Close();
+            }
         }
         private static float GetXaxis(string pos, float PageWidth, float stringWidth)
         {
@@ -160,7 +170,7 @@ namespace Welsavex.Tiffserver
                         return 0;
                     return PageWidth - stringWidth;
                 case "CENTER":
-                    return PageWidth / 2;
+                    return (PageWidth - stringWidth) / 2;
                 default:
                     return 5;
             }
@@ -172,7 +182,7 @@ namespace Welsavex.Tiffserver
                 case "TOP":
                     return PageHeight - fontHeigth;
                 case "CENTER":
-                    return PageHeight / 2;
+                    return (PageHeight - fontHeigth) / 2;
                 case "BOTTOM":
                     return 5;
                 default:
