@@ -16,7 +16,7 @@ namespace SolraTro
 
     public static string  GetAnnotations(string AnFilePath)
     {
-      if (AnFilePath == null)
+      if (string.IsNullOrEmpty(AnFilePath))
         return "<nots_annot></nots_annot>";
 
       FileInfo fi = new FileInfo(AnFilePath);
@@ -24,7 +24,7 @@ namespace SolraTro
       {
         SampleCrypto crypto = new SampleCrypto();
         MemoryStream output = crypto.DecryptFile(AnFilePath,"");
-        ASCIIEncoding enc = new ASCIIEncoding();
+        Encoding enc = Encoding.GetEncoding("windows-1252");
         String sAnnot = enc.GetString(output.GetBuffer(), 0, (int)output.Length);
         
         output.Close();
@@ -67,8 +67,6 @@ namespace SolraTro
       catch (Exception ex)
       {
         writeToTSLog(ex.ToString());
-        HttpContext.Current.Response.Write(ex.ToString());
-        HttpContext.Current.Response.End();
         return false;
       }
     }
@@ -172,7 +170,7 @@ namespace SolraTro
     {
       byte[] output = new byte[anString.Length];
 
-      System.Text.ASCIIEncoding enc = new System.Text.ASCIIEncoding();
+      System.Text.Encoding enc = System.Text.Encoding.GetEncoding("windows-1252");
       output = enc.GetBytes(anString);
 
       // Obfuscate data
