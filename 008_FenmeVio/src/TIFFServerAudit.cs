@@ -70,16 +70,25 @@ namespace FenmeVio
 				if (action == "VIEW" && pdfConvert != "Y") return;
 
 				// Write to file
-				StreamWriter file = new StreamWriter(logFile, true);
-				if (file != null)
+				using (StreamWriter file = new StreamWriter(logFile, true))
 				{
-					file.WriteLine(DateTime.Now + "," + action + "," + securityCheckResult + "," + fileAccessed + "," + authUser + "," + remoteHost + "," + HttpContext.Current.Request.Url);
+					file.WriteLine(DateTime.Now + "," + action + "," + securityCheckResult + "," + csvField(fileAccessed) + "," + csvField(authUser) + "," + csvField(remoteHost) + "," + csvField(HttpContext.Current.Request.Url.ToString()));
 					file.WriteLine();
 					file.Flush();
-					file.Close();
 				}
 			}
 			catch (Exception) {  } // just in case anything goes wrong
+		}
+
+		/// <summary>
+		/// A request value as one field of the audit line: a value holding a comma, a quote or a
+		/// line break is quoted, its quotes doubled and its line breaks written as \r and \n.
+		/// </summary>
+		private static string csvField(string value)
+		{
+			if (value == null || value.IndexOfAny(new char[] { ',', '"', '\r', '\n' }) < 0)
+				return value;
+			return "\"" + value.Replace("\"", "\"\"").Replace("\r", "\\r").Replace("\n", "\\n") + "\"";
 		}
 	}
 }
