@@ -78,18 +78,22 @@ namespace MelmeMex
             }
 
             Bitmap d = new Bitmap(bitmap.Width,bitmap.Height,System.Drawing.Imaging.PixelFormat.Format1bppIndexed);
+            Bitmap writer;
 
             // The first frame's pixel format decides which bitmap becomes the multi-frame writer:
-            // d for bilevel input, b otherwise. Every later SaveAdd and the final Flush must go to
-            // that same object.
+            // d for bilevel input, b otherwise. Every later SaveAdd and the final Flush go to
+            // that same object, whatever the format of their own page.
             if (bitmap.PixelFormat == System.Drawing.Imaging.PixelFormat.Format1bppIndexed) {
                 reduceTo1Bit(b,d);
                 d.SetResolution(bitmap.HorizontalResolution,bitmap.VerticalResolution);
                 d.Save(dest,info,ep2);
+                writer = d;
             } else {
                 b.SetResolution(bitmap.HorizontalResolution,bitmap.VerticalResolution);
                 b.Save(dest,info,ep2);
+                writer = b;
             }
+            g.Dispose();
 
             // From here on, Param[1] asks for a new page instead of a compression type, so each
             // SaveAdd appends a frame to the writer opened by Save.
@@ -106,31 +110,34 @@ namespace MelmeMex
                     if (bitmap.PixelFormat == System.Drawing.Imaging.PixelFormat.Format1bppIndexed) {
                         if (hasRedact(i,an)) {
                             rec = new System.Drawing.Rectangle(0,0,bitmap.Width,bitmap.Height);
-                            b = new System.Drawing.Bitmap(bitmap.Width,bitmap.Height);
-                            g = System.Drawing.Graphics.FromImage(b);
+                            Bitmap page = new System.Drawing.Bitmap(bitmap.Width,bitmap.Height);
+                            g = System.Drawing.Graphics.FromImage(page);
                             g.DrawImage(bitmap,rec,0,0,bitmap.Width,bitmap.Height,System.Drawing.GraphicsUnit.Pixel);
                             renderRedact(g,bitmap.Height,bitmap.Width,i,an);
+                            g.Dispose();
 
+                            if (b2 != null) b2.Dispose();
                             b2 = new Bitmap(bitmap.Width,bitmap.Height,System.Drawing.Imaging.PixelFormat.Format1bppIndexed);
-                            reduceTo1Bit(b,b2);
+                            reduceTo1Bit(page,b2);
+                            page.Dispose();
                             b2.SetResolution(bitmap.HorizontalResolution,bitmap.VerticalResolution);
-                            // Bilevel pages are appended to d, the writer opened by the bilevel
-                            // branch above.
-                            d.SaveAdd((Image)b2,ep2);
+                            writer.SaveAdd((Image)b2,ep2);
                         } else {
                             // A bilevel page with no annotation is appended as it is, with no copy
                             // and no threshold pass.
-                            d.SaveAdd(bitmap,ep2);
+                            writer.SaveAdd(bitmap,ep2);
                         }
                     } else {
                         rec = new System.Drawing.Rectangle(0,0,bitmap.Width,bitmap.Height);
+                        if (b3 != null) b3.Dispose();
                         b3 = new System.Drawing.Bitmap(bitmap.Width,bitmap.Height);
                         g = System.Drawing.Graphics.FromImage(b3);
                         g.DrawImage(bitmap,rec,0,0,bitmap.Width,bitmap.Height,System.Drawing.GraphicsUnit.Pixel);
                         renderRedact(g,bitmap.Height,bitmap.Width,i,an);
-                        // Non-bilevel pages are appended to b, the writer opened by the
-                        // non-bilevel branch above.
-                        b.SaveAdd((Image)b3,ep2);
+                        g.Dispose();
+                        // The page keeps the source DPI, as the first page does.
+                        b3.SetResolution(bitmap.HorizontalResolution,bitmap.VerticalResolution);
+                        writer.SaveAdd((Image)b3,ep2);
                     }
                 }
             }
@@ -138,12 +145,11 @@ namespace MelmeMex
             // the output.
             ep = new EncoderParameter( enc,(long)EncoderValue.Flush);
             ep2.Param[0] = ep;
-            if (bitmap.PixelFormat == System.Drawing.Imaging.PixelFormat.Format1bppIndexed)
-                d.SaveAdd(ep2);
-            else b.SaveAdd( ep2 );
+            writer.SaveAdd( ep2 );
 
             bitmap.Dispose();
             b.Dispose();
+            d.Dispose();
 
             if (b2 != null) b2.Dispose();
             if (b3 != null) b3.Dispose();
@@ -245,14 +251,14 @@ namespace MelmeMex
                         //redact
                             srcFile = srcFile + "\nRedact " + pdf_params;
                             // Expects at least four space-separated numbers: x1 y1 x2 y2. With
-                            // fewer, the indexing throws. Convert.ToSingle parses using the
-                            // current culture.
+                            // fewer, the indexing throws. The numbers are written with a decimal
+                            // point, whatever the culture.
                             coord = pdf_params.Split(' ');
                             srcFile = srcFile + "\n" + coord[0];
                             srcFile = srcFile + "\n" + coord[1];
                             srcFile = srcFile + "\n" + coord[2];
                             srcFile = srcFile + "\n" + coord[3];
-                            doRedact(g,Height,Width,System.Convert.ToSingle(coord[0]),System.Convert.ToSingle(coord[1]),System.Convert.ToSingle(coord[2]),System.Convert.ToSingle(coord[3]));
+                            doRedact(g,Height,Width,System.Convert.ToSingle(coord[0],System.Globalization.CultureInfo.InvariantCulture),System.Convert.ToSingle(coord[1],System.Globalization.CultureInfo.InvariantCulture),System.Convert.ToSingle(coord[2],System.Globalization.CultureInfo.InvariantCulture),System.Convert.ToSingle(coord[3],System.Globalization.CultureInfo.InvariantCulture));
                        }
                         }
                     }
