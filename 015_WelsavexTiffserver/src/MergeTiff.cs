@@ -142,9 +142,9 @@ namespace Welsavex.Tiffserver
                 // The index starts at 1 and is added to temporary names, so inputs with the same
                 // base name stay apart. For example, a.png and a.jpg become a1.tiff and a2.tiff.
                 i++;
+                Image img = null;
                 try
                 {
-                    Image img = null;
                     // Valid TIFFs are passed through as they are. Other readable images are
                     // converted to LZW-compressed TIFFs. Files that are neither are left out of
                     // the merge.
@@ -175,6 +175,8 @@ namespace Welsavex.Tiffserver
                 catch (Exception)
                 {
                     // A failure on any single file stops the whole join and reports false.
+                    if (img != null)
+                        img.Dispose();
                     return false;
                 }
             }
@@ -192,6 +194,7 @@ namespace Welsavex.Tiffserver
             }
             catch (Exception)
             {
+                return false;
             }
 
             return true;

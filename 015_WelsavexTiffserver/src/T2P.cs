@@ -80,18 +80,21 @@ namespace Welsavex.Tiffserver
             {
                 // A missing or unreadable file throws here, and the catch reports it as not an
                 // image. An empty file also returns false.
-                stream = new FileStream(filename, FileMode.Open);
+                stream = new FileStream(filename, FileMode.Open, FileAccess.Read);
                 if (stream.Length > 0)
                 {
                     byte[] header = new byte[30];
+                    // Latin-1 maps every byte to its own character, so bytes above 0x7F compare
+                    // exactly.
+                    Encoding latin1 = Encoding.GetEncoding("iso-8859-1");
 
                     // Compare the header of the file with the signatures 
-                    string[] imageHeaderValidator = { "BM", "GIF", Encoding.ASCII.GetString(new byte[] { 0x89, 0x50, 0x4E, 0x47 }), Encoding.ASCII.GetString(new byte[] { 0xff, 0xd8, 0xff, 0xe0 }), Encoding.ASCII.GetString(new byte[] { 0xff, 0xd8, 0xff, 0xe1 }), Encoding.ASCII.GetString(new byte[] { 0x4D, 0x4D, 0x00, 0x2a }), Encoding.ASCII.GetString(new byte[] { 0x49, 0x49, 0x2A, 0x00 }) };
+                    string[] imageHeaderValidator = { "BM", "GIF", latin1.GetString(new byte[] { 0x89, 0x50, 0x4E, 0x47 }), latin1.GetString(new byte[] { 0xff, 0xd8, 0xff, 0xe0 }), latin1.GetString(new byte[] { 0xff, 0xd8, 0xff, 0xe1 }), latin1.GetString(new byte[] { 0x4D, 0x4D, 0x00, 0x2a }), latin1.GetString(new byte[] { 0x49, 0x49, 0x2A, 0x00 }) };
 
                     stream.Read(header, 0, header.Length);
 
                     // Compare the header of the file with the signatures 
-                    bool imageValid = imageHeaderValidator.Count(str => Encoding.ASCII.GetString(header).StartsWith(str)) > 0;
+                    bool imageValid = imageHeaderValidator.Count(str => latin1.GetString(header).StartsWith(str)) > 0;
                     // The first handle must be closed before the fallback below opens the same
                     // file again, or that second open fails and the catch returns false. Setting
                     // it to null keeps the finally block from closing it twice.
@@ -106,7 +109,7 @@ namespace Welsavex.Tiffserver
                     // two signature pairs tested there.
                     if (!imageValid)
                     {
-                        using (BinaryReader binaryReader = new BinaryReader(File.Open(filename, FileMode.Open)))
+                        using (BinaryReader binaryReader = new BinaryReader(File.Open(filename, FileMode.Open, FileAccess.Read)))
                         {
                             ushort headerValue = binaryReader.ReadUInt16();
                             ushort secondvalue = binaryReader.ReadUInt16();
@@ -141,7 +144,7 @@ namespace Welsavex.Tiffserver
             Stream stream = null;
             try
             {
-                stream = new FileStream(filename, FileMode.Open);
+                stream = new FileStream(filename, FileMode.Open, FileAccess.Read);
                 if (stream.Length > 0)
                 {
                     byte[] header = new byte[30];
@@ -345,9 +348,8 @@ namespace Welsavex.Tiffserver
                     newname = outputMask.ToLower().Replace("%filename", Path.GetFileNameWithoutExtension(source));
                 else if (outputMask.ToLower().Contains("%dirname"))
                 {
-                    // The name passed in has no folder part, so inputFolder.Name equals the source
-                    // file name without its extension.
-                    DirectoryInfo inputFolder = new DirectoryInfo(Path.GetFileNameWithoutExtension(source));
+                    // %dirname is the name of the folder that holds the source file.
+                    DirectoryInfo inputFolder = new DirectoryInfo(Path.GetDirectoryName(Path.GetFullPath(source)));
                     newname = outputMask.ToLower().Replace("%dirname", inputFolder.Name);
                 }
                 return Path.Combine(target, newname);
@@ -441,7 +443,7 @@ namespace Welsavex.Tiffserver
         T2P_SAMPLE_YCBCR_TO_LAB = 0x00000010,
         T2P_SAMPLE_REALIZE_PALETTE = 0x00000020,
         T2P_SAMPLE_SIGNED_TO_UNSIGNED = 0x00000040,
-        T2P_SAMPLE_LAB_SIGNED_TO_UNSIGNED = 0x00000040,
+        T2P_SAMPLE_LAB_SIGNED_TO_UNSIGNED = 0x00000080,
         T2P_SAMPLE_PLANAR_SEPARATE_TO_CONTIG = 0x00000100
     } ;
 
