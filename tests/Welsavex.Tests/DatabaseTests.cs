@@ -10,7 +10,8 @@ namespace Welsavex.Tests
 {
     /// <summary>
     /// MariaDB started by 016_gdi/database/mariadb on port 13306, and a TIFF server whose
-    /// web.config selects the DB back end on it.
+    /// web.config selects the DB back end on it, with a pool of two connections: a page that
+    /// keeps its connection soon leaves the next ones waiting in vain.
     /// </summary>
     public class DatabaseServer : IDisposable
     {
@@ -41,7 +42,7 @@ namespace Welsavex.Tests
             }
             Server = new TiffServer(config => File.WriteAllText(config, File.ReadAllText(config)
                 .Replace("<add key=\"ts_backend\" value=\".NET\" />", "<add key=\"ts_backend\" value=\"DB\" />")
-                .Replace("Port=3306", "Port=13306")));
+                .Replace("Port=3306;", "Port=13306;Maximum Pool Size=2;Connection Timeout=5;")));
         }
 
         public object Execute(string sql, params object[] values)
@@ -107,8 +108,9 @@ namespace Welsavex.Tests
         [Fact]
         public void A_stored_TIFF_becomes_a_PDF()
         {
-            PdfReader pdf = new PdfReader(new Client(db.Server).Get("tssppdf.aspx?FN=" + StoreTiff()));
-            Assert.Equal(3, pdf.NumberOfPages);
+            string key = StoreTiff();
+            for (int i = 0; i < 3; i++)
+                Assert.Equal(3, new PdfReader(new Client(db.Server).Get("tssppdf.aspx?FN=" + key)).NumberOfPages);
         }
 
         [Fact]

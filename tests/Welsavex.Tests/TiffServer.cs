@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using BitMiracle.LibTiff.Classic;
@@ -69,6 +70,16 @@ namespace Welsavex.Tests
         {
             Process.Start("kill", "-TERM -- -" + process.Id).WaitForExit();
             process.WaitForExit(10000);
+        }
+
+        /// <summary>A new folder inside the document folder of web.config (ts_doc_folder).</summary>
+        public static string NewFolder()
+        {
+            string folder = System.Xml.Linq.XDocument.Load(Path.Combine(Suite.Root, "016_gdi", "web", "web.config")).Descendants("add")
+                .First(setting => (string)setting.Attribute("key") == "ts_doc_folder").Attribute("value").Value;
+            string dir = Path.Combine(folder, Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
         }
 
         /// <summary>A 3-page TIFF at 100 dpi: gray pages of 400 x 500 pixels, page n with n black boxes at its top.</summary>

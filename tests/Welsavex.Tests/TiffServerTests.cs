@@ -28,7 +28,7 @@ namespace Welsavex.Tests
         [Fact]
         public void Viewer_serves_a_turned_stamped_page_its_count_and_its_size()
         {
-            string tif = TiffServer.MakeTiff(Suite.NewFolder(), "doc.tif");
+            string tif = TiffServer.MakeTiff(TiffServer.NewFolder(), "doc.tif");
             Client client = new Client(server);
             byte[] png = client.Get("tsview.aspx?FN=" + tif + "&PN=2&WI=300&HI=400&RO=90");
             Assert.Equal("image/png", client.ContentType);
@@ -53,7 +53,7 @@ namespace Welsavex.Tests
         [Fact]
         public void Viewer_draws_PDF_pages_and_turns_them()
         {
-            string pdf = Suite.MakePdf(Suite.NewFolder(), "two.pdf", null, "one", "two");
+            string pdf = Suite.MakePdf(TiffServer.NewFolder(), "two.pdf", null, "one", "two");
             Client client = new Client(server);
             Assert.StartsWith("afPageCount=2;", client.Text("tsview.aspx?FN=" + pdf + "&PC=Y").Trim());
             using (Bitmap page = new Bitmap(new MemoryStream(client.Get("tsview.aspx?FN=" + pdf + "&PN=2&WI=200&HI=300"))))
@@ -67,6 +67,8 @@ namespace Welsavex.Tests
                 Assert.True(page.Width > 250 && page.Height >= 198);
                 Assert.Equal(System.Drawing.Imaging.ImageFormat.Jpeg, page.RawFormat);
             }
+            string outside = Suite.MakePdf(Suite.NewFolder(), "two.pdf", null, "one", "two");
+            Assert.Equal("STEP 0<BR>The document is not in the document folder.", client.Text("tsview.aspx?FN=" + outside + "&PN=1"));
         }
 
         [Fact]
@@ -77,38 +79,51 @@ namespace Welsavex.Tests
             Assert.Equal("image/gif", client.ContentType);
             using (Bitmap image = new Bitmap(new MemoryStream(gif)))
                 Assert.Equal(500, image.Width);
+            client.Get("tsview.aspx?FN=" + TiffServer.MakeTiff(Suite.NewFolder(), "outside.tif") + "&PN=1");
+            Assert.Equal("image/gif", client.ContentType);
         }
 
         [Fact]
         public void Annotations_are_saved_and_load_back_and_a_missing_file_is_empty()
         {
-            string annotations = Path.Combine(Suite.NewFolder(), "doc_ann.xml");
+            string annotations = Path.Combine(TiffServer.NewFolder(), "doc_ann.xml");
             string xml = "<ts_annot><annot_page page=\"1\"><pdf_params>0.1 0.9 0.5 0.5</pdf_params><jso>redact</jso></annot_page></ts_annot>";
             Client client = new Client(server).Started();
             Assert.Contains("tsMessage(2001", client.Text("tsspan.aspx", "an_save=an_save&anfile=" + annotations + "&annots=" + System.Uri.EscapeDataString(xml)));
             Assert.Equal(xml, File.ReadAllText(annotations));
             Assert.Equal(xml, client.Text("tsspan.aspx?an_path=" + annotations));
             Assert.Contains("<ts_annot>\n</ts_annot>", client.Text("tsspan.aspx?an_path=" + annotations + ".none"));
+
+            string outside = Path.Combine(Suite.NewFolder(), "doc_ann.xml");
+            Assert.DoesNotContain("tsMessage(2001", client.Text("tsspan.aspx", "an_save=an_save&anfile=" + outside + "&annots=" + System.Uri.EscapeDataString(xml)));
+            Assert.False(File.Exists(outside));
+            File.WriteAllText(outside, xml);
+            Assert.Contains("<ts_annot>\n</ts_annot>", client.Text("tsspan.aspx?an_path=" + outside));
+            string unwritable = Path.Combine(Path.GetDirectoryName(annotations), "missing", "Say \"hi\"_ann.xml");
+            string answer = client.Text("tsspan.aspx", "an_save=an_save&anfile=" + System.Uri.EscapeDataString(unwritable) + "&annots=" + System.Uri.EscapeDataString(xml));
+            Assert.Contains("tsMessage(1014,\"" + unwritable.Replace("\"", "\\\"") + ". ", answer);
         }
 
         [Fact]
         public void Edit_answers_the_lock_check_and_audits_it()
         {
-            string tif = TiffServer.MakeTiff(Suite.NewFolder(), "locked.tif");
-            Assert.Contains("parent.waslocked=false;", new Client(server).Started().Text("Edit.aspx?checklock=Y&filename=" + tif));
-            Assert.Contains(",EDIT,OK," + tif + ",", File.ReadAllText("/tmp/tiffserver/audit.log"));
+            string tif = TiffServer.MakeTiff(TiffServer.NewFolder(), "locked, v2.tif");
+            Assert.Contains("parent.waslocked=false;", new Client(server).Started().Text("Edit.aspx?checklock=Y&filename=" + System.Uri.EscapeDataString(tif)));
+            Assert.Contains(",EDIT,OK,\"" + tif + "\",", File.ReadAllText("/tmp/tiffserver/audit.log"));
         }
 
         [Fact]
         public void Edit_captures_a_zone_of_a_page()
         {
-            string tif = TiffServer.MakeTiff(Suite.NewFolder(), "zone.tif");
+            string tif = TiffServer.MakeTiff(TiffServer.NewFolder(), "zone.tif");
             Assert.Contains("doCapZoneGrey", new Client(server).Started().Text("Edit.aspx?ZONE=Y&FN=" + tif + "&PS=2&ZSX=10&ZEX=60&ZSY=20&ZEY=70"));
             using (Tiff zone = Tiff.Open("/tmp/tiffserver/zone.tif", "r"))
             {
                 Assert.Equal(200, zone.GetField(TiffTag.IMAGEWIDTH)[0].ToInt());
                 Assert.Equal(250, zone.GetField(TiffTag.IMAGELENGTH)[0].ToInt());
             }
+            string outside = TiffServer.MakeTiff(Suite.NewFolder(), "zone.tif");
+            Assert.DoesNotContain("doCapZoneGrey", new Client(server).Started().Text("Edit.aspx?ZONE=Y&FN=" + outside + "&PS=2&ZSX=10&ZEX=60&ZSY=20&ZEY=70"));
         }
 
         [Fact]
@@ -117,6 +132,8 @@ namespace Welsavex.Tests
             Client client = new Client(server);
             client.Get("setcookie.aspx?name=ts_option&value=42");
             Assert.Contains("ts_option=42", client.Headers["Set-Cookie"]);
+            client.Get("setcookie.aspx?name=ASP.NET_SessionId&value=42");
+            Assert.DoesNotContain("ASP.NET_SessionId=42", client.Headers["Set-Cookie"] + "");
         }
     }
 }
