@@ -22,9 +22,7 @@ namespace Welsavex.PdfToImageDynamicRasterizer
 
         public Generator(string source, int startPage, int endPage, int minResolution, int maxResolution, bool includeText, PdfReader r)
         {
-            // The handler is attached twice, so it runs twice for each failed resolution, and each
-            // attachment stays on the AppDomain for as long as the process lives.
-            AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
+            // The handler stays on the AppDomain until Dispose detaches it.
             AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
 
             StartPage = startPage;
@@ -87,9 +85,11 @@ namespace Welsavex.PdfToImageDynamicRasterizer
                     {
                         if (vUseStrippedFile)
                         {
-                            // When stripping reports failure, the render falls back to a fixed 300
-                            // dpi at 24 bits per component rather than the clamped page values.
-                            result = GeneratePageImage(output, outputPath, TempFolder, 300, 24, vOwnerPassword) == 1;
+                            // When stripping reports failure, the source page is rendered instead,
+                            // at a fixed 300 dpi and 24 bits per component rather than the clamped
+                            // page values.
+                            vUseStrippedFile = false;
+                            result = GeneratePageImage(output, Parser.SourceFilePath, TempFolder, 300, 24, vOwnerPassword) == 1;
                         }
                         else
                         {
@@ -335,6 +335,7 @@ namespace Welsavex.PdfToImageDynamicRasterizer
         #region IDisposable Support
         public void Dispose()
         {
+            AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
         }
         #endregion
 
