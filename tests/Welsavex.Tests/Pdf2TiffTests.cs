@@ -40,6 +40,10 @@ namespace Welsavex.Tests
             Assert.Equal(3, Pages(Path.Combine(dir, "three_out.tif"), out Compression compression, out int bits, out float dpi));
             Assert.Equal(Compression.LZW, compression);
             Assert.Equal(200f, dpi);
+            // A range of one page gives the trial page and that page.
+            code = Suite.Run("009_pdf2tiff", "pdf2tiff.exe", out output, "-inputfile=" + pdf, "-outputdir=" + dir, "-frompage=2", "-topage=2", "-fileoutput=%filename%_one.tif");
+            Assert.True(code == 0, output);
+            Assert.Equal(2, Pages(Path.Combine(dir, "three_one.tif"), out compression, out bits, out dpi));
         }
 
         [Fact]

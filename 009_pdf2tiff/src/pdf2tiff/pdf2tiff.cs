@@ -209,10 +209,10 @@ namespace pdf2tiff
                 {
                     BrandImage();
                     rasterizer = new PdfRasterizer(tempPdfFile);
-                    // When the range is not increasing, the whole document is used. This includes
-                    // the defaults of 0 and 0, so leaving out frompage and topage converts every
-                    // page.
-                    if (toPag <= fromPag)
+                    // Without topage, or with a range that runs backwards, the whole document is
+                    // used. This includes the defaults of 0 and 0, so leaving out frompage and
+                    // topage converts every page; equal pages give that one page.
+                    if (toPag == 0 || toPag < fromPag)
                     {
                         if (PasswordVar == null)
                         {
@@ -241,7 +241,7 @@ namespace pdf2tiff
                 }
                 else
                 {
-                    if (toPag <= fromPag)
+                    if (toPag == 0 || toPag < fromPag)
                     {
                         if (PasswordVar == null)
                         {
@@ -330,11 +330,19 @@ namespace pdf2tiff
                 if (iDPI < 150)
                     iDPI = 150;
 
-                Generator g = new Generator(File.FullName, 1, numberOfPages, 150, iDPI, true, reader);
+                // A page range is taken as in ConvertPdf; without one every page is converted.
+                int firstPage = 1, lastPage = numberOfPages;
+                if (toPag != 0 && toPag >= fromPag)
+                {
+                    firstPage = fromPag;
+                    lastPage = Math.Min(toPag, numberOfPages);
+                }
+
+                Generator g = new Generator(File.FullName, firstPage, lastPage, 150, iDPI, true, reader);
                 g.TempFolder = tempDir;
                 List<string> OutputFiles = new List<string>();
 
-                for (int j = 1; j <= numberOfPages; j++)
+                for (int j = firstPage; j <= lastPage; j++)
                 {
                     string pBase = Path.Combine(tempDir, "page" + j + ".tif");
                     // Pages the generator fails to convert are skipped and are not counted as
@@ -370,7 +378,8 @@ namespace pdf2tiff
 
                 // Flush finishes the multi-frame file that the first Save opened.
                 ep.Param[0] = new System.Drawing.Imaging.EncoderParameter(enc, (long)EncoderValue.Flush);
-                img.SaveAdd(ep);
+                if (img != null)
+                    img.SaveAdd(ep);
                 reader.Close();
 
                 if (OutputFiles.Count <= 0)
