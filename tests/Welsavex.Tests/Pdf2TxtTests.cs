@@ -31,7 +31,7 @@ namespace Welsavex.Tests
             string pdf = Suite.MakePdf(dir, "two.pdf", null, Pages(2));
             int code = Suite.Run("010_TextExtraction", "pdf2txt.exe", out string output, "-i=" + pdf, "-p=" + Path.Combine(dir, "out"), "-o=run");
             Assert.True(code == 0, output);
-            string text = ReadText(Path.Combine(dir, "out", "run_two"));
+            string text = ReadText(Path.Combine(dir, "out", "run_two.txt"));
             Assert.Contains("Page 1 text.", text);
             Assert.Contains("Page 2 text.", text);
         }
@@ -48,7 +48,7 @@ namespace Welsavex.Tests
             Assert.DoesNotContain("Page 5 text.", text);
 
             Assert.Equal(0, Suite.Run("010_TextExtraction", "pdf2txt.exe", out output, "-i=" + pdf, "-p=" + dir, "-f=2", "-t=6", "-o=picked"));
-            text = ReadText(Path.Combine(dir, "picked_six"));
+            text = ReadText(Path.Combine(dir, "picked_six.txt"));
             Assert.DoesNotContain("Page 1 text.", text);
             Assert.Contains("Page 5 text.", text);
             Assert.DoesNotContain("Page 6 text.", text);
@@ -65,7 +65,7 @@ namespace Welsavex.Tests
             Assert.Equal(0, Suite.Run("010_TextExtraction", "pdf2txt.exe", out output, "-i=" + pdf, "-p=" + dir, "-uw=secret"));
             Assert.Contains("Page 1 text.", ReadText(Path.Combine(dir, "locked.txt")));
             Assert.Equal(0, Suite.Run("010_TextExtraction", "pdf2txt.exe", out output, "-i=" + pdf, "-p=" + dir, "-pw=secret-owner", "-o=owner"));
-            Assert.Contains("Page 1 text.", ReadText(Path.Combine(dir, "owner_locked")));
+            Assert.Contains("Page 1 text.", ReadText(Path.Combine(dir, "owner_locked.txt")));
         }
 
         [Fact]

@@ -219,9 +219,8 @@ namespace TextExtraction
 			} 
 			else 
 			{
-				// With "-o out", a.pdf becomes <path>\out_a, and no .txt extension is added in
-				// this branch.
-				string FileName = mOutputFile + "_" + Path.GetFileNameWithoutExtension(inputFile.FullName);
+				// With "-o out", a.pdf becomes <path>\out_a.txt.
+				string FileName = mOutputFile + "_" + Path.GetFileNameWithoutExtension(inputFile.FullName) + ".txt";
 				OutputFileName = Path.Combine(mOutputPath, FileName);
 			}
 
