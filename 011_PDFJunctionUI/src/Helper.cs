@@ -32,6 +32,10 @@ namespace PDFJunction.UI
 						"Could not get installation path: " +
 						x.Message + " " + x.StackTrace);
 			}
+			finally
+			{
+				key.Close();
+			}
 			return null;
 		}
 		// This method is to read the audit path from the registry

@@ -515,16 +515,15 @@ namespace PDFJunction.UI
                 node.InnerText = this.Logfile;
                 topNode.AppendChild(node);
 
-                // If Save fails after this delete, the previous file is already gone and the
-                // method still returns false.
+            // Save can throw for a bad path, a missing folder or denied access. The catch below
+            // turns any of these into false. The job is written beside the old file first, so a
+            // failed save leaves the old file as it was.
+            doc.Save(xmlFile + ".tmp");
                 if (File.Exists(xmlFile))
                 {
                     File.Delete(xmlFile);
                 }
-
-            // Save can throw for a bad path, a missing folder or denied access. The catch below
-            // turns any of these into false.
-            doc.Save(xmlFile);
+            File.Move(xmlFile + ".tmp", xmlFile);
             }
             catch (Exception)
             {

@@ -44,7 +44,7 @@ namespace PDFJunction.UI
                     if (split.cboSplitOptions.cboSearchlightComboBox.SelectedIndex == 2 || split.cboSplitOptions.cboSearchlightComboBox.SelectedIndex == 3) 
                         splitOptions = splitOptions + " -r \"" + split.txtRanges.SearchlightTextBoxcustom.Text + "\"";
                 }
-                if (!string.IsNullOrEmpty(split.txtRanges.SearchlightTextBoxcustom.Text) && !string.IsNullOrWhiteSpace(split.txtRanges.SearchlightTextBoxcustom.Text))
+                if (!string.IsNullOrEmpty(split.txtRepeatEvery.SearchlightTextBoxcustom.Text) && !string.IsNullOrWhiteSpace(split.txtRepeatEvery.SearchlightTextBoxcustom.Text))
                 {
                     if(split.cboSplitOptions.cboSearchlightComboBox.SelectedIndex == 3) splitOptions = splitOptions + " -g " + split.txtRepeatEvery.SearchlightTextBoxcustom.Text;
                 }

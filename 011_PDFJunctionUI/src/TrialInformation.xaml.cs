@@ -41,9 +41,9 @@ namespace PDFJunction.UI
         private string GetThemePath()
         {
             var codebase = System.IO.Path.GetFullPath(Assembly.GetExecutingAssembly().Location);
-            // Every "bin" in the directory path is replaced, not just the last segment. A folder
-            // name that contains "bin" elsewhere would be rewritten too.
-            codebase=System.IO.Path.GetDirectoryName(codebase).Replace("bin", "theme");
+            // A folder named "bin" in the directory path becomes "theme"; a folder whose name only
+            // contains those letters keeps its name.
+            codebase=System.Text.RegularExpressions.Regex.Replace(System.IO.Path.GetDirectoryName(codebase), @"(?<=^|[\\/])bin(?=[\\/]|$)", "theme");
 
             var path = System.IO.Path.Combine(codebase,"theme");
             return path;

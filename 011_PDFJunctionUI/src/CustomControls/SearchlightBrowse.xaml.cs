@@ -121,6 +121,7 @@ namespace PDFJunction.UI.CustomControls
                     this.SearchlightTextBoxcustom.Text = Helper.ResolveToUNC(fbd.SelectedPath);
                     selectedPath = Helper.ResolveToUNC(fbd.SelectedPath);
                 }
+                fbd.Dispose();
             }
             else
             {

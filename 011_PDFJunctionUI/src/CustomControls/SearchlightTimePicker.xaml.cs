@@ -8,10 +8,10 @@ namespace PDFJunction.UI.CustomControls
     public partial class SearchlightTimePicker : UserControl
     {
         /// <summary>
-        /// Static, so every picker instance shares it; it is never assigned here, so it stays
-        /// DateTime's default and OnApplyTemplate shows 00:00.
+        /// The time set through TextBoxText, which OnApplyTemplate shows again; 00:00 until one is
+        /// set.
         /// </summary>
-        private static DateTime SelectedTime;
+        private DateTime SelectedTime;
 
         private TextBox txtHours, txtMinutes;
         private int maxValueHour = 23;
@@ -45,7 +45,7 @@ namespace PDFJunction.UI.CustomControls
         public string TextBoxText
         {
             get { return GetSelectedTime().ToString(); }
-            set { SetTime(DateTime.Parse(value)); }
+            set { SelectedTime = DateTime.Parse(value); SetTime(SelectedTime); }
         }
 
         private bool SetTime(DateTime time)
@@ -110,15 +110,18 @@ namespace PDFJunction.UI.CustomControls
             }
             else // minutes
             {
+                // A failed parse leaves the hour at 0, as in the hour branch.
+                int hours;
+                Int32.TryParse(txtHours.Text, out hours);
                 Int32.TryParse(txtMinutes.Text, out Value);
                 if (Value < maxValueMinutes)
                 {
                     Value = Value + 1;
                     txtMinutes.Text = Value.ToString();
                 }
-                else if (int.Parse(txtHours.Text) < maxValueHour)
+                else if (hours < maxValueHour)
                 {
-                    txtHours.Text = (int.Parse(txtHours.Text) + 1).ToString();
+                    txtHours.Text = (hours + 1).ToString();
                     txtMinutes.Text = "00";
                 }
                 else
@@ -163,16 +166,18 @@ namespace PDFJunction.UI.CustomControls
             }
             else // minutes
             {
+                int hours;
+                Int32.TryParse(txtHours.Text, out hours);
                 Int32.TryParse(txtMinutes.Text, out Value);
                 if (Value > minValue)
                 {
                     Value = Value - 1;
                     txtMinutes.Text = Value.ToString();
                 }
-                else if (int.Parse(txtHours.Text) > minValue)
+                else if (hours > minValue)
                 {
                     txtMinutes.Text = "59";
-                    txtHours.Text = (int.Parse(txtHours.Text) - 1).ToString();
+                    txtHours.Text = (hours - 1).ToString();
                 }
                 else
                 {
