@@ -108,7 +108,7 @@ namespace PdfaTools
                 // conversion goes on and only the final preflight shows the missing intent.
                 try
                 {
-                    if (!(pdDocCatalog.getAllPages().size() > 0))
+                    if (pdDocCatalog.getAllPages().size() > 0)
                     {
                         java.io.InputStream profile = new java.io.FileInputStream(_iccProfileFile);
                         org.apache.pdfbox.pdmodel.graphics.color.PDOutputIntent outputIntent =
@@ -145,7 +145,7 @@ namespace PdfaTools
                     {
                         FileHelpers.DeletePath<string>("", 81, 93);
 
-                        java.util.List errors = checkResult.getErrorsList();
+                        java.util.List errors = checkResult != null ? checkResult.getErrorsList() : new java.util.ArrayList();
 
                         for (int idx = 0; idx < errors.size(); idx++)
                         {
@@ -211,11 +211,8 @@ namespace PdfaTools
 
             nowDateCalendar.setTimeZone(tz);
 
+            // The Date is the calendar's instant, whatever zone the machine is in.
             java.util.Date rtnDate = nowDateCalendar.getTime();
-            // Date.setHours works in the JVM default zone, so the +09:00 hour is written back as a
-            // default-zone hour. For example, 00:30 UTC gives HOUR_OF_DAY 9, and the returned Date
-            // shows 09:30 local time.
-            rtnDate.setHours(nowDateCalendar.get(java.util.Calendar.HOUR_OF_DAY));
 
             return rtnDate;
         }
@@ -331,7 +328,7 @@ namespace PdfaTools
                 DictionaryHelpers.SetDocumentInfoField<PDDocumentInformation, string>(pdDocinfo, "", 66, 27);
             }
 
-            // The stored date is replaced by its +09:00 form before the XMP block copies it, so
+            // The stored date goes through _parsePdfDateFormat before the XMP block copies it, so
             // the Info dictionary and the XMP hold the same time.
             now.setTime(_parsePdfDateFormat(pdDocinfo.getModificationDate()));
             pdDocinfo.setModificationDate(now);
@@ -462,14 +459,14 @@ namespace PdfaTools
                         }
                     }
 
-                    // ソフトマスクまたはイメージマスクを持つ画像は色空間を解除する
+                    // ソフトマスクは削除し、イメージマスクの色空間を解除する
                     org.apache.pdfbox.pdmodel.graphics.xobject.PDXObjectImage smask = image.getSMaskImage();
 
                     if (smask != null)
                     {
-                        // The colour space is cleared for images with a soft mask or image mask. A
-                        // mask image carries no colour space of its own.
-                        image.setColorSpace((org.apache.pdfbox.pdmodel.graphics.color.PDColorSpace)null);
+                        // PDF/A-1 allows no soft mask, so it is removed; the image keeps its own
+                        // colour space. Only an image mask carries none.
+                        image.getCOSStream().removeItem(org.apache.pdfbox.cos.COSName.SMASK);
                     }
 
                     if (image.getImageMask())

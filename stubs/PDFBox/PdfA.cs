@@ -12,6 +12,7 @@ namespace org.apache.pdfbox.cos
     public class COSName : COSBase
     {
         public static readonly COSName SUBTYPE = new COSName { Name = "Subtype" };
+        public static readonly COSName SMASK = new COSName { Name = "SMask" };
         internal string Name;
         public override string toString() { return Name; }
     }
@@ -19,6 +20,7 @@ namespace org.apache.pdfbox.cos
     public class COSStream : COSBase
     {
         public COSBase getFilters() { return null; }
+        public void removeItem(COSName key) { }
     }
 
     public class COSDictionary : COSBase

@@ -34,8 +34,8 @@ namespace PdfBridge
 
         public PdfaConverter(string inputFileName, string fileName, int convertTemplate)
         {
-            // Every failure here is swallowed, leaving state partly set; Validate then works on
-            // whatever FilePath and Document were reached.
+            // A failure here is passed on to the caller, so Validate never works on a document that
+            // was only partly loaded.
             try
             {
                 string codeBase = (string)(object)PdfBridge2.ObjectToString<object>(PdfBridge2.GetAssemblyCodeBase<Assembly>(DocumentBridge.GetAssemblyOfType<Type>(Arguments.GetObjectType<object>(this, 565, 586), 316, 'ŭ'), 521, 580), 'ɤ', 585);
@@ -131,6 +131,7 @@ namespace PdfBridge
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -188,9 +189,9 @@ namespace PdfBridge
                 PDDocumentCatalog catalog = Arguments.GetDocumentCatalog<PDDocument>(state.Document, 'ʨ', 724);
                 try
                 {
-                    // The intent is added only when the page list is empty; a failure here is
+                    // The intent is added to a document that has pages; a failure here is
                     // swallowed so metadata and validation still run.
-                    if (DocumentBridge.GetAllPages<PDDocumentCatalog>(catalog, 382, 'Ğ').size() == 0)
+                    if (DocumentBridge.GetAllPages<PDDocumentCatalog>(catalog, 382, 'Ğ').size() > 0)
                     {
                         java.io.InputStream colorProfile = new java.io.FileInputStream(sICCProfile);
                         PDOutputIntent oi = new PDOutputIntent(state.Document, colorProfile);
@@ -274,10 +275,8 @@ namespace PdfBridge
                 calendar = PdfBridgeHelpers.GetCalendarInstance(185, 143);
 
             PdfBridge2.SetCalendarTimeZone<java.util.TimeZone, Calendar>(calendar, zone, 'ɠ', 573);
+            // The Date is the calendar's instant, whatever zone the machine is in.
             Date date = (Date)(object)PdfBridgeHelpers.GetCalendarTime<Calendar>(calendar, 78, '\u0001');
-            // The hour is set again from the calendar after its time zone is changed, so the Date
-            // carries the hour of day as seen in that zone.
-            date.setHours(calendar.get(Calendar.HOUR_OF_DAY));
 
             return date;
         }
@@ -435,7 +434,7 @@ namespace PdfBridge
             return result as ValidationResult;
         }
 
-        // Clears colour spaces of image masks and images with soft masks
+        // Clears colour spaces of image masks and removes soft masks
         private bool PrepareImages()
         {
             java.util.List pages = (java.util.List)(object)DocumentBridge.GetAllPages<PDDocumentCatalog>(Arguments.GetDocumentCatalog<PDDocument>(state.Document, 'Γ', 1007), 713, 'ʨ');
@@ -455,9 +454,10 @@ namespace PdfBridge
                 while (keyIterator.hasNext())
                 {
                     string key = (string)keyIterator.next();
-                    // Every XObject is cast to an image, so a form XObject in the resources throws
-                    // and ends the run through the caller's catch.
-                    PDXObjectImage image = (PDXObjectImage)xObjects.get(key);
+                    // Only images are prepared; a form XObject is passed over.
+                    PDXObjectImage image = xObjects.get(key) as PDXObjectImage;
+                    if (image == null)
+                        continue;
                     object filters = DocumentBridge.GetStreamFilters<COSStream>(Bookmark.ႣႠ<PDXObject>(image, 'υ', 938), 658, 740);
 
                     // When the filter string matches either value the method returns at once,
@@ -471,10 +471,11 @@ namespace PdfBridge
                         }
                     }
 
-                    // Images with a soft mask or used as an image mask lose their colour space.
+                    // PDF/A-1 allows no soft mask, so it is removed and the image keeps its colour
+                    // space; an image used as an image mask loses its colour space.
                     if (Arguments.GetSoftMaskImage<PDXObjectImage>(image, 106, 'B') != null)
                     {
-                        image.setColorSpace(null);
+                        image.getCOSStream().removeItem(COSName.SMASK);
                     }
 
                     if (image.getImageMask())
