@@ -224,6 +224,7 @@ namespace Welsavex.PDFJunction
                     return;
                 }
 
+                HashSet<int> countedPages = new HashSet<int>();
                 foreach (object entry in outline)
                 {
                     Hashtable item = (Hashtable)entry;
@@ -232,12 +233,11 @@ namespace Welsavex.PDFJunction
                         StringTokenizer tokens = new StringTokenizer((string)DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.Ⴈ(typeof(PdfaConverter), 395921007, 2), 'Ƥ', 426));
                         int page = PdfBridge2.ToIntValue<string>(DocumentBridge.NextTokenString<StringTokenizer>(tokens, 178, 'Ë'), 'Í', '\u00AD');
                         // This first pass only counts distinct pages so the range arrays can be
-                        // sized. It relies on the outline listing bookmarks on the same page one
-                        // after another; the sorted second pass is what actually groups them.
-                        if (lastPage != page)
+                        // sized, in whatever order the outline lists them; the sorted second pass
+                        // is what actually groups them.
+                        if (countedPages.Add(page))
                         {
                             count++;
-                            lastPage = page;
                         }
                     }
                 }
@@ -501,7 +501,6 @@ namespace Welsavex.PDFJunction
             bool addBookmark = true;
             bool isLastFile = false;
             bool isFirstRange = true;
-            int nextPage = 1;
             try
             {
                 for (int fileIndex = 0; fileIndex < InputFiles.Length; fileIndex++)
@@ -541,19 +540,19 @@ namespace Welsavex.PDFJunction
                     }
 
                     // isLastFile is passed on to AppendRangePages so that the final append can
-                    // finish the output.
-                    if (fileIndex == InputFiles.Length - 1)
+                    // finish the output. When the last input is the output itself, skipped above,
+                    // the input before it is the last one appended.
+                    if (fileIndex == InputFiles.Length - 1 || (fileIndex == InputFiles.Length - 2 && PdfBridge2.CompareStringValues<string, string>(DocumentBridge.GetFileNamePart<string>(OutputFilePath, 412, 408), DocumentBridge.GetFileNamePart<string>(InputFiles[fileIndex + 1], 319, 315), 103, 94) == 0))
                         isLastFile = true;
 
                     int pageCount = DocumentBridge.GetPdfReaderInfo<PdfReader>(reader, 616, 617);
-                    // Each input gets a bookmark at the output page where its pages begin.
-                    // nextPage then advances by that file's full page count, so for inputs of 3
-                    // and 5 pages the bookmarks fall on pages 1 and 4.
+                    // Each input gets a bookmark at the output page where its pages begin: one
+                    // past the pages appended so far, so for inputs of 3 and 5 pages copied whole
+                    // the bookmarks fall on pages 1 and 4.
                     Bookmark bookmark = new Bookmark();
-                    bookmark.PageNumber = nextPage;
+                    bookmark.PageNumber = PageCounter + 1;
                     bookmark.Title = DocumentBridge.GetFileNamePart<string>(InputFiles[fileIndex], 447, 440);
                     Bookmarks.Add(bookmark);
-                    nextPage += pageCount;
 
                     int end = 0;
                     int partIndex = 0;
