@@ -24,8 +24,11 @@ namespace Welsavex.Tests
         public void Splits_by_page_ranges()
         {
             string dir = Suite.NewFolder();
-            string pdf = Suite.MakePdf(dir, "five.pdf", null, "p1", "p2", "p3", "p4", "p5");
-            int code = Suite.Run("013_Welsavex", "PDFJunction.exe", out string output, "-split", "-i=" + pdf, "-o=" + Path.Combine(dir, "parts"), "-r", "1-2,4");
+            Suite.MakePdf(Directory.CreateDirectory(Path.Combine(dir, "C:")).FullName, "five.pdf", null, "p1", "p2", "p3", "p4", "p5");
+            // The source is given as a separate value, a path relative to the working folder
+            // whose first part ends in a colon, as a drive letter does.
+            string source = Path.Combine(Path.GetFileName(dir), "C:", "five.pdf");
+            int code = Suite.Run("013_Welsavex", "PDFJunction.exe", out string output, "-split", "-i", source, "-o=" + Path.Combine(dir, "parts"), "-r", "1-2,4");
             Assert.True(code == 0, output);
             Assert.Equal("p1 p2", Pages(Path.Combine(dir, "parts", "five_1.pdf")));
             Assert.Equal("p4", Pages(Path.Combine(dir, "parts", "five_2.pdf")));

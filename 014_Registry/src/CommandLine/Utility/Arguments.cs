@@ -35,8 +35,9 @@ namespace CommandLine.Utility
 			foreach (string Txt in args)
 			{
 				// Look for new parameters (-,/ or --) and a
-				// possible enclosed value (=,:)
-				Parts = Spliter.Split(Txt,3);
+				// possible enclosed value (=,:); text without those starts, such as
+				// C:\doc.pdf, is a value.
+				Parts = Regex.IsMatch(Txt, @"^-{1,2}|^/") ? Spliter.Split(Txt,3) : new string[] { Txt };
 
 				switch (Parts.Length)
 				{
