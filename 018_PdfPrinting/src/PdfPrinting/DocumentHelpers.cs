@@ -17,7 +17,8 @@ namespace PdfPrinting
         {
             IEnumerable<char> installLocation = string.Empty;
             ManagementObjectSearcher searcher = new ManagementObjectSearcher(ConversionHost.Helpers.Helpers2.DecodeString(250979049, '×', null, 0));
-            object enumerator = ConversionHost.Helpers.GetManagementEnumerator<ManagementObjectCollection>(ConversionHost.Helpers.SearchManagementObjects<ManagementObjectSearcher>(searcher, 'ζ', 'Φ'), '·', 216);
+            ManagementObjectCollection results = ConversionHost.Helpers.SearchManagementObjects<ManagementObjectSearcher>(searcher, 'ζ', 'Φ');
+            object enumerator = ConversionHost.Helpers.GetManagementEnumerator<ManagementObjectCollection>(results, '·', 216);
             try
             {
                 // Only the last object returned by the query supplies the result; earlier matches
@@ -34,6 +35,8 @@ namespace PdfPrinting
                 // the underlying management objects.
                 if (!(enumerator as ManagementObjectCollection.ManagementObjectEnumerator == null))
                     ((ManagementObjectCollection.ManagementObjectEnumerator)enumerator).Dispose();
+                results.Dispose();
+                searcher.Dispose();
             }
             // If the last property value is not a string, the as-cast yields null rather than the
             // empty string.

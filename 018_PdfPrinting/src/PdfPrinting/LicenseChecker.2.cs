@@ -135,24 +135,24 @@ namespace PdfPrinting
                     ParsePaperSize(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers2.DecodeString(250978476, 'p', null, 1)));
 
                 if (System.Configuration.ConfigurationManager.AppSettings.Get(Helpers.DecodeString(null, 152708097, 0)) != null)
-                    MarginBottom = System.Convert.ToDouble(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers.DecodeString(null, 152708097, 0)));
+                    MarginBottom = System.Convert.ToDouble(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers.DecodeString(null, 152708097, 0)), System.Globalization.CultureInfo.InvariantCulture);
 
                 if (System.Configuration.ConfigurationManager.AppSettings.Get(Helpers2.DecodeString(250978481, '4', null, 8)) != null)
-                    MarginTop = System.Convert.ToDouble(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers2.DecodeString(250978490, 'Ø', null, 3)));
+                    MarginTop = System.Convert.ToDouble(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers2.DecodeString(250978490, 'Ø', null, 3)), System.Globalization.CultureInfo.InvariantCulture);
 
                 if (System.Configuration.ConfigurationManager.AppSettings.Get(Helpers.DecodeStringFromAlt(3, 'µ', 538205776)) != null)
-                    MarginLeft = System.Convert.ToDouble(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers.DecodeStringFromAlt(7, 'ð', 538205780)));
+                    MarginLeft = System.Convert.ToDouble(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers.DecodeStringFromAlt(7, 'ð', 538205780)), System.Globalization.CultureInfo.InvariantCulture);
 
                 if (System.Configuration.ConfigurationManager.AppSettings.Get(Helpers.DecodeString(null, 152708213, 5)) != null)
-                    MarginRight = System.Convert.ToDouble(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers.DecodeString(null, 152708210, 2)));
+                    MarginRight = System.Convert.ToDouble(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers.DecodeString(null, 152708210, 2)), System.Globalization.CultureInfo.InvariantCulture);
 
                 // Explicit page height and width are read after ParsePaperSize. Whatever that call
                 // sets can therefore sit alongside these values.
                 if (System.Configuration.ConfigurationManager.AppSettings.Get(Helpers2.DecodeString(250978480, '§', null, 5)) != null)
-                    PageHeight = System.Convert.ToDouble(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers2.DecodeString(250978486, 'T', null, 3)));
+                    PageHeight = System.Convert.ToDouble(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers2.DecodeString(250978486, 'T', null, 3)), System.Globalization.CultureInfo.InvariantCulture);
 
                 if (System.Configuration.ConfigurationManager.AppSettings.Get(Helpers.DecodeStringFromAlt(7, '>', 538205729)) != null)
-                    PageWidth = System.Convert.ToDouble(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers.DecodeStringFromAlt(3, '?', 538205733)));
+                    PageWidth = System.Convert.ToDouble(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers.DecodeStringFromAlt(3, '?', 538205733)), System.Globalization.CultureInfo.InvariantCulture);
             }
             catch (Exception ex)
             {

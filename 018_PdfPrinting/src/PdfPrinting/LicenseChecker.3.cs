@@ -206,7 +206,7 @@ namespace PdfPrinting
 
 				// Convert.ToInt16 accepts only whole numbers from -32768 to 32767. A text such as
 				// "40000" raises OverflowException and "12.5" raises FormatException. Either one
-				// jumps to the catch block, so every option after this one keeps its default.
+				// jumps to the catch block, which ends the run.
 				if (ParsedArguments[ConversionHost.Helpers.Helpers2.DecodeString(250978561, '\u0007', null, 4)] != null)
 					ImageResolution = Convert.ToInt16(ParsedArguments[ConversionHost.Helpers.Helpers2.DecodeString(250978567, '\u0099', null, 2)]);
 
@@ -220,10 +220,10 @@ namespace PdfPrinting
 			}
 			catch (Exception ex)
 			{
-				// Any parse failure ends up here. Only the exception message is reported and the
-				// process is not exited, so callers go on with every setting assigned before the
-				// failing option and the defaults for all options after it.
+				// Any parse failure ends up here. The exception message is reported and the process
+				// ends, rather than go on with only part of the options read.
 				WriteMessage(LicenseChecker.MessageTypes.ERROR, ex.Message, ConversionHost.Helpers.Helpers2.DecodeString(250978840, '\u0090', null, 1), ConversionHost.Helpers.Helpers2.DecodeString(250978843, '$', null, 2));
+				ConversionHost.Helpers.ExitProcess(1, 997, 972);
 			}
 		}
 	}

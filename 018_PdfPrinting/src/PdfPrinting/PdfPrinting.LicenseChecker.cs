@@ -50,12 +50,11 @@ namespace PdfPrinting
 
             InputFiles = Helpers2.FindFiles<string, DirectoryInfo>(directory, searchPattern, 884, 792);
 
-            // An empty match is reported as fatal but exits with code 0, so callers cannot tell it
-            // from success by the exit code.
+            // An empty match is reported as fatal and exits with code 1.
             if (ConversionHost.GetArrayLength<Array>(InputFiles, 0, '̺', 816) == 0)
             {
                 WriteMessage(MessageTypes.FATAL_ERROR, Helpers.DecodeStringFromAlt(0, '¨', 538204620), Helpers2.DecodeString(250978843, 'g', null, 2), Helpers2.DecodeString(250978847, '¢', null, 6));
-                Helpers.ExitProcess(0, 628, 605);
+                Helpers.ExitProcess(1, 628, 605);
             }
 
             // Files are processed one after another; an exit inside ProcessFile ends the loop for
@@ -76,13 +75,14 @@ namespace PdfPrinting
             try
             {
                 // The input is copied into the working folder with overwrite, so a file of the
-                // same name from an earlier run is replaced. A failed copy is only reported, and
-                // the file is still processed from the working folder.
+                // same name from an earlier run is replaced. A failed copy is reported and the
+                // file is skipped.
                 Helpers.CopyFile<string, string>(Helpers2.GetFullName<FileSystemInfo>(file, 'è', 193), DocumentHelpers.CombinePaths<string, string>(CurrentPath, Helpers2.GetPathPart<FileSystemInfo>(file, '̽', 878), 218, 187), true, 505, 'Ƶ');
             }
             catch (Exception ex)
             {
                 WriteMessage(MessageTypes.ERROR, ConversionHost.ConcatText<string, string>(Helpers.DecodeString(null, 152708746, 0), Helpers.GetExceptionMessage<Exception>(ex, 825, 772), 836, 844), Helpers2.DecodeString(250978833, '\u0080', null, 8), Helpers2.DecodeString(250978844, '2', null, 5));
+                return;
             }
 
             FileInfo workingFile = new FileInfo(DocumentHelpers.CombinePaths<string, string>(CurrentPath, Helpers2.GetPathPart<FileSystemInfo>(file, 'ơ', 498), 250, 155));
@@ -115,11 +115,13 @@ namespace PdfPrinting
             else if (ConversionHost.TextEquals<string, string>(fileName, Helpers2.DecodeString(250978846, '\u0098', null, 7), 'Ý', 132))
             {
                 WriteMessage(MessageTypes.INFORMATION, Helpers2.DecodeString(250980093, 'î', null, 0), Helpers2.GetFullName<FileSystemInfo>(workingFile, '͖', 895), Helpers2.DecodeString(250978846, 'K', null, 7));
+                OutputFolder = previousOutputFolder;
                 return;
             }
             else if (ConversionHost.IndexOfText<string, string>(fifteenthKey, fileName, 'ȸ', 563) >= 0)
             {
                 WriteMessage(MessageTypes.ERROR, Helpers.DecodeStringFromAlt(4, 'Ì', 538204551), Helpers2.GetFullName<FileSystemInfo>(workingFile, 'έ', 900), Helpers2.DecodeString(250978845, 'Í', null, 4));
+                OutputFolder = previousOutputFolder;
                 return;
             }
             else if (ConversionHost.IndexOfText<string, string>(ConfigPath, fileName, 'Č', 263) >= 0)
