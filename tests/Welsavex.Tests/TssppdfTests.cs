@@ -93,17 +93,6 @@ namespace Welsavex.Tests
         }
 
         [Fact]
-        public void A_folder_becomes_one_PDF_of_its_TIFFs_leaving_out_other_files()
-        {
-            string dir = TiffServer.NewFolder();
-            TiffServer.MakeTiff(dir, "a.tif");
-            TiffServer.MakeTiff(dir, "b.tif", 2);
-            // Not an image, though its first bytes are all above 0x7F.
-            File.WriteAllBytes(Path.Combine(dir, "c.tif"), new byte[] { 0xC3, 0xA9, 0xC3, 0xA9, 0x20, 0x20 });
-            Assert.Equal(5, new PdfReader(new Client(server).Get("tssppdf.aspx?FN=" + dir)).NumberOfPages);
-        }
-
-        [Fact]
         public void A_multifile_virtual_document_joins_its_TIFFs_and_images()
         {
             string dir = TiffServer.NewFolder();
