@@ -36,103 +36,96 @@ namespace PdfBridge
         {
             // A failure here is passed on to the caller, so Validate never works on a document that
             // was only partly loaded.
-            try
+            string codeBase = (string)(object)PdfBridge2.ObjectToString<object>(PdfBridge2.GetAssemblyCodeBase<Assembly>(DocumentBridge.GetAssemblyOfType<Type>(Arguments.GetObjectType<object>(this, 565, 586), 316, 'ŭ'), 521, 580), 'ɤ', 585);
+            string appDir = (string)(object)DocumentBridge.SubstringFrom<string>(codeBase, PdfBridge2.CompareStringValues<string, string>(codeBase, Bookmark.Ⴈ(typeof(Bookmark), 395923028, 1), 292, 284) + 8, 549, 'ɘ');
+            appDir = (string)(object)PdfBridge2.SubstringOf<string>(appDir, 0, PdfBridge2.CompareStringValues<string, string>(appDir, Bookmark.Ⴈ(typeof(PdfBridge2), 395923013, 7), 551, 543), 'ʇ', 732);
+            DocumentBridge.SetCategoryLevel<Category, Level>(DocumentBridge.GetRootLogger('¥', 'Î'), Bookmark.ႷႣ('ϝ', 965), 60, 120);
+
+            // OutputPath holds the input file, so the final copy writes the result back over
+            // the original.
+            state.OutputPath = inputFileName;
+            sAppFile = DocumentBridge.ConcatenateStrings<string, string>(appDir, Bookmark.Ⴈ(typeof(PDFAFontsEmbedded), 395922208, 6), 'ʅ', 'ʩ');
+            sICCProfile = DocumentBridge.ConcatenateStrings<string, string>(appDir, Bookmark.Ⴈ(typeof(FontNameChecker), 395922200, 0), '¯', '\u0083');
+            sLicenceFilePath = DocumentBridge.ConcatenateStrings<string, string>(appDir, Bookmark.Ⴈ(typeof(DocumentBridge), 395922419, 4), '˄', '˨');
+
+            string tempRoot = Bookmark.ႷႰ(284, 333);
+            Guid guid = DocumentBridge.CreateGuid(962, 931);
+            sWorkFolder = DocumentBridge.ConcatenateStrings<string, string>(tempRoot, guid.ToString(), 'M', 'a');
+            // The GUID makes a clash unlikely, but the folder is created only when the check
+            // says it is absent.
+            if (!PdfBridge2.CheckStringOrPath<string>(sWorkFolder, 539, 'Ș'))
             {
-                string codeBase = (string)(object)PdfBridge2.ObjectToString<object>(PdfBridge2.GetAssemblyCodeBase<Assembly>(DocumentBridge.GetAssemblyOfType<Type>(Arguments.GetObjectType<object>(this, 565, 586), 316, 'ŭ'), 521, 580), 'ɤ', 585);
-                string appDir = (string)(object)DocumentBridge.SubstringFrom<string>(codeBase, PdfBridge2.CompareStringValues<string, string>(codeBase, Bookmark.Ⴈ(typeof(Bookmark), 395923028, 1), 292, 284) + 8, 549, 'ɘ');
-                appDir = (string)(object)PdfBridge2.SubstringOf<string>(appDir, 0, PdfBridge2.CompareStringValues<string, string>(appDir, Bookmark.Ⴈ(typeof(PdfBridge2), 395923013, 7), 551, 543), 'ʇ', 732);
-                DocumentBridge.SetCategoryLevel<Category, Level>(DocumentBridge.GetRootLogger('¥', 'Î'), Bookmark.ႷႣ('ϝ', 965), 60, 120);
-
-                // OutputPath holds the input file, so the final copy writes the result back over
-                // the original.
-                state.OutputPath = inputFileName;
-                sAppFile = DocumentBridge.ConcatenateStrings<string, string>(appDir, Bookmark.Ⴈ(typeof(PDFAFontsEmbedded), 395922208, 6), 'ʅ', 'ʩ');
-                sICCProfile = DocumentBridge.ConcatenateStrings<string, string>(appDir, Bookmark.Ⴈ(typeof(FontNameChecker), 395922200, 0), '¯', '\u0083');
-                sLicenceFilePath = DocumentBridge.ConcatenateStrings<string, string>(appDir, Bookmark.Ⴈ(typeof(DocumentBridge), 395922419, 4), '˄', '˨');
-
-                string tempRoot = Bookmark.ႷႰ(284, 333);
-                Guid guid = DocumentBridge.CreateGuid(962, 931);
-                sWorkFolder = DocumentBridge.ConcatenateStrings<string, string>(tempRoot, guid.ToString(), 'M', 'a');
-                // The GUID makes a clash unlikely, but the folder is created only when the check
-                // says it is absent.
-                if (!PdfBridge2.CheckStringOrPath<string>(sWorkFolder, 539, 'Ș'))
-                {
-                    DocumentBridge.CreateDirectoryInfo<string>(sWorkFolder, 381, 363);
-                }
-
-                string workCopy = DocumentBridge.ConcatenateStrings<string, string>(sWorkFolder, DocumentBridge.GetFileNamePart<string>(fileName, 333, 328), 'ϫ', 'χ');
-                state.FilePath = PdfBridgeHelpers.ComposeThreeStrings<string, string, string>(DocumentBridge.GetFileNamePart<string>(workCopy, 115, 119), Bookmark.Ⴈ(typeof(Arguments), 395922404, 4), Bookmark.Ⴈ(typeof(ႣႭ), 395922385, 8), 732, 'ʭ') as string;
-                // All work happens on a copy in a per-run GUID folder under the temp root, so the
-                // original is overwritten only after a successful run.
-                Arguments.CopyFile<string, string>(state.OutputPath, workCopy, true, 419, 488);
-                PDDocument source = (PDDocument)(object)PdfBridgeHelpers.LoadPdfDocument<string>(workCopy, '°', 212);
-
-                state.Document = new PDDocument();
-                iConvertTemplate = convertTemplate;
-
-                // Set the PDF version required by the conversion standard
-                switch (iConvertTemplate)
-                {
-                    // PDF/A-1
-                    case 1:
-                        // A new PDDocument starts at a lower version, so the header is raised only
-                        // when below the target; a higher version is left as it is.
-                        if (DocumentBridge.GetCosDocumentVersion<COSDocument>(Arguments.GetDocument<PDDocument>(state.Document, 367, 'ű'), 'ͭ', '͞') < 1.4f)
-                        {
-                            PdfBridgeHelpers.SetCosVersion<COSDocument>(Arguments.GetDocument<PDDocument>(state.Document, 49, '/'), 1.4f, 'Ǵ', 470);
-                        }
-                        break;
-
-                    // PDF/A-2
-                    case 2:
-                        // PDF/A-2 needs a 1.7 header; PDF/A-3 below uses the same threshold.
-                        if (DocumentBridge.GetCosDocumentVersion<COSDocument>(Arguments.GetDocument<PDDocument>(state.Document, 232, 'ö'), 'ΐ', 'Σ') < 1.7f)
-                        {
-                            PdfBridgeHelpers.SetCosVersion<COSDocument>(Arguments.GetDocument<PDDocument>(state.Document, 339, 'ō'), 1.7f, 'ȭ', 527);
-                        }
-                        break;
-
-                    // PDF/A-3
-                    case 3:
-                        if (DocumentBridge.GetCosDocumentVersion<COSDocument>(Arguments.GetDocument<PDDocument>(state.Document, 496, 'Ǯ'), 'V', 'e') < 1.7f)
-                        {
-                            PdfBridgeHelpers.SetCosVersion<COSDocument>(Arguments.GetDocument<PDDocument>(state.Document, 424, 'ƶ'), 1.7f, 'A', 99);
-                        }
-                        break;
-                }
-
-                java.util.List allPages = new java.util.ArrayList();
-                PdfBridgeHelpers.GetAllKidsOfNode<PDPageNode, java.util.List>(PdfBridge2.GetPageTree<PDDocumentCatalog>(Arguments.GetDocumentCatalog<PDDocument>(source, 'Ȁ', 636), '̮', '̤'), allPages, 202, 159);
-                // The pages are appended in page-tree order into an empty document, so the rebuilt
-                // file keeps the source order while taking the version set just above.
-                for (int i = 0; i < allPages.size(); i++)
-                {
-                    PdfBridge2.AddPageToDocument<PDDocument, PDPage>(state.Document, (PDPage)allPages.get(i), 921, 964);
-                }
-
-                // Copy some header values, for example: creation day, producer and so on.
-                state.Document.setDocumentInformation(source.getDocumentInformation());
-                state.Document.getDocumentCatalog().setDocumentOutline(source.getDocumentCatalog().getDocumentOutline());
-                state.Document.getDocumentCatalog().setAcroForm(source.getDocumentCatalog().getAcroForm());
-                state.Document.getDocumentCatalog().setLanguage(source.getDocumentCatalog().getLanguage());
-                state.Document.getDocumentCatalog().setMetadata(source.getDocumentCatalog().getMetadata());
-                state.Document.getDocumentCatalog().setPageLabels(source.getDocumentCatalog().getPageLabels());
-                state.Document.getDocumentCatalog().setViewerPreferences(source.getDocumentCatalog().getViewerPreferences());
-                state.Document.getDocumentCatalog().setPageMode(source.getDocumentCatalog().getPageMode());
-                state.Document.getDocumentCatalog().setPageLayout(source.getDocumentCatalog().getPageLayout());
-
-                // Saving and reloading makes the state document read from the work copy, so later
-                // saves and validation see one consistent file rather than objects still tied to
-                // the closed source.
-                state.Document.save(state.FilePath);
-                state.Document = PDDocument.load(state.FilePath);
-                // close temp document
-                source.close();
+                DocumentBridge.CreateDirectoryInfo<string>(sWorkFolder, 381, 363);
             }
-            catch (Exception)
+
+            string workCopy = DocumentBridge.ConcatenateStrings<string, string>(sWorkFolder, DocumentBridge.GetFileNamePart<string>(fileName, 333, 328), 'ϫ', 'χ');
+            state.FilePath = PdfBridgeHelpers.ComposeThreeStrings<string, string, string>(DocumentBridge.GetFileNamePart<string>(workCopy, 115, 119), Bookmark.Ⴈ(typeof(Arguments), 395922404, 4), Bookmark.Ⴈ(typeof(ႣႭ), 395922385, 8), 732, 'ʭ') as string;
+            // All work happens on a copy in a per-run GUID folder under the temp root, so the
+            // original is overwritten only after a successful run.
+            Arguments.CopyFile<string, string>(state.OutputPath, workCopy, true, 419, 488);
+            PDDocument source = (PDDocument)(object)PdfBridgeHelpers.LoadPdfDocument<string>(workCopy, '°', 212);
+
+            state.Document = new PDDocument();
+            iConvertTemplate = convertTemplate;
+
+            // Set the PDF version required by the conversion standard
+            switch (iConvertTemplate)
             {
-                throw;
+                // PDF/A-1
+                case 1:
+                    // A new PDDocument starts at a lower version, so the header is raised only
+                    // when below the target; a higher version is left as it is.
+                    if (DocumentBridge.GetCosDocumentVersion<COSDocument>(Arguments.GetDocument<PDDocument>(state.Document, 367, 'ű'), 'ͭ', '͞') < 1.4f)
+                    {
+                        PdfBridgeHelpers.SetCosVersion<COSDocument>(Arguments.GetDocument<PDDocument>(state.Document, 49, '/'), 1.4f, 'Ǵ', 470);
+                    }
+                    break;
+
+                // PDF/A-2
+                case 2:
+                    // PDF/A-2 needs a 1.7 header; PDF/A-3 below uses the same threshold.
+                    if (DocumentBridge.GetCosDocumentVersion<COSDocument>(Arguments.GetDocument<PDDocument>(state.Document, 232, 'ö'), 'ΐ', 'Σ') < 1.7f)
+                    {
+                        PdfBridgeHelpers.SetCosVersion<COSDocument>(Arguments.GetDocument<PDDocument>(state.Document, 339, 'ō'), 1.7f, 'ȭ', 527);
+                    }
+                    break;
+
+                // PDF/A-3
+                case 3:
+                    if (DocumentBridge.GetCosDocumentVersion<COSDocument>(Arguments.GetDocument<PDDocument>(state.Document, 496, 'Ǯ'), 'V', 'e') < 1.7f)
+                    {
+                        PdfBridgeHelpers.SetCosVersion<COSDocument>(Arguments.GetDocument<PDDocument>(state.Document, 424, 'ƶ'), 1.7f, 'A', 99);
+                    }
+                    break;
             }
+
+            java.util.List allPages = new java.util.ArrayList();
+            PdfBridgeHelpers.GetAllKidsOfNode<PDPageNode, java.util.List>(PdfBridge2.GetPageTree<PDDocumentCatalog>(Arguments.GetDocumentCatalog<PDDocument>(source, 'Ȁ', 636), '̮', '̤'), allPages, 202, 159);
+            // The pages are appended in page-tree order into an empty document, so the rebuilt
+            // file keeps the source order while taking the version set just above.
+            for (int i = 0; i < allPages.size(); i++)
+            {
+                PdfBridge2.AddPageToDocument<PDDocument, PDPage>(state.Document, (PDPage)allPages.get(i), 921, 964);
+            }
+
+            // Copy some header values, for example: creation day, producer and so on.
+            state.Document.setDocumentInformation(source.getDocumentInformation());
+            state.Document.getDocumentCatalog().setDocumentOutline(source.getDocumentCatalog().getDocumentOutline());
+            state.Document.getDocumentCatalog().setAcroForm(source.getDocumentCatalog().getAcroForm());
+            state.Document.getDocumentCatalog().setLanguage(source.getDocumentCatalog().getLanguage());
+            state.Document.getDocumentCatalog().setMetadata(source.getDocumentCatalog().getMetadata());
+            state.Document.getDocumentCatalog().setPageLabels(source.getDocumentCatalog().getPageLabels());
+            state.Document.getDocumentCatalog().setViewerPreferences(source.getDocumentCatalog().getViewerPreferences());
+            state.Document.getDocumentCatalog().setPageMode(source.getDocumentCatalog().getPageMode());
+            state.Document.getDocumentCatalog().setPageLayout(source.getDocumentCatalog().getPageLayout());
+
+            // Saving and reloading makes the state document read from the work copy, so later
+            // saves and validation see one consistent file rather than objects still tied to
+            // the closed source.
+            state.Document.save(state.FilePath);
+            state.Document = PDDocument.load(state.FilePath);
+            // close temp document
+            source.close();
         }
 
         public PdfaConverter()

@@ -83,18 +83,11 @@ namespace Welsavex.PdfToImageDynamicRasterizer
                     }
                     else
                     {
-                        if (vUseStrippedFile)
-                        {
-                            // When stripping reports failure, the source page is rendered instead,
-                            // at a fixed 300 dpi and 24 bits per component rather than the clamped
-                            // page values.
-                            vUseStrippedFile = false;
-                            result = GeneratePageImage(output, Parser.SourceFilePath, TempFolder, 300, 24, vOwnerPassword) == 1;
-                        }
-                        else
-                        {
-                            result = GeneratePageImage(output, Parser.SourceFilePath, TempFolder, 300, 24, vOwnerPassword) == 1;
-                        }
+                        // When stripping reports failure, the source page is rendered instead, at
+                        // a fixed 300 dpi and 24 bits per component rather than the clamped page
+                        // values.
+                        vUseStrippedFile = false;
+                        result = GeneratePageImage(output, Parser.SourceFilePath, TempFolder, 300, 24, vOwnerPassword) == 1;
                     }
                 }
 
