@@ -89,7 +89,7 @@ namespace PdfPrinting
 
             // OutputFolder is pointed at the working folder while the converter runs, so the
             // converters write their result next to the working copy; it is restored after the
-            // type dispatch.
+            // type dispatch, and on its early returns.
             string previousOutputFolder = OutputFolder;
             OutputFolder = CurrentPath;
             WriteMessage(MessageTypes.PROCESSING, Helpers.DecodeStringFromAlt(3, 'l', 538204625), Helpers2.GetFullName<FileSystemInfo>(workingFile, 'l', 69), Helpers2.DecodeString(250978843, 'U', null, 2));
@@ -186,8 +186,8 @@ namespace PdfPrinting
                 PrintPdfWithPrintJob(workingFile);
             }
 
-            // Restoring here is skipped on both early returns above, so after a skipped or
-            // rejected file OutputFolder keeps the working folder for the following files.
+            // The two early returns above restore OutputFolder themselves, so a skipped or
+            // rejected file leaves the real output folder for the following files.
             OutputFolder = previousOutputFolder;
             // The target name is resolved after OutputFolder is restored, so it lies in the real
             // output folder; outputFileName and targetFileName differ for this reason.
