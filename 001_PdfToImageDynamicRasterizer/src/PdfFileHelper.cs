@@ -9,7 +9,7 @@ internal sealed class PdfFileHelper {
     }
     internal static bool AreObjectsEqual<T0, T1>(T1 first, T0 second, short key1, char key2) {
         // Calls Equals on first, so a null first throws rather than returning false.
-        return ((object)first).Equals((object)second);
+        return first.Equals(second);
     }
     internal static iTextSharp.text.pdf.PdfNumber GetDictionaryNumber<T0, T1>(T1 dictionary, T0 name, char key1, short key2) where T0 : iTextSharp.text.pdf.PdfName where T1 : iTextSharp.text.pdf.PdfDictionary {
         return dictionary.GetAsNumber(name);

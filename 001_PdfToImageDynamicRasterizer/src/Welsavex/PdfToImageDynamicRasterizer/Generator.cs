@@ -40,8 +40,7 @@ namespace Welsavex.PdfToImageDynamicRasterizer
         /// </summary>
         private Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
-            Resolver r = new Resolver();
-            return r.ResolveAssemblyFromFolder(args, ResourceFolder) as Assembly;
+            return new Resolver().ResolveAssemblyFromFolder(args, ResourceFolder);
         }
 
         /// <summary>
@@ -163,13 +162,13 @@ namespace Welsavex.PdfToImageDynamicRasterizer
                     _raster = new PdfRasterizer(_inPdf, this.vPageNumber, 1);
                 }
 
-                TiffMonochromeColorFormat tiffFormat = null;
+                TiffMonochromeColorFormat monochromeFormat = null;
                 // One bit per component maps to CCITT Group 4 monochrome, and every other depth is
                 // treated as colour.
                 if (bpc == 1)
                 {
-                    tiffFormat = new TiffMonochromeColorFormat(TiffMonochromeCompressionType.CcittGroup4);
-                    tiffformat = new TiffImageFormat(tiffFormat);
+                    monochromeFormat = new TiffMonochromeColorFormat(TiffMonochromeCompressionType.CcittGroup4);
+                    tiffformat = new TiffImageFormat(monochromeFormat);
                 }
                 else
                 {
@@ -180,10 +179,10 @@ namespace Welsavex.PdfToImageDynamicRasterizer
                 }
                 // The size comes from the first page of the loaded input, and both dpi axes take
                 // the same value.
-                var gwidth = (float)_inPdf.Pages[0].Width;
-                var gheight = (float)_inPdf.Pages[0].Height;
+                var gwidth = _inPdf.Pages[0].Width;
+                var gheight = _inPdf.Pages[0].Height;
 
-                FixedImageSize imgSize = new FixedImageSize(gwidth, gheight, (float)dpi, (float)dpi, UnitType.Pixels);
+                FixedImageSize imgSize = new FixedImageSize(gwidth, gheight, dpi, dpi, UnitType.Pixels);
                 _raster.Draw(tempFolder + Path.DirectorySeparatorChar + "image.tif", tiffformat, imgSize);
 
                 result = 1;
@@ -302,14 +301,12 @@ namespace Welsavex.PdfToImageDynamicRasterizer
 
         public bool ContainsVisibleText(int pageNumber)
         {
-            bool result = Parser.PageContainsVisibleText(pageNumber);
-            return result;
+            return Parser.PageContainsVisibleText(pageNumber);
         }
 
         public bool ContainsHiddenText(int pageNumber)
         {
-            bool result = Parser.PageContainsHiddenText(pageNumber);
-            return result;
+            return Parser.PageContainsHiddenText(pageNumber);
         }
 
         #region IPdfToImage
@@ -321,7 +318,7 @@ namespace Welsavex.PdfToImageDynamicRasterizer
 
         public PdfReader PdfReader
         {
-            get { return Parser.PdfReader as PdfReader; }
+            get { return Parser.PdfReader; }
         }
         #endregion
 
