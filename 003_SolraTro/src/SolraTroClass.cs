@@ -9,9 +9,7 @@ namespace SolraTro
   {
     public static MemoryStream  GetStream(string TIFFFilePath)
     {
-      SampleCrypto crypto = new SampleCrypto();
-      MemoryStream output = crypto.DecryptFile(TIFFFilePath, "");
-      return output;
+      return new SampleCrypto().DecryptFile(TIFFFilePath, "");
     }
 
     public static string  GetAnnotations(string AnFilePath)
@@ -168,10 +166,8 @@ namespace SolraTro
   {
     public byte[] EncryptAnnot(string anString)
     {
-      byte[] output = new byte[anString.Length];
-
       System.Text.Encoding enc = System.Text.Encoding.GetEncoding("windows-1252");
-      output = enc.GetBytes(anString);
+      byte[] output = enc.GetBytes(anString);
 
       // Obfuscate data
       byte bOBF = 0x35;
