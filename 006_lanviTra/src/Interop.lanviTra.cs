@@ -14,7 +14,7 @@ namespace lanviTra {
             // A failing HRESULT, such as the component exposing no source for this interface ID,
             // surfaces as a COMException.
             m_ConnectionPointContainer.FindConnectionPoint(ref tmp, out pPoint);
-            m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(pPoint));
+            m_ConnectionPoint = pPoint;
             // The subscriber list exists only after Init runs; it stays null until then.
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
