@@ -50,7 +50,7 @@ namespace MelmeMex
 
             ep4 = new EncoderParameters(1);
 
-            ep4.Param[0] = new EncoderParameter(Encoder.SaveFlag,(long)18);
+            ep4.Param[0] = new EncoderParameter(Encoder.SaveFlag,(long)EncoderValue.MultiFrame);
             System.Drawing.Imaging.ImageCodecInfo[] info2 = ImageCodecInfo.GetImageEncoders();
             // Find Tiff CODEC
             i = 0;
@@ -121,7 +121,7 @@ namespace MelmeMex
                             reduceTo1Bit(page,b2);
                             page.Dispose();
                             b2.SetResolution(bitmap.HorizontalResolution,bitmap.VerticalResolution);
-                            writer.SaveAdd((Image)b2,ep2);
+                            writer.SaveAdd(b2,ep2);
                         } else {
                             // A bilevel page with no annotation is appended as it is, with no copy
                             // and no threshold pass.
@@ -137,7 +137,7 @@ namespace MelmeMex
                         g.Dispose();
                         // The page keeps the source DPI, as the first page does.
                         b3.SetResolution(bitmap.HorizontalResolution,bitmap.VerticalResolution);
-                        writer.SaveAdd((Image)b3,ep2);
+                        writer.SaveAdd(b3,ep2);
                     }
                 }
             }
@@ -194,16 +194,16 @@ namespace MelmeMex
 
             // x1 and x2 are fractions of the page width. With Width 800, x1 0.25 and x2 0.5: xx =
             // 200 and ww = 200.
-            xx = (x1 * (float)Width);
+            xx = (x1 * Width);
             // The y values count up from the bottom edge, so they are flipped to GDI+ top-down
             // pixels. With Height 1000, y1 0.8 and y2 0.6: yy = 200 and hh = 400 - 200 = 200. A
             // box only has positive height when y1 > y2.
-            yy =  ((float)(1.0f-y1) * (float)Height);
-            ww = (x2 * (float)Width) - (x1 * (float)Width);
-            hh = ((float)(1.0f-y2) * (float)Height) -
-                ((float)(1.0f-y1) * (float)Height);
+            yy =  ((1.0f-y1) * Height);
+            ww = (x2 * Width) - (x1 * Width);
+            hh = ((1.0f-y2) * Height) -
+                ((1.0f-y1) * Height);
 
-           p = new System.Drawing.Point( (int)((float)Width / 2.0f),(int)((float)Height / 2.0f));
+           p = new System.Drawing.Point( (int)(Width / 2.0f),(int)(Height / 2.0f));
            g.FillRectangle(drawBrush,xx,yy,ww,hh);
         }
 
