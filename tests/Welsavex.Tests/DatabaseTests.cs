@@ -9,7 +9,7 @@ using Xunit;
 namespace Welsavex.Tests
 {
     /// <summary>
-    /// MariaDB started by 016_gdi/database/mariadb on port 13306, and a TIFF server whose
+    /// MariaDB started by gdi/database/mariadb on port 13306, and a TIFF server whose
     /// web.config selects the DB back end on it, with a pool of two connections: a page that
     /// keeps its connection soon leaves the next ones waiting in vain.
     /// </summary>
@@ -21,7 +21,7 @@ namespace Welsavex.Tests
 
         public DatabaseServer()
         {
-            ProcessStartInfo info = new ProcessStartInfo("setsid", "bash \"" + Path.Combine(Suite.Root, "016_gdi", "database", "mariadb") + "\"")
+            ProcessStartInfo info = new ProcessStartInfo("setsid", "bash \"" + Path.Combine(Suite.Root, "gdi", "database", "mariadb") + "\"")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,

@@ -10,7 +10,7 @@ using Xunit;
 namespace Welsavex.Tests
 {
     /// <summary>
-    /// Starts the TIFF server with 016_gdi/serve, as README does (the test build has already built
+    /// Starts the TIFF server with gdi/serve, as README does (the test build has already built
     /// the web root), and stops it after the tests. Web.config settings can be changed for one
     /// server: it then serves a copy of the web root.
     /// </summary>
@@ -27,7 +27,7 @@ namespace Welsavex.Tests
         {
             int port = nextPort++;
             Url = "http://127.0.0.1:" + port + "/";
-            Web = Path.Combine(Suite.Root, "016_gdi", "web");
+            Web = Path.Combine(Suite.Root, "gdi", "web");
             if (changeWebConfig != null)
             {
                 string copy = Suite.NewFolder();
@@ -43,7 +43,7 @@ namespace Welsavex.Tests
                 Web = copy;
                 changeWebConfig(Path.Combine(Web, "web.config"));
             }
-            ProcessStartInfo info = new ProcessStartInfo("setsid", "bash \"" + Path.Combine(Suite.Root, "016_gdi", "serve") + "\"")
+            ProcessStartInfo info = new ProcessStartInfo("setsid", "bash \"" + Path.Combine(Suite.Root, "gdi", "serve") + "\"")
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
@@ -75,7 +75,7 @@ namespace Welsavex.Tests
         /// <summary>A new folder inside the document folder of web.config (ts_doc_folder).</summary>
         public static string NewFolder()
         {
-            string folder = System.Xml.Linq.XDocument.Load(Path.Combine(Suite.Root, "016_gdi", "web", "web.config")).Descendants("add")
+            string folder = System.Xml.Linq.XDocument.Load(Path.Combine(Suite.Root, "gdi", "web", "web.config")).Descendants("add")
                 .First(setting => (string)setting.Attribute("key") == "ts_doc_folder").Attribute("value").Value;
             string dir = Path.Combine(folder, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
