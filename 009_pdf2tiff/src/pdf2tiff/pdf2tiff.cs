@@ -44,7 +44,7 @@ namespace pdf2tiff
 
         private static string inputfilevar = null;
         private static string PasswordVar = null;
-        private static string stat = null;
+        private static string outputDirectory = null;
         private static string tempImageFile = null;
         private static string tempPdfFile = null;
         private static string fileOutput = null;
@@ -76,7 +76,7 @@ namespace pdf2tiff
                 FileInfo inputfile = new FileInfo(inputfilevar);
                 // By default output goes next to the input file. An outputdir argument replaces
                 // this.
-                stat = inputfile.Directory.ToString();
+                outputDirectory = inputfile.Directory.ToString();
 
                 if (CommandLine["verbose"] != null)
                     IsVerbose = true;
@@ -92,12 +92,12 @@ namespace pdf2tiff
 
                 if (CommandLine["outputdir"] != null)
                 {
-                    stat = CommandLine["outputdir"];
+                    outputDirectory = CommandLine["outputdir"];
                     // An existing folder is reused. A missing one is created only with createdir.
                     // Otherwise only a message is printed and the path is still used.
-                    if (Directory.Exists(stat) || bCreateDir)
+                    if (Directory.Exists(outputDirectory) || bCreateDir)
                     {
-                        Directory.CreateDirectory(stat);
+                        Directory.CreateDirectory(outputDirectory);
                     }
                     else
                     {
@@ -178,8 +178,7 @@ namespace pdf2tiff
 
             if (!string.IsNullOrEmpty(strFileName))
             {
-                object objAssembly = Assembly.LoadFrom(strFileName);
-                return objAssembly as Assembly;
+                return Assembly.LoadFrom(strFileName);
             }
             return null;
         }
@@ -414,22 +413,22 @@ namespace pdf2tiff
         /// </summary>
         public static void EmptyDirectory(string inputDir)
         {
-            FileSystemInfo df = new DirectoryInfo(inputDir);
-            foreach (var file in (FileInfo[])((DirectoryInfo)df).GetFiles())
+            DirectoryInfo df = new DirectoryInfo(inputDir);
+            foreach (var file in df.GetFiles())
             {
                 try
                 {
-                    ((FileInfo)file).Delete();
+                    file.Delete();
                 }
                 catch (Exception ex)
                 {
                 }
             }
-            foreach (var dir in (DirectoryInfo[])((DirectoryInfo)df).GetDirectories())
+            foreach (var dir in df.GetDirectories())
             {
                 try
                 {
-                    ((DirectoryInfo)dir).Delete(true);
+                    dir.Delete(true);
                 }
                 catch (Exception ex)
                 {
@@ -534,7 +533,7 @@ namespace pdf2tiff
             {
                 // With no fileoutput, the name is the input's base name plus .tif inside the
                 // output folder.
-                strTifPath = Path.Combine(stat, Path.GetFileNameWithoutExtension(f.FullName) + ".tif");
+                strTifPath = Path.Combine(outputDirectory, Path.GetFileNameWithoutExtension(f.FullName) + ".tif");
             }
             else
             {
@@ -542,7 +541,7 @@ namespace pdf2tiff
                 // "%filename%_out.tif" with input report.pdf gives report_out.tif.
                 newName = fileOutput.Replace("%filename%", Path.GetFileNameWithoutExtension(f.FullName));
                 newName = newName.Replace("%FILENAME%", Path.GetFileNameWithoutExtension(f.FullName));
-                strTifPath = Path.Combine(stat, newName);
+                strTifPath = Path.Combine(outputDirectory, newName);
             }
 
             WriteMessage(MessageTypes.INFORMATION, "Output file: " + strTifPath, "", "");
