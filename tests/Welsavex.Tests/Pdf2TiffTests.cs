@@ -22,7 +22,7 @@ namespace Welsavex.Tests
         {
             string dir = Suite.NewFolder();
             string pdf = Suite.MakePdf(dir, "three.pdf", null, "one", "two", "three");
-            int code = Suite.Run("009_pdf2tiff", "pdf2tiff.exe", out string output, "-inputfile=" + pdf, "-outputdir=" + dir, "-compression=G4", "-DPI=100");
+            int code = Suite.Run("pdf2tiff", "pdf2tiff.exe", out string output, "-inputfile=" + pdf, "-outputdir=" + dir, "-compression=G4", "-DPI=100");
             Assert.True(code == 0, output);
             Assert.Equal(4, Pages(Path.Combine(dir, "three.tif"), out Compression compression, out int bits, out float dpi));
             Assert.Equal(Compression.CCITTFAX4, compression);
@@ -35,13 +35,13 @@ namespace Welsavex.Tests
         {
             string dir = Suite.NewFolder();
             string pdf = Suite.MakePdf(dir, "three.pdf", null, "one", "two", "three");
-            int code = Suite.Run("009_pdf2tiff", "pdf2tiff.exe", out string output, "-inputfile=" + pdf, "-outputdir=" + dir, "-compression=LZW", "-frompage=2", "-topage=3", "-fileoutput=%filename%_out.tif");
+            int code = Suite.Run("pdf2tiff", "pdf2tiff.exe", out string output, "-inputfile=" + pdf, "-outputdir=" + dir, "-compression=LZW", "-frompage=2", "-topage=3", "-fileoutput=%filename%_out.tif");
             Assert.True(code == 0, output);
             Assert.Equal(3, Pages(Path.Combine(dir, "three_out.tif"), out Compression compression, out int bits, out float dpi));
             Assert.Equal(Compression.LZW, compression);
             Assert.Equal(200f, dpi);
             // A range of one page gives the trial page and that page.
-            code = Suite.Run("009_pdf2tiff", "pdf2tiff.exe", out output, "-inputfile=" + pdf, "-outputdir=" + dir, "-frompage=2", "-topage=2", "-fileoutput=%filename%_one.tif");
+            code = Suite.Run("pdf2tiff", "pdf2tiff.exe", out output, "-inputfile=" + pdf, "-outputdir=" + dir, "-frompage=2", "-topage=2", "-fileoutput=%filename%_one.tif");
             Assert.True(code == 0, output);
             Assert.Equal(2, Pages(Path.Combine(dir, "three_one.tif"), out compression, out bits, out dpi));
         }
@@ -51,11 +51,11 @@ namespace Welsavex.Tests
         {
             string dir = Suite.NewFolder();
             string pdf = Suite.MakePdf(dir, "locked.pdf", "secret", "one", "two");
-            Assert.Equal(1, Suite.Run("009_pdf2tiff", "pdf2tiff.exe", out string output, "-inputfile=" + pdf, "-outputdir=" + dir));
+            Assert.Equal(1, Suite.Run("pdf2tiff", "pdf2tiff.exe", out string output, "-inputfile=" + pdf, "-outputdir=" + dir));
             Assert.Contains("password", output);
             Assert.False(File.Exists(Path.Combine(dir, "locked.tif")));
 
-            int code = Suite.Run("009_pdf2tiff", "pdf2tiff.exe", out output, "-inputfile=" + pdf, "-outputdir=" + dir, "-password=secret");
+            int code = Suite.Run("pdf2tiff", "pdf2tiff.exe", out output, "-inputfile=" + pdf, "-outputdir=" + dir, "-password=secret");
             Assert.True(code == 0, output);
             Assert.Equal(3, Pages(Path.Combine(dir, "locked.tif"), out _, out _, out _));
         }
@@ -64,7 +64,7 @@ namespace Welsavex.Tests
         public void A_missing_input_file_fails()
         {
             string dir = Suite.NewFolder();
-            Assert.Equal(1, Suite.Run("009_pdf2tiff", "pdf2tiff.exe", out string output, "-inputfile=" + Path.Combine(dir, "none.pdf"), "-outputdir=" + dir));
+            Assert.Equal(1, Suite.Run("pdf2tiff", "pdf2tiff.exe", out string output, "-inputfile=" + Path.Combine(dir, "none.pdf"), "-outputdir=" + dir));
             Assert.Contains("could not be loaded", output);
         }
     }
