@@ -171,7 +171,7 @@ namespace TextExtraction
 			{
 				// Page numbers are passed zero-based, so "-f 2 -t 5" reaches ExtractText as
 				// indices 1 and 4. Either password opens the document.
-				processor.ExtractText(mInputFile.FullName, OutputFileName, mPDFOwnerPassword ?? mPDFUserPassword, (mFromPage - 1), (mToPage - 1), null, (prcCodePage)(-4));
+				processor.ExtractText(mInputFile.FullName, OutputFileName, mPDFOwnerPassword ?? mPDFUserPassword, (mFromPage - 1), (mToPage - 1), null, prcCodePage.PRC_CP_UNICODE);
 
 				// Write Lic Message
 				if (IsEnabled)
