@@ -29,7 +29,7 @@ namespace Welsavex.Tests
         {
             string dir = Suite.NewFolder();
             string pdf = Suite.MakePdf(dir, "two.pdf", null, Pages(2));
-            int code = Suite.Run("010_TextExtraction", "pdf2txt.exe", out string output, "-i=" + pdf, "-p=" + Path.Combine(dir, "out"), "-o=run");
+            int code = Suite.Run("pdf2txt", "pdf2txt.exe", out string output, "-i=" + pdf, "-p=" + Path.Combine(dir, "out"), "-o=run");
             Assert.True(code == 0, output);
             string text = ReadText(Path.Combine(dir, "out", "run_two.txt"));
             Assert.Contains("Page 1 text.", text);
@@ -41,13 +41,13 @@ namespace Welsavex.Tests
         {
             string dir = Suite.NewFolder();
             string pdf = Suite.MakePdf(dir, "six.pdf", null, Pages(6));
-            Assert.Equal(0, Suite.Run("010_TextExtraction", "pdf2txt.exe", out string output, "-i=" + pdf, "-p=" + dir));
+            Assert.Equal(0, Suite.Run("pdf2txt", "pdf2txt.exe", out string output, "-i=" + pdf, "-p=" + dir));
             string text = ReadText(Path.Combine(dir, "six.txt"));
             Assert.Contains("Page 1 text.", text);
             Assert.Contains("Page 4 text.", text);
             Assert.DoesNotContain("Page 5 text.", text);
 
-            Assert.Equal(0, Suite.Run("010_TextExtraction", "pdf2txt.exe", out output, "-i=" + pdf, "-p=" + dir, "-f=2", "-t=6", "-o=picked"));
+            Assert.Equal(0, Suite.Run("pdf2txt", "pdf2txt.exe", out output, "-i=" + pdf, "-p=" + dir, "-f=2", "-t=6", "-o=picked"));
             text = ReadText(Path.Combine(dir, "picked_six.txt"));
             Assert.DoesNotContain("Page 1 text.", text);
             Assert.Contains("Page 5 text.", text);
@@ -59,12 +59,12 @@ namespace Welsavex.Tests
         {
             string dir = Suite.NewFolder();
             string pdf = Suite.MakePdf(dir, "locked.pdf", "secret", Pages(1));
-            Assert.Equal(1, Suite.Run("010_TextExtraction", "pdf2txt.exe", out string output, "-i=" + pdf, "-p=" + dir));
+            Assert.Equal(1, Suite.Run("pdf2txt", "pdf2txt.exe", out string output, "-i=" + pdf, "-p=" + dir));
             Assert.Contains("password", output);
 
-            Assert.Equal(0, Suite.Run("010_TextExtraction", "pdf2txt.exe", out output, "-i=" + pdf, "-p=" + dir, "-uw=secret"));
+            Assert.Equal(0, Suite.Run("pdf2txt", "pdf2txt.exe", out output, "-i=" + pdf, "-p=" + dir, "-uw=secret"));
             Assert.Contains("Page 1 text.", ReadText(Path.Combine(dir, "locked.txt")));
-            Assert.Equal(0, Suite.Run("010_TextExtraction", "pdf2txt.exe", out output, "-i=" + pdf, "-p=" + dir, "-pw=secret-owner", "-o=owner"));
+            Assert.Equal(0, Suite.Run("pdf2txt", "pdf2txt.exe", out output, "-i=" + pdf, "-p=" + dir, "-pw=secret-owner", "-o=owner"));
             Assert.Contains("Page 1 text.", ReadText(Path.Combine(dir, "owner_locked.txt")));
         }
 
@@ -72,7 +72,7 @@ namespace Welsavex.Tests
         public void A_missing_input_fails()
         {
             string dir = Suite.NewFolder();
-            Assert.Equal(1, Suite.Run("010_TextExtraction", "pdf2txt.exe", out string output, "-i=" + Path.Combine(dir, "none.pdf"), "-p=" + dir));
+            Assert.Equal(1, Suite.Run("pdf2txt", "pdf2txt.exe", out string output, "-i=" + Path.Combine(dir, "none.pdf"), "-p=" + dir));
             Assert.Contains("Couldn't open file", output);
         }
     }
