@@ -7,10 +7,9 @@ namespace Registry
     internal sealed partial class SettingsRegistry
     {
         /// <summary>
-        /// The cast yields the same table the setters fill, so callers can read or change entries
-        /// directly.
+        /// The same table the setters fill, so callers can read or change entries directly.
         /// </summary>
-        public Hashtable GetEntries() => entries as Hashtable;
+        public Hashtable GetEntries() => entries;
         /// <summary>
         /// Each setter adds one fixed key, so calling the same setter twice throws
         /// ArgumentException from Hashtable.Add.
