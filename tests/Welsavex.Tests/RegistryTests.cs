@@ -12,7 +12,7 @@ namespace Welsavex.Tests
         public void Stops_at_the_required_options_check()
         {
             string pdf = Suite.MakePdf(Suite.NewFolder(), "doc.pdf", null, "one");
-            Assert.Equal(1, Suite.Run("014_Registry", "Registry.exe", out string output, "-SOURCEPATH=" + pdf, "-VERBOSE"));
+            Assert.Equal(1, Suite.Run("Registry", "Registry.exe", out string output, "-SOURCEPATH=" + pdf, "-VERBOSE"));
             Assert.Contains("You have to specify the source path SOURCEPATH ERROR_SOURCE_PATH", output);
         }
     }
