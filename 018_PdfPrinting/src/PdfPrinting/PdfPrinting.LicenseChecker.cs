@@ -5,7 +5,7 @@ using BCL.easyPDF7.Interop.EasyPDFPrinter;
 using Helpers = PdfPrinting.ConversionHost.Helpers;
 using Helpers2 = PdfPrinting.ConversionHost.Helpers.Helpers2;
 using DocumentOperations = PdfPrinting.ConversionHost.Helpers.DocumentOperations;
-using PdfaConverter = PdfaTools.PdfaConverter2;
+using PdfaTools;
 
 namespace PdfPrinting
 {

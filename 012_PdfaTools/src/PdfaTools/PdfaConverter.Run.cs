@@ -6,13 +6,13 @@ using org.apache.pdfbox.pdmodel;
 
 namespace PdfaTools
 {
-    internal sealed partial class PdfaConverter2
+    internal sealed partial class PdfaConverter
     {
         /// <summary>
         /// Converts file to PDF/A part pdfaPart in place: the work is done on a copy in the temp
         /// folder, which replaces the file when it passes.
         /// </summary>
-        public PdfaConverter2(string file, int pdfaPart)
+        public PdfaConverter(string file, int pdfaPart)
         {
             _pdfaPart = pdfaPart;
             _temparg.OutputFile = file;

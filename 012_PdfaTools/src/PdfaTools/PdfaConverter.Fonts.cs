@@ -4,7 +4,7 @@ using org.apache.pdfbox.pdmodel.font;
 
 namespace PdfaTools
 {
-    internal sealed partial class PdfaConverter2
+    internal sealed partial class PdfaConverter
     {
         private readonly List<string> _embeddedFonts = new List<string>();
 

@@ -9,7 +9,7 @@ namespace PdfaTools
 {
     ///**************************************************************************
     ///<summary>PDF/A-化加工を行います。</summary>
-    internal sealed partial class PdfaConverter2
+    internal sealed partial class PdfaConverter
     {
         #region フィールド
 
@@ -37,7 +37,7 @@ namespace PdfaTools
 
         ///***************************************************************************
         /// <summary>コンストラクタ</summary>
-        public PdfaConverter2()
+        public PdfaConverter()
         {
         }
 
