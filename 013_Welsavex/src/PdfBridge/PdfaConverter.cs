@@ -37,18 +37,18 @@ namespace PdfBridge
             // A failure here is passed on to the caller, so Validate never works on a document that
             // was only partly loaded.
             string codeBase = (string)(object)PdfBridge2.ObjectToString<object>(PdfBridge2.GetAssemblyCodeBase<Assembly>(DocumentBridge.GetAssemblyOfType<Type>(Arguments.GetObjectType<object>(this, 565, 586), 316, 'ŭ'), 521, 580), 'ɤ', 585);
-            string appDir = (string)(object)DocumentBridge.SubstringFrom<string>(codeBase, PdfBridge2.CompareStringValues<string, string>(codeBase, Bookmark.Ⴈ(typeof(Bookmark), 395923028, 1), 292, 284) + 8, 549, 'ɘ');
-            appDir = (string)(object)PdfBridge2.SubstringOf<string>(appDir, 0, PdfBridge2.CompareStringValues<string, string>(appDir, Bookmark.Ⴈ(typeof(PdfBridge2), 395923013, 7), 551, 543), 'ʇ', 732);
-            DocumentBridge.SetCategoryLevel<Category, Level>(DocumentBridge.GetRootLogger('¥', 'Î'), Bookmark.ႷႣ('ϝ', 965), 60, 120);
+            string appDir = (string)(object)DocumentBridge.SubstringFrom<string>(codeBase, PdfBridge2.CompareStringValues<string, string>(codeBase, Bookmark.DecodeString(typeof(Bookmark), 395923028, 1), 292, 284) + 8, 549, 'ɘ');
+            appDir = (string)(object)PdfBridge2.SubstringOf<string>(appDir, 0, PdfBridge2.CompareStringValues<string, string>(appDir, Bookmark.DecodeString(typeof(PdfBridge2), 395923013, 7), 551, 543), 'ʇ', 732);
+            DocumentBridge.SetCategoryLevel<Category, Level>(DocumentBridge.GetRootLogger('¥', 'Î'), Bookmark.GetLevelOff('ϝ', 965), 60, 120);
 
             // OutputPath holds the input file, so the final copy writes the result back over
             // the original.
             state.OutputPath = inputFileName;
-            sAppFile = DocumentBridge.ConcatenateStrings<string, string>(appDir, Bookmark.Ⴈ(typeof(PDFAFontsEmbedded), 395922208, 6), 'ʅ', 'ʩ');
-            sICCProfile = DocumentBridge.ConcatenateStrings<string, string>(appDir, Bookmark.Ⴈ(typeof(FontNameChecker), 395922200, 0), '¯', '\u0083');
-            sLicenceFilePath = DocumentBridge.ConcatenateStrings<string, string>(appDir, Bookmark.Ⴈ(typeof(DocumentBridge), 395922419, 4), '˄', '˨');
+            sAppFile = DocumentBridge.ConcatenateStrings<string, string>(appDir, Bookmark.DecodeString(typeof(PDFAFontsEmbedded), 395922208, 6), 'ʅ', 'ʩ');
+            sICCProfile = DocumentBridge.ConcatenateStrings<string, string>(appDir, Bookmark.DecodeString(typeof(FontNameChecker), 395922200, 0), '¯', '\u0083');
+            sLicenceFilePath = DocumentBridge.ConcatenateStrings<string, string>(appDir, Bookmark.DecodeString(typeof(DocumentBridge), 395922419, 4), '˄', '˨');
 
-            string tempRoot = Bookmark.ႷႰ(284, 333);
+            string tempRoot = Bookmark.GetTempPath(284, 333);
             Guid guid = DocumentBridge.CreateGuid(962, 931);
             sWorkFolder = DocumentBridge.ConcatenateStrings<string, string>(tempRoot, guid.ToString(), 'M', 'a');
             // The GUID makes a clash unlikely, but the folder is created only when the check
@@ -59,7 +59,7 @@ namespace PdfBridge
             }
 
             string workCopy = DocumentBridge.ConcatenateStrings<string, string>(sWorkFolder, DocumentBridge.GetFileNamePart<string>(fileName, 333, 328), 'ϫ', 'χ');
-            state.FilePath = PdfBridgeHelpers.ComposeThreeStrings<string, string, string>(DocumentBridge.GetFileNamePart<string>(workCopy, 115, 119), Bookmark.Ⴈ(typeof(Arguments), 395922404, 4), Bookmark.Ⴈ(typeof(ႣႭ), 395922385, 8), 732, 'ʭ') as string;
+            state.FilePath = PdfBridgeHelpers.ComposeThreeStrings<string, string, string>(DocumentBridge.GetFileNamePart<string>(workCopy, 115, 119), Bookmark.DecodeString(typeof(Arguments), 395922404, 4), Bookmark.DecodeString(typeof(MessageCatalog), 395922385, 8), 732, 'ʭ') as string;
             // All work happens on a copy in a per-run GUID folder under the temp root, so the
             // original is overwritten only after a successful run.
             Arguments.CopyFile<string, string>(state.OutputPath, workCopy, true, 419, 488);
@@ -142,7 +142,7 @@ namespace PdfBridge
                 ValidationResult result = ValidateFile(state.FilePath);
                 if (result != null && DocumentBridge.IsResultValid<ValidationResult>(result, 454, 'Ǚ'))
                 {
-                    Console.WriteLine(string.Concat(state.OutputPath, Bookmark.Ⴈ(typeof(PdfaConverter), 395921736, 6)));
+                    Console.WriteLine(string.Concat(state.OutputPath, Bookmark.DecodeString(typeof(PdfaConverter), 395921736, 6)));
                     return true;
                 }
 
@@ -157,13 +157,13 @@ namespace PdfBridge
                 // rather than trusting an unknown state.
                 if (result != null)
                 {
-                    java.util.List validationErrors = (java.util.List)(object)Bookmark.ႷႥ<ValidationResult>(result, 586, 543);
+                    java.util.List validationErrors = (java.util.List)(object)Bookmark.GetErrorsList<ValidationResult>(result, 586, 543);
                     // Any single error with the matching code is enough to switch font embedding
                     // on.
                     for (int i = 0; i < validationErrors.size(); i++)
                     {
                         ValidationResult.ValidationError ve = (ValidationResult.ValidationError)validationErrors.get(i);
-                        if (PdfBridge2.EvaluateStringTest<string, string>(ve.getErrorCode(), Bookmark.Ⴈ(typeof(Welsavex.PDFJunction.LicenseManager), 395922396, 8), 1, 67))
+                        if (PdfBridge2.EvaluateStringTest<string, string>(ve.getErrorCode(), Bookmark.DecodeString(typeof(Welsavex.PDFJunction.LicenseManager), 395922396, 8), 1, 67))
                         {
                             embedFonts = true;
                         }
@@ -188,10 +188,10 @@ namespace PdfBridge
                     {
                         java.io.InputStream colorProfile = new java.io.FileInputStream(sICCProfile);
                         PDOutputIntent oi = new PDOutputIntent(state.Document, colorProfile);
-                        Arguments.ApplyOutputIntent<string, PDOutputIntent>(oi, Bookmark.Ⴈ(typeof(IIsLicenseMgr), 395922382, 0), 374, 373);
-                        Arguments.ApplyOutputIntent<string, PDOutputIntent>(oi, Bookmark.Ⴈ(typeof(PdfBridge2), 395922376, 6), 523, 527);
-                        Arguments.ApplyOutputIntent<string, PDOutputIntent>(oi, Bookmark.Ⴈ(typeof(ႣႭ), 395922381, 3), 51, 54);
-                        Arguments.ApplyOutputIntent<string, PDOutputIntent>(oi, Bookmark.Ⴈ(typeof(ႣႰ), 395922354, 0), 209, 215);
+                        Arguments.ApplyOutputIntent<string, PDOutputIntent>(oi, Bookmark.DecodeString(typeof(IIsLicenseMgr), 395922382, 0), 374, 373);
+                        Arguments.ApplyOutputIntent<string, PDOutputIntent>(oi, Bookmark.DecodeString(typeof(PdfBridge2), 395922376, 6), 523, 527);
+                        Arguments.ApplyOutputIntent<string, PDOutputIntent>(oi, Bookmark.DecodeString(typeof(MessageCatalog), 395922381, 3), 51, 54);
+                        Arguments.ApplyOutputIntent<string, PDOutputIntent>(oi, Bookmark.DecodeString(typeof(TextCatalog), 395922354, 0), 209, 215);
                         // The four values are applied to the intent before it is attached, then
                         // the file is saved again.
                         PdfBridgeHelpers.AddOutputIntentTo<PDOutputIntent, PDDocumentCatalog>(catalog, oi, 'ˍ', 732);
@@ -213,14 +213,14 @@ namespace PdfBridge
 
                 if (result == null)
                 {
-                    Arguments.WriteMessage<string>(Bookmark.Ⴈ(typeof(Bookmark), 395922334, 5), 118, 111);
+                    Arguments.WriteMessage<string>(Bookmark.DecodeString(typeof(Bookmark), 395922334, 5), 118, 111);
                     return false;
                 }
 
                 // For template 1 the file is copied back only when it validates.
                 if (iConvertTemplate == 1 && DocumentBridge.IsResultValid<ValidationResult>(result, 371, 'Ŭ'))
                 {
-                    Arguments.WriteMessage<string>(Bookmark.Ⴈ(typeof(Program.DirectoryWalker), 395922004, 1), 444, 421);
+                    Arguments.WriteMessage<string>(Bookmark.DecodeString(typeof(Program.DirectoryWalker), 395922004, 1), 444, 421);
                     Arguments.CopyFile<string, string>(state.FilePath, state.OutputPath, true, 403, 472);
                     return true;
                 }
@@ -229,14 +229,14 @@ namespace PdfBridge
                 // validation result says.
                 if (iConvertTemplate != 1)
                 {
-                    PdfBridge2.WriteFormattedLine<object, string>(Bookmark.Ⴈ(typeof(ႣႰ), 395922093, 8), iConvertTemplate, '˭', 640);
+                    PdfBridge2.WriteFormattedLine<object, string>(Bookmark.DecodeString(typeof(TextCatalog), 395922093, 8), iConvertTemplate, '˭', 640);
                     System.IO.File.Copy(state.FilePath, state.OutputPath, true);
                     return true;
                 }
 
                 // Report the validation errors
-                Arguments.WriteMessage<string>(Bookmark.Ⴈ(typeof(IIsLicenseMgr), 395922159, 5), 266, 275);
-                java.util.List errors = (java.util.List)(object)Bookmark.ႷႥ<ValidationResult>(result, 227, 182);
+                Arguments.WriteMessage<string>(Bookmark.DecodeString(typeof(IIsLicenseMgr), 395922159, 5), 266, 275);
+                java.util.List errors = (java.util.List)(object)Bookmark.GetErrorsList<ValidationResult>(result, 227, 182);
                 for (int i = 0; i < errors.size(); i++)
                 {
                     ValidationResult.ValidationError error = (ValidationResult.ValidationError)errors.get(i);
@@ -246,7 +246,7 @@ namespace PdfBridge
             }
             catch (Exception e)
             {
-                Console.WriteLine(Bookmark.Ⴈ(typeof(PdfBridge2), 395921700, 6), e.Message);
+                Console.WriteLine(Bookmark.DecodeString(typeof(PdfBridge2), 395921700, 6), e.Message);
                 return false;
             }
             finally
@@ -260,7 +260,7 @@ namespace PdfBridge
         // Convert helper functions for setting the MetaData, is required for PDF/A
         private Date CalendarToDate(Calendar calendar)
         {
-            java.util.TimeZone zone = (java.util.TimeZone)(object)Arguments.GetTimeZone<string>(Bookmark.Ⴈ(typeof(Arguments), 395921917, 3), 429, 395);
+            java.util.TimeZone zone = (java.util.TimeZone)(object)Arguments.GetTimeZone<string>(Bookmark.DecodeString(typeof(Arguments), 395921917, 3), 429, 395);
 
             // A null calendar is replaced by a fresh instance, so a missing date yields the
             // current time.
@@ -286,12 +286,12 @@ namespace PdfBridge
 
             // The file name part of the name is looked up first; if no node matches, a second
             // fixed query is tried, and null means neither matched.
-            string query = (string)(object)PdfBridgeHelpers.FormatStrings<string, object>(Bookmark.Ⴈ(typeof(IsLicenseMgr), 395921871, 6), DocumentBridge.GetFileNamePart<string>(name, 931, 935), 135, 246);
+            string query = (string)(object)PdfBridgeHelpers.FormatStrings<string, object>(Bookmark.DecodeString(typeof(IsLicenseMgr), 395921871, 6), DocumentBridge.GetFileNamePart<string>(name, 931, 935), 135, 246);
             XmlNode node = Arguments.SelectXmlNode<string, XmlNode>(doc, query, 'Ć', 339) as XmlNode;
             if (node != null)
                 return node.InnerText;
 
-            query = (string)(object)PdfBridgeHelpers.FormatStrings<string, object>(Bookmark.Ⴈ(typeof(Bookmark), 395921857, 8), Bookmark.Ⴈ(typeof(FontNameMatcher), 395921852, 2), 750, 671);
+            query = (string)(object)PdfBridgeHelpers.FormatStrings<string, object>(Bookmark.DecodeString(typeof(Bookmark), 395921857, 8), Bookmark.DecodeString(typeof(FontNameMatcher), 395921852, 2), 750, 671);
             node = Arguments.SelectXmlNode<string, XmlNode>(doc, query, 'ư', 485) as XmlNode;
             if (node != null)
                 return node.InnerText;
@@ -311,14 +311,14 @@ namespace PdfBridge
             // 64-bit; any other size leaves key null.
             if (DocumentBridge.GetIntPtrSize('ȱ', 543) == 4)
             {
-                key = Arguments.ႭႨ<string, RegistryKey>(Registry.LocalMachine, Bookmark.Ⴈ(typeof(ELicenseStatus), 395921844, 0), 369, 274);
+                key = Arguments.OpenRegistrySubKey<string, RegistryKey>(Registry.LocalMachine, Bookmark.DecodeString(typeof(ELicenseStatus), 395921844, 0), 369, 274);
             }
             else if (DocumentBridge.GetIntPtrSize('Ė', 312) == 8)
             {
-                key = Arguments.ႭႨ<string, RegistryKey>(Registry.LocalMachine, Bookmark.Ⴈ(typeof(Program.DirectoryWalker), 395921535, 0), 76, 47);
+                key = Arguments.OpenRegistrySubKey<string, RegistryKey>(Registry.LocalMachine, Bookmark.DecodeString(typeof(Program.DirectoryWalker), 395921535, 0), 76, 47);
             }
 
-            string value = Bookmark.ႣႨ<string, RegistryKey>(key, name, 278, 'ō') as string;
+            string value = Bookmark.GetRegistryValue<string, RegistryKey>(key, name, 278, 'ō') as string;
             // The value is read again straight from the key when the check on the first read
             // passes.
             if (!PdfBridge2.CheckStringOrPath<string>(value, 493, 'ǯ'))
@@ -330,31 +330,31 @@ namespace PdfBridge
         // Update all MetaData components of the PDF
         private void DoMetaDataUpdate()
         {
-            java.util.TimeZone zone = (java.util.TimeZone)(object)Arguments.GetTimeZone<string>(Bookmark.Ⴈ(typeof(Program.RangeComparer), 395921919, 1), 896, 934);
+            java.util.TimeZone zone = (java.util.TimeZone)(object)Arguments.GetTimeZone<string>(Bookmark.DecodeString(typeof(Program.RangeComparer), 395921919, 1), 896, 934);
             Calendar now = PdfBridgeHelpers.GetCalendarInstance(699, 653);
             PdfBridge2.SetCalendarTimeZone<java.util.TimeZone, Calendar>(now, zone, 'Ǭ', 433);
 
             PDDocumentInformation info = (PDDocumentInformation)(object)DocumentBridge.GetDocumentInformation<PDDocument>(state.Document, '\u0011', '\u0003');
             // The date field is set to now first so that the later calendar conversion has a value
             // to read.
-            Bookmark.ႣႷ<Calendar, PDDocumentInformation>(info, now, 365, 'Ŭ');
+            Bookmark.SetDocumentDate<Calendar, PDDocumentInformation>(info, now, 365, 'Ŭ');
 
             // Fields are filled with fixed values only when empty or when the check passes, so
             // existing values are otherwise kept.
             if (PdfBridge2.GetDocumentInfoField<PDDocumentInformation>(info, 753, 667) == null)
-                DocumentBridge.SetDocumentInfoFields<string, PDDocumentInformation>(info, Bookmark.Ⴈ(typeof(IsLicenseMgr), 395921467, 5), '\u0010', '0');
+                DocumentBridge.SetDocumentInfoFields<string, PDDocumentInformation>(info, Bookmark.DecodeString(typeof(IsLicenseMgr), 395921467, 5), '\u0010', '0');
 
             if (PdfBridge2.CheckStringOrPath<string>(PdfBridge2.GetDocumentInfoField<PDDocumentInformation>(info, 99, 8), 132, '\u0086')
                 || PdfBridge2.CheckStringOrPath<string>(PdfBridge2.GetDocumentInfoField<PDDocumentInformation>(info, 346, 305), 929, 'Τ'))
-                DocumentBridge.SetDocumentInfoFields<string, PDDocumentInformation>(info, Bookmark.Ⴈ(typeof(Program.RangeComparer), 395921455, 6), 'É', 'è');
+                DocumentBridge.SetDocumentInfoFields<string, PDDocumentInformation>(info, Bookmark.DecodeString(typeof(Program.RangeComparer), 395921455, 6), 'É', 'è');
 
             if (PdfBridge2.GetDocumentInfoField<PDDocumentInformation>(info, 247, 155) == null)
-                DocumentBridge.SetDocumentInfoFields<string, PDDocumentInformation>(info, Bookmark.Ⴈ(typeof(IIsLicenseMgr), 395922777, 3), 'ſ', 'ŝ');
+                DocumentBridge.SetDocumentInfoFields<string, PDDocumentInformation>(info, Bookmark.DecodeString(typeof(IIsLicenseMgr), 395922777, 3), 'ſ', 'ŝ');
 
             // The stored date goes through CalendarToDate so it is normalised to the same zone as
             // now before being written back.
-            PdfBridge2.SetCalendarTime<Date, Calendar>(now, CalendarToDate(Bookmark.ႣႣ<PDDocumentInformation>(info, 360, 302)), 878, '̏');
-            Bookmark.ႣႷ<Calendar, PDDocumentInformation>(info, now, 703, 'ʽ');
+            PdfBridge2.SetCalendarTime<Date, Calendar>(now, CalendarToDate(Bookmark.GetDocumentDate<PDDocumentInformation>(info, 360, 302)), 878, '̏');
+            Bookmark.SetDocumentDate<Calendar, PDDocumentInformation>(info, now, 703, 'ʽ');
             PdfBridgeHelpers.SetDocumentInfoObject<PDDocumentInformation, PDDocument>(state.Document, info, 993, 899);
             // The information dictionary is saved before it is reread, so the XMP built below
             // matches what is on disk.
@@ -371,7 +371,7 @@ namespace PdfBridge
             PdfBridgeHelpers.SetXmpKeywords<XMPSchemaPDF, string>(pdfSchema, PdfBridge2.GetDocumentInfoField<PDDocumentInformation>(info, 792, 883), 912, 'Ϥ');
 
             XMPSchemaBasic basicSchema = PdfBridgeHelpers.AddBasicSchema<XMPMetadata>(xmp, 724, 652) as XMPSchemaBasic;
-            basicSchema.setModifyDate(Bookmark.ႣႣ<PDDocumentInformation>(info, 493, 426));
+            basicSchema.setModifyDate(Bookmark.GetDocumentDate<PDDocumentInformation>(info, 493, 426));
             basicSchema.setCreateDate(info.getCreationDate());
             basicSchema.setCreatorTool(info.getCreator());
             // The metadata date is the moment of writing, not the document's own modify date.
@@ -386,7 +386,7 @@ namespace PdfBridge
             // The pdfaid part equals the template number, so it must match the version chosen in
             // the constructor.
             pdfaid.setPart(new java.lang.Integer(iConvertTemplate));
-            pdfaid.setConformance(Bookmark.Ⴈ(typeof(FontNameMatcher), 395921657, 2));
+            pdfaid.setConformance(Bookmark.DecodeString(typeof(FontNameMatcher), 395921657, 2));
             xmp.addSchema(pdfaid);
 
             PDMetadata metadata = new PDMetadata(state.Document);
@@ -407,9 +407,9 @@ namespace PdfBridge
             {
                 // Parsing can throw SyntaxValidationException, which still carries a result; any
                 // other exception gives null, which callers treat as unknown.
-                Bookmark.ႣႰ<PDFParser>(parser, 556, 588);
-                PDDocument document = Bookmark.ႣႥ<PreflightParser>(parser, 786, '̒');
-                Bookmark.ႣႤ<PreflightDocument>(document as PreflightDocument, 737, 697);
+                Bookmark.ParseDocument<PDFParser>(parser, 556, 588);
+                PDDocument document = Bookmark.GetPreflightDocument<PreflightParser>(parser, 786, '̒');
+                Bookmark.ValidateDocument<PreflightDocument>(document as PreflightDocument, 737, 697);
                 result = PdfBridge2.GetValidationResult<PreflightDocument>((PreflightDocument)document, 'ȉ', 601);
                 // The preflight document is closed only on success; on an exception it is not
                 // closed here.
@@ -451,14 +451,14 @@ namespace PdfBridge
                     PDXObjectImage image = xObjects.get(key) as PDXObjectImage;
                     if (image == null)
                         continue;
-                    object filters = DocumentBridge.GetStreamFilters<COSStream>(Bookmark.ႣႠ<PDXObject>(image, 'υ', 938), 658, 740);
+                    object filters = DocumentBridge.GetStreamFilters<COSStream>(Bookmark.GetXObjectStream<PDXObject>(image, 'υ', 938), 658, 740);
 
                     // When the filter string matches either value the method returns at once,
                     // leaving the remaining images and pages unchanged.
                     if (filters as COSBase != null)
                     {
-                        if (PdfBridge2.EvaluateStringTest<string, string>(DocumentBridge.GetFileNamePart<string>(DocumentBridge.ObjectToString<COSBase>((COSBase)filters, 'Ď', 272), 424, 428), Bookmark.Ⴈ(typeof(ႣႰ), 395921663, 0), 572, 638)
-                            || PdfBridge2.EvaluateStringTest<string, string>(DocumentBridge.GetFileNamePart<string>(DocumentBridge.ObjectToString<COSBase>((COSBase)filters, 'Ŧ', 376), 382, 378), Bookmark.Ⴈ(typeof(PDFAFontsEmbedded), 395921646, 5), 531, 593))
+                        if (PdfBridge2.EvaluateStringTest<string, string>(DocumentBridge.GetFileNamePart<string>(DocumentBridge.ObjectToString<COSBase>((COSBase)filters, 'Ď', 272), 424, 428), Bookmark.DecodeString(typeof(TextCatalog), 395921663, 0), 572, 638)
+                            || PdfBridge2.EvaluateStringTest<string, string>(DocumentBridge.GetFileNamePart<string>(DocumentBridge.ObjectToString<COSBase>((COSBase)filters, 'Ŧ', 376), 382, 378), Bookmark.DecodeString(typeof(PDFAFontsEmbedded), 395921646, 5), 531, 593))
                         {
                             return false;
                         }
@@ -485,7 +485,7 @@ namespace PdfBridge
         {
             // Opened once per process when the type is first used; a missing key leaves the field
             // null.
-            licenceKey = Arguments.ႭႨ<string, RegistryKey>(Registry.LocalMachine, Bookmark.Ⴈ(typeof(DocumentBridge), 395921843, 7), 587, 552);
+            licenceKey = Arguments.OpenRegistrySubKey<string, RegistryKey>(Registry.LocalMachine, Bookmark.DecodeString(typeof(DocumentBridge), 395921843, 7), 587, 552);
         }
 
         internal sealed class FontNameMatcher

@@ -85,7 +85,7 @@ namespace CommandLine.Utility
             return value.GetType();
         }
 
-        internal static RegistryKey ႭႨ<T0, T1>(RegistryKey root, T0 name, int key1, int key2) where T0 : class
+        internal static RegistryKey OpenRegistrySubKey<T0, T1>(RegistryKey root, T0 name, int key1, int key2) where T0 : class
         {
             if ((key1 ^ key2) - 99 != 0)
                 return null;

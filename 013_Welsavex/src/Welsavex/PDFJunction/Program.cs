@@ -102,8 +102,8 @@ namespace Welsavex.PDFJunction
             string value = null;
             try
             {
-                if (DocumentBridge.PdfBridgeHelpers.GetNameValueItem<string, NameValueCollection>(Bookmark.ႷႷ(131, '\u0092'), str, 'ǹ', 461) != null)
-                    value = DocumentBridge.PdfBridgeHelpers.GetNameValueItem<string, NameValueCollection>(Bookmark.ႷႷ(298, 'Ļ'), str, 'ˢ', 726);
+                if (DocumentBridge.PdfBridgeHelpers.GetNameValueItem<string, NameValueCollection>(Bookmark.GetAppSettings(131, '\u0092'), str, 'ǹ', 461) != null)
+                    value = DocumentBridge.PdfBridgeHelpers.GetNameValueItem<string, NameValueCollection>(Bookmark.GetAppSettings(298, 'Ļ'), str, 'ˢ', 726);
                 if (CommandArguments[str] != null)
                     value = CommandArguments[str];
             }
@@ -211,7 +211,7 @@ namespace Welsavex.PDFJunction
                 // step 1, and IsRunning is cleared for the caller.
                 if (outline == null)
                 {
-                    Arguments.WriteMessage<string>(Bookmark.Ⴈ(typeof(Arguments), 395921309, 7), 734, 711);
+                    Arguments.WriteMessage<string>(Bookmark.DecodeString(typeof(Arguments), 395921309, 7), 734, 711);
                     RangeStarts = new int[1];
                     RangeStarts[0] = 1;
                     RangeEnds = new int[1];
@@ -219,7 +219,7 @@ namespace Welsavex.PDFJunction
                     RangeSteps = new int[1];
                     RangeSteps[0] = 1;
                     BookmarkTitles = new string[1];
-                    BookmarkTitles[0] = DocumentBridge.ConcatenateStrings<string, string>(Bookmark.Ⴈ(typeof(PDFAFontsEmbedded), 395921016, 6), ExtraVersion, 'Ĭ', 'ć');
+                    BookmarkTitles[0] = DocumentBridge.ConcatenateStrings<string, string>(Bookmark.DecodeString(typeof(PDFAFontsEmbedded), 395921016, 6), ExtraVersion, 'Ĭ', 'ć');
                     IsRunning = false;
                     return;
                 }
@@ -228,9 +228,9 @@ namespace Welsavex.PDFJunction
                 foreach (object entry in outline)
                 {
                     Hashtable item = (Hashtable)entry;
-                    if (DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.Ⴈ(typeof(Program), 395921001, 4), 'ȩ', 551) != null)
+                    if (DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.DecodeString(typeof(Program), 395921001, 4), 'ȩ', 551) != null)
                     {
-                        StringTokenizer tokens = new StringTokenizer((string)DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.Ⴈ(typeof(PdfaConverter), 395921007, 2), 'Ƥ', 426));
+                        StringTokenizer tokens = new StringTokenizer((string)DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.DecodeString(typeof(PdfaConverter), 395921007, 2), 'Ƥ', 426));
                         int page = PdfBridge2.ToIntValue<string>(DocumentBridge.NextTokenString<StringTokenizer>(tokens, 178, 'Ë'), 'Í', '\u00AD');
                         // This first pass only counts distinct pages so the range arrays can be
                         // sized, in whatever order the outline lists them; the sorted second pass
@@ -246,7 +246,7 @@ namespace Welsavex.PDFJunction
                 // range as having no outline at all.
                 if (count == 0)
                 {
-                    Arguments.WriteMessage<string>(Bookmark.Ⴈ(typeof(PdfBridge.ႣႭ), 395920992, 6), 392, 401);
+                    Arguments.WriteMessage<string>(Bookmark.DecodeString(typeof(PdfBridge.MessageCatalog), 395920992, 6), 392, 401);
                     RangeStarts = new int[1];
                     RangeStarts[0] = 1;
                     RangeEnds = new int[1];
@@ -254,7 +254,7 @@ namespace Welsavex.PDFJunction
                     RangeSteps = new int[1];
                     RangeSteps[0] = 1;
                     BookmarkTitles = new string[1];
-                    BookmarkTitles[0] = DocumentBridge.ConcatenateStrings<string, string>(Bookmark.Ⴈ(typeof(DocumentBridge), 395921022, 0), ExtraVersion, 'ɗ', 'ɼ');
+                    BookmarkTitles[0] = DocumentBridge.ConcatenateStrings<string, string>(Bookmark.DecodeString(typeof(DocumentBridge), 395921022, 0), ExtraVersion, 'ɗ', 'ɼ');
                     IsRunning = false;
                     return;
                 }
@@ -276,9 +276,9 @@ namespace Welsavex.PDFJunction
                     // (1 and up) and takes no part in range building.
                     int page = -2;
                     Hashtable item = (Hashtable)DocumentBridge.ToObjectArray<ArrayList>(outline, 206, 163)[i];
-                    if (DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.Ⴈ(typeof(PdfaConverter.FontNameMatcher), 395921004, 1), 'ˢ', 748) != null)
+                    if (DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.DecodeString(typeof(PdfaConverter.FontNameMatcher), 395921004, 1), 'ˢ', 748) != null)
                     {
-                        StringTokenizer tokens = new StringTokenizer((string)DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.Ⴈ(typeof(LicenseManager), 395920997, 8), 'ʲ', 700));
+                        StringTokenizer tokens = new StringTokenizer((string)DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.DecodeString(typeof(LicenseManager), 395920997, 8), 'ʲ', 700));
                         page = PdfBridge2.ToIntValue<string>(DocumentBridge.NextTokenString<StringTokenizer>(tokens, 19, 'j'), '.', 'N');
                     }
                     order[i][1] = page;
@@ -294,9 +294,9 @@ namespace Welsavex.PDFJunction
                 for (int i = 0; i < total; i++)
                 {
                     Hashtable item = (Hashtable)DocumentBridge.ToObjectArray<ArrayList>(outline, 385, 492)[order[i][0]];
-                    if (DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.Ⴈ(typeof(PDFAFontsEmbedded), 395921005, 0), 'ĭ', 291) != null)
+                    if (DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.DecodeString(typeof(PDFAFontsEmbedded), 395921005, 0), 'ĭ', 291) != null)
                     {
-                        StringTokenizer tokens = new StringTokenizer((string)DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.Ⴈ(typeof(Bookmark), 395921002, 7), '\u0092', 156));
+                        StringTokenizer tokens = new StringTokenizer((string)DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.DecodeString(typeof(Bookmark), 395921002, 7), '\u0092', 156));
                         int page = PdfBridge2.ToIntValue<string>(DocumentBridge.NextTokenString<StringTokenizer>(tokens, 627, 'Ȋ'), '\u0336', '\u0356');
                         // Only the first bookmark on each page opens a new part. For example,
                         // bookmarks on pages 1, 5, 5, 9 yield three parts, and the second bookmark
@@ -318,7 +318,7 @@ namespace Welsavex.PDFJunction
                                 // in the output.
                                 RangeStarts[count] = 1;
                             }
-                            BookmarkTitles[count] = (string)DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.Ⴈ(typeof(PdfaConverter.FontNameMatcher), 395920956, 1), 'Ψ', 934);
+                            BookmarkTitles[count] = (string)DocumentBridge.GetHashtableValue<Hashtable, object>(item, Bookmark.DecodeString(typeof(PdfaConverter.FontNameMatcher), 395920956, 1), 'Ψ', 934);
                             // Characters that Windows forbids in file names become spaces, because
                             // the title is used to build an output file name.
                             BookmarkTitles[count] = BookmarkTitles[count].Replace('/', ' ');
@@ -360,17 +360,17 @@ namespace Welsavex.PDFJunction
         /// </summary>
         internal static void ReadPdfInfo(PdfReader reader)
         {
-            DocTitle = (string)DocumentBridge.GetHashtableValue<Hashtable, object>(Bookmark.ႰႷ<PdfReader>(reader, 594, 619), Bookmark.Ⴈ(typeof(PdfBridge2), 395920956, 1), '\u0378', 886);
-            DocAuthor = (string)DocumentBridge.GetHashtableValue<Hashtable, object>(Bookmark.ႰႷ<PdfReader>(reader, 1012, 973), Bookmark.Ⴈ(typeof(LicenseManager), 395920951, 2), 'ƃ', 397);
-            DocSubject = (string)DocumentBridge.GetHashtableValue<Hashtable, object>(Bookmark.ႰႷ<PdfReader>(reader, 662, 687), Bookmark.Ⴈ(typeof(Program), 395920928, 3), 'ģ', 301);
-            DocKeywords = (string)Bookmark.ႰႷ<PdfReader>(reader, 728, 737)[Bookmark.Ⴈ(typeof(Bookmark), 395920926, 6)];
-            DocCreator = (string)reader.Info[Bookmark.Ⴈ(typeof(PdfBridge2), 395920917, 2)];
+            DocTitle = (string)DocumentBridge.GetHashtableValue<Hashtable, object>(Bookmark.GetReaderInfo<PdfReader>(reader, 594, 619), Bookmark.DecodeString(typeof(PdfBridge2), 395920956, 1), '\u0378', 886);
+            DocAuthor = (string)DocumentBridge.GetHashtableValue<Hashtable, object>(Bookmark.GetReaderInfo<PdfReader>(reader, 1012, 973), Bookmark.DecodeString(typeof(LicenseManager), 395920951, 2), 'ƃ', 397);
+            DocSubject = (string)DocumentBridge.GetHashtableValue<Hashtable, object>(Bookmark.GetReaderInfo<PdfReader>(reader, 662, 687), Bookmark.DecodeString(typeof(Program), 395920928, 3), 'ģ', 301);
+            DocKeywords = (string)Bookmark.GetReaderInfo<PdfReader>(reader, 728, 737)[Bookmark.DecodeString(typeof(Bookmark), 395920926, 6)];
+            DocCreator = (string)reader.Info[Bookmark.DecodeString(typeof(PdfBridge2), 395920917, 2)];
         }
 
         private static string ReplacePattern(string pattern, string replacement, string input)
         {
             Regex regex = new Regex(pattern);
-            return Bookmark.Ⴓ<string, string, Regex>(regex, input, replacement, 583, 'ȏ');
+            return Bookmark.ReplaceWithRegex<string, string, Regex>(regex, input, replacement, 583, 'ȏ');
         }
 
         public static string toLZ(int i, int len)
@@ -387,7 +387,7 @@ namespace Welsavex.PDFJunction
                 }
                 else
                 {
-                    result = Bookmark.Ⴈ(typeof(IsLicense50.IsLicenseMgr), 395919985, 6).Substring(0, len - PdfBridge2.ToIntValue<string>(text, 'ž', 'ġ')) + text;
+                    result = Bookmark.DecodeString(typeof(IsLicense50.IsLicenseMgr), 395919985, 6).Substring(0, len - PdfBridge2.ToIntValue<string>(text, 'ž', 'ġ')) + text;
                 }
             }
             else
@@ -399,10 +399,10 @@ namespace Welsavex.PDFJunction
 
         internal static void PrintBannerAndCheck()
         {
-            Arguments.WriteMessage<string>(DocumentBridge.PdfBridgeHelpers.ComposeThreeStrings<string, string, string>(Bookmark.Ⴈ(typeof(Program), 395919656, 5), StatusMessage, Bookmark.Ⴈ(typeof(DocumentBridge), 395919635, 6), 760, 'ʈ'), 974, 983);
+            Arguments.WriteMessage<string>(DocumentBridge.PdfBridgeHelpers.ComposeThreeStrings<string, string, string>(Bookmark.DecodeString(typeof(Program), 395919656, 5), StatusMessage, Bookmark.DecodeString(typeof(DocumentBridge), 395919635, 6), 760, 'ʈ'), 974, 983);
             if (VerboseErrors == true)
             {
-                Console.WriteLine(DocumentBridge.ConcatenateStrings<string, string>(Bookmark.Ⴈ(typeof(Program.RangeComparer), 395919851, 2), GetAppDirectory(), 'ο', 'Δ'));
+                Console.WriteLine(DocumentBridge.ConcatenateStrings<string, string>(Bookmark.DecodeString(typeof(Program.RangeComparer), 395919851, 2), GetAppDirectory(), 'ο', 'Δ'));
             }
             CheckLicense(true);
         }
@@ -428,39 +428,39 @@ namespace Welsavex.PDFJunction
             StringTokenizer tokens = new StringTokenizer(BookmarkData);
             while (tokens.HasMoreTokens())
             {
-                string option = DocumentBridge.GetFileNamePart<string>(PdfBridge2.NextTokenValue<StringTokenizer, string>(tokens, Bookmark.Ⴈ(typeof(PDFAFontsEmbedded), 395921096, 7), 509, 471), 20, 16);
+                string option = DocumentBridge.GetFileNamePart<string>(PdfBridge2.NextTokenValue<StringTokenizer, string>(tokens, Bookmark.DecodeString(typeof(PDFAFontsEmbedded), 395921096, 7), 509, 471), 20, 16);
 
-                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.Ⴈ(typeof(LicenseManager), 395919769, 3), 824, 769) == 0)
+                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.DecodeString(typeof(LicenseManager), 395919769, 3), 824, 769) == 0)
                     PermissionFlags = 1 | PermissionFlags;
-                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.Ⴈ(typeof(IsLicense50.IsLicenseMgr), 395919750, 5), 625, 584) == 0)
+                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.DecodeString(typeof(IsLicense50.IsLicenseMgr), 395919750, 5), 625, 584) == 0)
                     PermissionFlags = 2 | PermissionFlags;
-                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.Ⴈ(typeof(PdfBridge.ႣႭ), 395919485, 8), 710, 767) == 0)
+                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.DecodeString(typeof(PdfBridge.MessageCatalog), 395919485, 8), 710, 767) == 0)
                     PermissionFlags = 4 | PermissionFlags;
-                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.Ⴈ(typeof(PDFAFontsEmbedded), 395919441, 2), 305, 264) == 0)
+                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.DecodeString(typeof(PDFAFontsEmbedded), 395919441, 2), 305, 264) == 0)
                     PermissionFlags = 8 | PermissionFlags;
-                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.Ⴈ(typeof(Bookmark), 395919422, 6), 45, 20) == 0)
+                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.DecodeString(typeof(Bookmark), 395919422, 6), 45, 20) == 0)
                     PermissionFlags = 64 | PermissionFlags;
-                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.Ⴈ(typeof(IsLicense50.IsLicenseMgr), 395919403, 5), 361, 336) == 0)
+                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.DecodeString(typeof(IsLicense50.IsLicenseMgr), 395919403, 5), 361, 336) == 0)
                     PermissionFlags = 128 | PermissionFlags;
-                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.Ⴈ(typeof(IsLicense50.IIsLicenseMgr), 395919380, 4), 736, 729) == 0)
+                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.DecodeString(typeof(IsLicense50.IIsLicenseMgr), 395919380, 4), 736, 729) == 0)
                     PermissionFlags = 256 | PermissionFlags;
-                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.Ⴈ(typeof(PdfBridge2), 395919364, 0), 729, 736) == 0)
+                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.DecodeString(typeof(PdfBridge2), 395919364, 0), 729, 736) == 0)
                     PermissionFlags = 512 | PermissionFlags;
-                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.Ⴈ(typeof(IsLicense50.IIsLicenseMgr), 395919595, 4), 884, 845) == 0)
+                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.DecodeString(typeof(IsLicense50.IIsLicenseMgr), 395919595, 4), 884, 845) == 0)
                     PermissionFlags = 4096 | PermissionFlags;
-                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.Ⴈ(typeof(IsLicense50.IIsLicenseMgr), 395919576, 1), 447, 390) == 0)
+                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.DecodeString(typeof(IsLicense50.IIsLicenseMgr), 395919576, 1), 447, 390) == 0)
                     PermissionFlags = 8192 | PermissionFlags;
-                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.Ⴈ(typeof(PdfaConverter.FontNameMatcher), 395919555, 8), 88, 97) == 0)
+                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.DecodeString(typeof(PdfaConverter.FontNameMatcher), 395919555, 8), 88, 97) == 0)
                     PermissionFlags = 16384 | PermissionFlags;
-                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.Ⴈ(typeof(Program.RangeComparer), 395919554, 6), 32, 25) == 0)
+                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.DecodeString(typeof(Program.RangeComparer), 395919554, 6), 32, 25) == 0)
                     PermissionFlags = 32768 | PermissionFlags;
-                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.Ⴈ(typeof(PdfBridge2), 395919538, 2), 522, 563) == 0)
+                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.DecodeString(typeof(PdfBridge2), 395919538, 2), 522, 563) == 0)
                     PermissionFlags = 65536 | PermissionFlags;
-                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.Ⴈ(typeof(LicenseManager), 395919521, 0), 538, 547) == 0)
+                if (PdfBridge2.CompareStringValues<string, string>(option, Bookmark.DecodeString(typeof(LicenseManager), 395919521, 0), 538, 547) == 0)
                     PermissionFlags = 262144 | PermissionFlags;
-                if (option.CompareTo(Bookmark.Ⴈ(typeof(Program), 395919489, 3)) == 0)
+                if (option.CompareTo(Bookmark.DecodeString(typeof(Program), 395919489, 3)) == 0)
                     PermissionFlags = 524288 | PermissionFlags;
-                if (option.CompareTo(Bookmark.Ⴈ(typeof(PDFAFontsEmbedded), 395927394, 5)) == 0)
+                if (option.CompareTo(Bookmark.DecodeString(typeof(PDFAFontsEmbedded), 395927394, 5)) == 0)
                     PermissionFlags = 1048576 | PermissionFlags;
             }
         }
@@ -488,9 +488,9 @@ namespace Welsavex.PDFJunction
             foreach (Bookmark bookmark in Bookmarks)
             {
                 Hashtable node = new Hashtable();
-                DocumentBridge.PdfBridgeHelpers.AddHashtableEntry<object, Hashtable, object>(node, Bookmark.Ⴈ(typeof(PdfaConverter.FontNameChecker), 395920955, 6), bookmark.Title, '\u001C', 115);
-                DocumentBridge.PdfBridgeHelpers.AddHashtableEntry<object, Hashtable, object>(node, Bookmark.Ⴈ(typeof(LicenseManager), 395927242, 8), Bookmark.Ⴈ(typeof(PdfBridge2), 395927226, 3), '˘', 695);
-                DocumentBridge.PdfBridgeHelpers.AddHashtableEntry<object, Hashtable, object>(node, Bookmark.Ⴈ(typeof(PDFAFontsEmbedded), 395920997, 8), DocumentBridge.PdfBridgeHelpers.FormatStrings<string, object>(Bookmark.Ⴈ(typeof(IsLicense50.IsLicenseMgr), 395927222, 4), bookmark.PageNumber, 780, 893), 'ư', 479);
+                DocumentBridge.PdfBridgeHelpers.AddHashtableEntry<object, Hashtable, object>(node, Bookmark.DecodeString(typeof(PdfaConverter.FontNameChecker), 395920955, 6), bookmark.Title, '\u001C', 115);
+                DocumentBridge.PdfBridgeHelpers.AddHashtableEntry<object, Hashtable, object>(node, Bookmark.DecodeString(typeof(LicenseManager), 395927242, 8), Bookmark.DecodeString(typeof(PdfBridge2), 395927226, 3), '˘', 695);
+                DocumentBridge.PdfBridgeHelpers.AddHashtableEntry<object, Hashtable, object>(node, Bookmark.DecodeString(typeof(PDFAFontsEmbedded), 395920997, 8), DocumentBridge.PdfBridgeHelpers.FormatStrings<string, object>(Bookmark.DecodeString(typeof(IsLicense50.IsLicenseMgr), 395927222, 4), bookmark.PageNumber, 780, 893), 'ư', 479);
                 PdfBridge2.AddToList<ArrayList, object>(BookmarkNodes, node, 509, 391);
             }
         }
@@ -518,8 +518,8 @@ namespace Welsavex.PDFJunction
                         }
                         else if (outputFile.Exists)
                         {
-                            Console.Error.WriteLine(DocumentBridge.PdfBridgeHelpers.ComposeThreeStrings<string, string, string>(Bookmark.Ⴈ(typeof(Program), 395920910, 3), OutputFilePath, Bookmark.Ⴈ(typeof(PDFAFontsEmbedded), 395921142, 4), 437, 'ǅ'));
-                            Bookmark.ႣႭ(1023, '(', 105);
+                            Console.Error.WriteLine(DocumentBridge.PdfBridgeHelpers.ComposeThreeStrings<string, string, string>(Bookmark.DecodeString(typeof(Program), 395920910, 3), OutputFilePath, Bookmark.DecodeString(typeof(PDFAFontsEmbedded), 395921142, 4), 437, 'ǅ'));
+                            Bookmark.ExitProcess(1023, '(', 105);
                         }
                     }
 
@@ -528,7 +528,7 @@ namespace Welsavex.PDFJunction
                     if (PdfBridge2.CompareStringValues<string, string>(DocumentBridge.GetFileNamePart<string>(OutputFilePath, 412, 408), DocumentBridge.GetFileNamePart<string>(InputFiles[fileIndex], 319, 315), 103, 94) == 0)
                         continue;
 
-                    Arguments.WriteMessage<string>(Bookmark.ႰႥ<string, string, string, string>(Bookmark.Ⴈ(typeof(PdfBridge.ႣႰ), 395927215, 7), InputFiles[fileIndex], Bookmark.Ⴈ(typeof(IsLicense50.ELicenseStatus), 395927200, 5), OutputFilePath, 116, 72), 320, 345);
+                    Arguments.WriteMessage<string>(Bookmark.ConcatStrings<string, string, string, string>(Bookmark.DecodeString(typeof(PdfBridge.TextCatalog), 395927215, 7), InputFiles[fileIndex], Bookmark.DecodeString(typeof(IsLicense50.ELicenseStatus), 395927200, 5), OutputFilePath, 116, 72), 320, 345);
 
                     if (!PdfBridge2.CheckStringOrPath<string>(UserPassword, 154, '\u0098'))
                     {
@@ -600,11 +600,11 @@ namespace Welsavex.PDFJunction
                                 isFirstRange = false;
                                 object[] message = new object[7];
                                 message[0] = InputFiles[fileIndex];
-                                message[1] = Bookmark.Ⴈ(typeof(PdfaConverter.FontNameMatcher), 395919674, 1);
+                                message[1] = Bookmark.DecodeString(typeof(PdfaConverter.FontNameMatcher), 395919674, 1);
                                 message[2] = RangeStarts[r];
-                                message[3] = Bookmark.Ⴈ(typeof(PdfaConverter), 395919673, 2);
+                                message[3] = Bookmark.DecodeString(typeof(PdfaConverter), 395919673, 2);
                                 message[4] = RangeEnds[r];
-                                message[5] = Bookmark.Ⴈ(typeof(Bookmark), 395919677, 6);
+                                message[5] = Bookmark.DecodeString(typeof(Bookmark), 395919677, 6);
                                 message[6] = RangeSteps[r];
                                 Arguments.WriteMessage<string>(DocumentBridge.PdfBridgeHelpers.ConcatObjects(message, 'ő', 'Ĳ'), 23, 14);
                                 AppendRangePages(reader, partIndex, start, stepEnd, RangeSteps[r], addBookmark, isLastFile);
@@ -635,8 +635,8 @@ namespace Welsavex.PDFJunction
                 // Refuses to write over an existing part unless overwrite is enabled.
                 if (OverwriteOutput == false && outputFile.Exists)
                 {
-                    Console.Error.WriteLine(DocumentBridge.PdfBridgeHelpers.ComposeThreeStrings<string, string, string>(Bookmark.Ⴈ(typeof(IsLicense50.IIsLicenseMgr), 395920907, 6), outputPath, Bookmark.Ⴈ(typeof(LicenseManager), 395921139, 1), 703, 'ˏ'));
-                    Bookmark.ႣႭ(1023, 'ã', 162);
+                    Console.Error.WriteLine(DocumentBridge.PdfBridgeHelpers.ComposeThreeStrings<string, string, string>(Bookmark.DecodeString(typeof(IsLicense50.IIsLicenseMgr), 395920907, 6), outputPath, Bookmark.DecodeString(typeof(LicenseManager), 395921139, 1), 703, 'ˏ'));
+                    Bookmark.ExitProcess(1023, 'ã', 162);
                 }
 
                 DirectoryInfo directory = new DirectoryInfo(outputFile.DirectoryName);
@@ -652,13 +652,13 @@ namespace Welsavex.PDFJunction
                         }
                         catch
                         {
-                            Arguments.WriteMessage<string>(DocumentBridge.ConcatenateStrings<string, string>(Bookmark.Ⴈ(typeof(Bookmark), 395921166, 8), outputFile.DirectoryName, 'Ý', 'ö'), 819, 810);
+                            Arguments.WriteMessage<string>(DocumentBridge.ConcatenateStrings<string, string>(Bookmark.DecodeString(typeof(Bookmark), 395921166, 8), outputFile.DirectoryName, 'Ý', 'ö'), 819, 810);
                         }
                     }
                     else
                     {
-                        Console.Error.WriteLine(DocumentBridge.PdfBridgeHelpers.ComposeThreeStrings<string, string, string>(Bookmark.Ⴈ(typeof(Bookmark), 395921135, 8), outputFile.DirectoryName, Bookmark.Ⴈ(typeof(IsLicense50.ELicenseStatus), 395921230, 7), 782, ';'));
-                        Bookmark.ႣႭ(1024, 'ϩ', 936);
+                        Console.Error.WriteLine(DocumentBridge.PdfBridgeHelpers.ComposeThreeStrings<string, string, string>(Bookmark.DecodeString(typeof(Bookmark), 395921135, 8), outputFile.DirectoryName, Bookmark.DecodeString(typeof(IsLicense50.ELicenseStatus), 395921230, 7), 782, ';'));
+                        Bookmark.ExitProcess(1024, 'ϩ', 936);
                     }
                 }
 
@@ -730,7 +730,7 @@ namespace Welsavex.PDFJunction
             {
                 // The stamped copy is written to a uniquely named temporary file first, because
                 // the source path is still open for reading while the stamper writes.
-                string tempPath = DocumentBridge.PdfBridgeHelpers.ComposeThreeStrings<string, string, string>(Bookmark.ႷႰ(894, 815), DocumentBridge.CreateGuid(524, 621).ToString(), Bookmark.Ⴈ(typeof(IsLicense50.ELicenseStatus), 395926910, 1), 775, '͵');
+                string tempPath = DocumentBridge.PdfBridgeHelpers.ComposeThreeStrings<string, string, string>(Bookmark.GetTempPath(894, 815), DocumentBridge.CreateGuid(524, 621).ToString(), Bookmark.DecodeString(typeof(IsLicense50.ELicenseStatus), 395926910, 1), 775, '͵');
                 if (!PdfBridge2.CheckStringOrPath<string>(DocumentBridge.GetFileNamePart<string>(tempPath, 694, 702), 642, 'ʁ'))
                 {
                     DocumentBridge.CreateDirectoryInfo<string>(DocumentBridge.GetFileNamePart<string>(tempPath, 889, 881), 790, 768);
@@ -756,7 +756,7 @@ namespace Welsavex.PDFJunction
                     for (int page = 1; page <= DocumentBridge.GetPdfReaderInfo<PdfReader>(reader, 77, 76); page++)
                     {
                         PdfContentByte overContent = DocumentBridge.PdfBridgeHelpers.GetOverContent<PdfStamper>(stamper, page, 579, 523);
-                        Bookmark.ႰႤ<Phrase, PdfContentByte>(overContent, 0, new Phrase(Bookmark.Ⴈ(typeof(PdfBridge.ႣႰ), 395926898, 6), DocumentBridge.PdfBridgeHelpers.GetFontByName<string>(Bookmark.Ⴈ(typeof(Program), 395926874, 6), 30f, 305, 304)), 20f, 20f, 0f, 'ʔ', 'ʺ');
+                        Bookmark.ShowTextAligned<Phrase, PdfContentByte>(overContent, 0, new Phrase(Bookmark.DecodeString(typeof(PdfBridge.TextCatalog), 395926898, 6), DocumentBridge.PdfBridgeHelpers.GetFontByName<string>(Bookmark.DecodeString(typeof(Program), 395926874, 6), 30f, 305, 304)), 20f, 20f, 0f, 'ʔ', 'ʺ');
                     }
 
                     // The stamper has to be closed before the copy below, because closing is what
@@ -783,7 +783,7 @@ namespace Welsavex.PDFJunction
             try
             {
                 PdfReader reader;
-                string text = Bookmark.Ⴈ(typeof(IsLicense50.IIsLicenseMgr), 395922783, 5);
+                string text = Bookmark.DecodeString(typeof(IsLicense50.IIsLicenseMgr), 395922783, 5);
 
                 if (!PdfBridge2.CheckStringOrPath<string>(UserPassword, 421, 'Ƨ'))
                 {
@@ -800,7 +800,7 @@ namespace Welsavex.PDFJunction
                 if (SplitByPage == true)
                 {
                     string copyPath = GetOutputFileName(0, 0);
-                    copyPath = DocumentBridge.ConcatenateStrings<string, string>(copyPath, Bookmark.Ⴈ(typeof(Program), 395922404, 4), 'Ó', 'þ');
+                    copyPath = DocumentBridge.ConcatenateStrings<string, string>(copyPath, Bookmark.DecodeString(typeof(Program), 395922404, 4), 'Ó', 'þ');
                     Arguments.CopyFile<string, string>(SourceFilePath, copyPath, true, 803, 872);
                 }
 
@@ -809,71 +809,71 @@ namespace Welsavex.PDFJunction
                     // Missing properties get placeholder text so the summary always has a value
                     // for every field.
                     if (DocTitle == null)
-                        DocTitle = Bookmark.Ⴈ(typeof(PdfaConverter.FontNameChecker), 395922777, 3);
+                        DocTitle = Bookmark.DecodeString(typeof(PdfaConverter.FontNameChecker), 395922777, 3);
                     if (DocKeywords == null)
-                        DocKeywords = Bookmark.Ⴈ(typeof(PdfaConverter.FontNameChecker), 395922781, 7);
+                        DocKeywords = Bookmark.DecodeString(typeof(PdfaConverter.FontNameChecker), 395922781, 7);
                     if (DocAuthor == null)
-                        DocAuthor = Bookmark.Ⴈ(typeof(DocumentBridge), 395922783, 5);
+                        DocAuthor = Bookmark.DecodeString(typeof(DocumentBridge), 395922783, 5);
                     if (DocSubject == null)
-                        DocSubject = Bookmark.Ⴈ(typeof(IsLicense50.IsLicenseMgr), 395922778, 0);
+                        DocSubject = Bookmark.DecodeString(typeof(IsLicense50.IsLicenseMgr), 395922778, 0);
                     if (DocCreator == null)
-                        DocCreator = Bookmark.Ⴈ(typeof(LicenseManager), 395922781, 7);
+                        DocCreator = Bookmark.DecodeString(typeof(LicenseManager), 395922781, 7);
 
-                    text = DocumentBridge.ConcatenateStrings<string, string>(text, Bookmark.Ⴈ(typeof(LicenseManager), 395926858, 0), 'ź', 'ő');
-                    text = DocumentBridge.ConcatenateStrings<string, string>(text, Bookmark.Ⴈ(typeof(IsLicense50.ELicenseStatus), 395926841, 8), '\u0302', '\u0329');
-                    text = Bookmark.ႰႥ<string, string, string, string>(text, Bookmark.Ⴈ(typeof(Program), 395926822, 6), SourceFilePath, Bookmark.Ⴈ(typeof(PdfBridge2), 395926813, 2), 227, 223);
+                    text = DocumentBridge.ConcatenateStrings<string, string>(text, Bookmark.DecodeString(typeof(LicenseManager), 395926858, 0), 'ź', 'ő');
+                    text = DocumentBridge.ConcatenateStrings<string, string>(text, Bookmark.DecodeString(typeof(IsLicense50.ELicenseStatus), 395926841, 8), '\u0302', '\u0329');
+                    text = Bookmark.ConcatStrings<string, string, string, string>(text, Bookmark.DecodeString(typeof(Program), 395926822, 6), SourceFilePath, Bookmark.DecodeString(typeof(PdfBridge2), 395926813, 2), 227, 223);
 
                     object[] parts = new object[4];
                     parts[0] = text;
-                    parts[1] = Bookmark.Ⴈ(typeof(Bookmark), 395926812, 8);
+                    parts[1] = Bookmark.DecodeString(typeof(Bookmark), 395926812, 8);
                     parts[2] = DocumentBridge.GetPdfReaderInfo<PdfReader>(reader, 847, 846);
-                    parts[3] = Bookmark.Ⴈ(typeof(PdfaConverter.FontNameMatcher), 395926786, 0);
+                    parts[3] = Bookmark.DecodeString(typeof(PdfaConverter.FontNameMatcher), 395926786, 0);
                     text = DocumentBridge.PdfBridgeHelpers.ConcatObjects(parts, 'Ǥ', 'Ƈ');
 
-                    text = Bookmark.ႰႥ<string, string, string, string>(text, Bookmark.Ⴈ(typeof(Arguments), 395927030, 8), DocTitle, Bookmark.Ⴈ(typeof(IsLicense50.ELicenseStatus), 395927031, 3), 563, 527);
-                    text = Bookmark.ႰႥ<string, string, string, string>(text, Bookmark.Ⴈ(typeof(DocumentBridge), 395927009, 1), DocKeywords, Bookmark.Ⴈ(typeof(LicenseManager), 395927001, 4), 537, 549);
-                    text = Bookmark.ႰႥ<string, string, string, string>(text, Bookmark.Ⴈ(typeof(Bookmark), 395926988, 4), DocAuthor, Bookmark.Ⴈ(typeof(PdfBridge2), 395926981, 1), 887, 843);
-                    text = Bookmark.ႰႥ<string, string, string, string>(text, Bookmark.Ⴈ(typeof(Arguments), 395926966, 0), DocSubject, Bookmark.Ⴈ(typeof(Program), 395926946, 3), 705, 765);
-                    text = Bookmark.ႰႥ<string, string, string, string>(text, Bookmark.Ⴈ(typeof(PdfaConverter), 395926929, 3), DocCreator, Bookmark.Ⴈ(typeof(DocumentBridge), 395926918, 8), 1016, 964);
+                    text = Bookmark.ConcatStrings<string, string, string, string>(text, Bookmark.DecodeString(typeof(Arguments), 395927030, 8), DocTitle, Bookmark.DecodeString(typeof(IsLicense50.ELicenseStatus), 395927031, 3), 563, 527);
+                    text = Bookmark.ConcatStrings<string, string, string, string>(text, Bookmark.DecodeString(typeof(DocumentBridge), 395927009, 1), DocKeywords, Bookmark.DecodeString(typeof(LicenseManager), 395927001, 4), 537, 549);
+                    text = Bookmark.ConcatStrings<string, string, string, string>(text, Bookmark.DecodeString(typeof(Bookmark), 395926988, 4), DocAuthor, Bookmark.DecodeString(typeof(PdfBridge2), 395926981, 1), 887, 843);
+                    text = Bookmark.ConcatStrings<string, string, string, string>(text, Bookmark.DecodeString(typeof(Arguments), 395926966, 0), DocSubject, Bookmark.DecodeString(typeof(Program), 395926946, 3), 705, 765);
+                    text = Bookmark.ConcatStrings<string, string, string, string>(text, Bookmark.DecodeString(typeof(PdfaConverter), 395926929, 3), DocCreator, Bookmark.DecodeString(typeof(DocumentBridge), 395926918, 8), 1016, 964);
 
                     parts = new object[4];
                     parts[0] = text;
-                    parts[1] = Bookmark.Ⴈ(typeof(IsLicense50.IsLicenseMgr), 395926640, 8);
+                    parts[1] = Bookmark.DecodeString(typeof(IsLicense50.IsLicenseMgr), 395926640, 8);
                     parts[2] = DocumentBridge.GetPdfVersionChar<PdfReader>(reader, 729, 644);
-                    parts[3] = Bookmark.Ⴈ(typeof(PdfaConverter.FontNameChecker), 395926638, 7);
+                    parts[3] = Bookmark.DecodeString(typeof(PdfaConverter.FontNameChecker), 395926638, 7);
                     text = DocumentBridge.PdfBridgeHelpers.ConcatObjects(parts, 'E', '&');
 
                     parts = new object[4];
                     parts[0] = text;
-                    parts[1] = Bookmark.Ⴈ(typeof(IsLicense50.ELicenseStatus), 395926608, 8);
+                    parts[1] = Bookmark.DecodeString(typeof(IsLicense50.ELicenseStatus), 395926608, 8);
                     parts[2] = DocumentBridge.GetPdfReaderInfo<PdfReader>(reader, 537, 539);
-                    parts[3] = Bookmark.Ⴈ(typeof(Arguments), 395926604, 7);
+                    parts[3] = Bookmark.DecodeString(typeof(Arguments), 395926604, 7);
                     text = DocumentBridge.PdfBridgeHelpers.ConcatObjects(parts, 'Ï', '¬');
 
                     parts = new object[4];
                     parts[0] = text;
-                    parts[1] = Bookmark.Ⴈ(typeof(PdfBridge.ႣႰ), 395926592, 4);
+                    parts[1] = Bookmark.DecodeString(typeof(PdfBridge.TextCatalog), 395926592, 4);
                     parts[2] = DocumentBridge.GetPdfReaderInfo<PdfReader>(reader, 438, 437);
-                    parts[3] = Bookmark.Ⴈ(typeof(LicenseManager), 395926577, 5);
+                    parts[3] = Bookmark.DecodeString(typeof(LicenseManager), 395926577, 5);
                     text = DocumentBridge.PdfBridgeHelpers.ConcatObjects(parts, '˽', 'ʞ');
 
                     parts = new object[4];
                     parts[0] = text;
-                    parts[1] = Bookmark.Ⴈ(typeof(PdfaConverter), 395926558, 4);
-                    parts[2] = Bookmark.ႰႠ<PdfReader>(reader, 2, 90);
-                    parts[3] = Bookmark.Ⴈ(typeof(IsLicense50.IsLicenseMgr), 395926537, 3);
+                    parts[1] = Bookmark.DecodeString(typeof(PdfaConverter), 395926558, 4);
+                    parts[2] = Bookmark.IsReaderEncrypted<PdfReader>(reader, 2, 90);
+                    parts[3] = Bookmark.DecodeString(typeof(IsLicense50.IsLicenseMgr), 395926537, 3);
                     text = DocumentBridge.PdfBridgeHelpers.ConcatObjects(parts, 'ͳ', '\u0310');
 
                     string metadata;
                     // Documents with no XMP metadata stream get placeholder text instead of
                     // decoded bytes.
                     if (PdfBridge2.GetReaderMetadata<PdfReader>(reader, 'ǌ', 457) == null)
-                        metadata = Bookmark.Ⴈ(typeof(IsLicense50.IIsLicenseMgr), 395922770, 8);
+                        metadata = Bookmark.DecodeString(typeof(IsLicense50.IIsLicenseMgr), 395922770, 8);
                     else
                         metadata = Arguments.DecodeBytes<Encoding>(DocumentBridge.GetTextEncoding(917, 'π'), PdfBridge2.GetReaderMetadata<PdfReader>(reader, 'ɖ', 595), 99, 53);
 
-                    text = string.Concat(text, Bookmark.Ⴈ(typeof(LicenseManager), 395926780, 4), metadata, Bookmark.Ⴈ(typeof(PDFAFontsEmbedded), 395926765, 2));
-                    text = string.Concat(text, Bookmark.Ⴈ(typeof(PdfBridge.ႣႭ), 395926747, 7));
+                    text = string.Concat(text, Bookmark.DecodeString(typeof(LicenseManager), 395926780, 4), metadata, Bookmark.DecodeString(typeof(PDFAFontsEmbedded), 395926765, 2));
+                    text = string.Concat(text, Bookmark.DecodeString(typeof(PdfBridge.MessageCatalog), 395926747, 7));
 
                     // UTF8Encoding(true) writes a byte order mark ahead of the text.
                     byte[] bytes = new UTF8Encoding(true).GetBytes(text);
