@@ -25,11 +25,11 @@ namespace Welsavex.PDFJunction
             StatusMessage = "PDFJunction";
             PrintBannerAndCheck();
 
-            string source = vString("i");
-            string target = vString("o");
-            KeepOriginal = vString("m") != null;
-            AddBookmarks = vString("b") != null;
-            VerboseErrors = vString("verbose") != null;
+            string source = GetOptionValue("i");
+            string target = GetOptionValue("o");
+            KeepOriginal = GetOptionValue("m") != null;
+            AddBookmarks = GetOptionValue("b") != null;
+            VerboseErrors = GetOptionValue("verbose") != null;
             Bookmarks = new List<Bookmark>();
             BookmarkNodes = new ArrayList();
 
@@ -42,13 +42,13 @@ namespace Welsavex.PDFJunction
             OutputFilePath = target;
             OutputDirectory = target;
 
-            if (vString("split") != null)
+            if (GetOptionValue("split") != null)
             {
                 RangeSteps = new int[] { 1 };
-                if (vString("k") != null)
+                if (GetOptionValue("k") != null)
                     ParseRanges();
-                else if (vString("r") != null)
-                    ReadRanges(vString("r"));
+                else if (GetOptionValue("r") != null)
+                    ReadRanges(GetOptionValue("r"));
                 else
                 {
                     // Single pages: the one-page range 1-1 repeated on every page.
@@ -56,28 +56,28 @@ namespace Welsavex.PDFJunction
                     RangeEnds = new int[] { 1 };
                     PageStep = 1;
                 }
-                if (vString("g") != null)
-                    PageStep = int.Parse(vString("g"));
+                if (GetOptionValue("g") != null)
+                    PageStep = int.Parse(GetOptionValue("g"));
                 Directory.CreateDirectory(OutputDirectory);
                 ProcessDocument();
             }
-            else if (vString("merge") != null)
+            else if (GetOptionValue("merge") != null)
             {
-                InputFiles = File.Exists(source) ? new[] { source } : DirectoryWalker.FindPdfFiles(source, vString("tree") != null);
+                InputFiles = File.Exists(source) ? new[] { source } : DirectoryWalker.FindPdfFiles(source, GetOptionValue("tree") != null);
                 RangeStarts = new int[] { 1 };
                 RangeEnds = new int[] { -1 };
                 RangeSteps = new int[] { 1 };
                 SplitFiles();
                 OutputDocument.Close();
             }
-            else if (vString("get") != null)
+            else if (GetOptionValue("get") != null)
             {
                 WriteInfoFile();
             }
-            else if (vString("pdfa") != null)
+            else if (GetOptionValue("pdfa") != null)
             {
                 File.Copy(source, target, true);
-                if (!new PdfaConverter(target, target, int.Parse(vString("version") ?? "1")).Validate())
+                if (!new PdfaConverter(target, target, int.Parse(GetOptionValue("version") ?? "1")).Validate())
                     Environment.Exit(1);
             }
             else

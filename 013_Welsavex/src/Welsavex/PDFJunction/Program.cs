@@ -97,7 +97,7 @@ namespace Welsavex.PDFJunction
         /// because it is assigned second. Any failure during lookup ends the process with code
         /// 1001.
         /// </summary>
-        private static string vString(string str)
+        private static string GetOptionValue(string str)
         {
             string value = null;
             try
