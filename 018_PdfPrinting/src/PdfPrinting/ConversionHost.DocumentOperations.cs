@@ -17,7 +17,7 @@ namespace PdfPrinting
                 {
                     // StringDictionary keys are case-insensitive, and a missing key returns null
                     // rather than throwing; a null key throws ArgumentNullException.
-                    return ((StringDictionary)dictionary)[(string)(object)key];
+                    return dictionary[(string)(object)key];
                 }
 
                 [SecuritySafeCritical]
@@ -51,7 +51,7 @@ namespace PdfPrinting
                 [SecuritySafeCritical]
                 internal static void OpenProtectedDocument<T0, T1>(T0 document, T1 material, char keyA, char keyB) where T0 : org.apache.pdfbox.pdmodel.PDDocument where T1 : org.apache.pdfbox.pdmodel.encryption.DecryptionMaterial
                 {
-                    ((org.apache.pdfbox.pdmodel.PDDocument)document).openProtection((org.apache.pdfbox.pdmodel.encryption.DecryptionMaterial)material);
+                    document.openProtection(material);
                 }
 
                 [SecuritySafeCritical]
@@ -76,23 +76,23 @@ namespace PdfPrinting
                 [SecuritySafeCritical]
                 internal static void CollectAllKids<T0, T1>(T0 node, T1 kids, char keyA, int keyB) where T0 : org.apache.pdfbox.pdmodel.PDPageNode where T1 : java.util.List
                 {
-                    ((org.apache.pdfbox.pdmodel.PDPageNode)node).getAllKids((java.util.List)kids);
+                    node.getAllKids(kids);
                 }
 
                 [SecuritySafeCritical]
                 internal static java.util.List GetValidationErrors<T0>(T0 result, char keyA, short keyB) where T0 : org.apache.pdfbox.preflight.ValidationResult
                 {
-                    java.util.Collection errors = ((org.apache.pdfbox.preflight.ValidationResult)result).getErrorsList();
+                    java.util.Collection errors = result.getErrorsList();
                     // The error collection is returned as a java.util.List only when it implements
                     // that interface; any other collection type yields null, so callers must check
                     // for null.
-                    return (object)errors as java.util.List;
+                    return errors as java.util.List;
                 }
 
                 [SecuritySafeCritical]
                 internal static void AttachOutputIntent<T0, T1>(T0 catalog, T1 intent, char keyA, short keyB) where T0 : org.apache.pdfbox.pdmodel.PDDocumentCatalog where T1 : org.apache.pdfbox.pdmodel.graphics.color.PDOutputIntent
                 {
-                    ((org.apache.pdfbox.pdmodel.PDDocumentCatalog)catalog).addOutputIntent((org.apache.pdfbox.pdmodel.graphics.color.PDOutputIntent)intent);
+                    catalog.addOutputIntent(intent);
                 }
 
                 [SecuritySafeCritical]
@@ -122,7 +122,7 @@ namespace PdfPrinting
                 internal static org.apache.pdfbox.pdmodel.font.PDFontDescriptor ExtractFontDescriptor<T0>(T0 font, int keyA, short keyB) where T0 : org.apache.pdfbox.pdmodel.font.PDFont
                 {
                     // May be null for fonts without a descriptor, such as standard Type 1 fonts.
-                    return ((org.apache.pdfbox.pdmodel.font.PDFont)font).getFontDescriptor();
+                    return font.getFontDescriptor();
                 }
             }
         }

@@ -7,7 +7,7 @@ namespace PdfPrinting
       [SecuritySafeCritical]
       internal static org.apache.pdfbox.cos.COSBase FontToCosBase<T0>(T0 font, char key, short salt) where T0 : org.apache.pdfbox.pdmodel.font.PDFont
       {
-         return ((org.apache.pdfbox.pdmodel.font.PDFont)font).getCOSObject();
+         return font.getCOSObject();
       }
 
       [SecuritySafeCritical]
@@ -15,7 +15,7 @@ namespace PdfPrinting
       {
          // Only the FontFile2 entry is read here, so a descriptor that embeds its font under
          // another entry yields no stream.
-         return ((org.apache.pdfbox.pdmodel.font.PDFontDescriptorDictionary)descriptor).getFontFile2();
+         return descriptor.getFontFile2();
       }
 
       [SecuritySafeCritical]
@@ -29,7 +29,7 @@ namespace PdfPrinting
       [SecuritySafeCritical]
       internal static string GetProducer<T0>(T0 information, short key, int salt) where T0 : org.apache.pdfbox.pdmodel.PDDocumentInformation
       {
-         return ((org.apache.pdfbox.pdmodel.PDDocumentInformation)information).getProducer();
+         return information.getProducer();
       }
 
       [SecuritySafeCritical]
@@ -41,7 +41,7 @@ namespace PdfPrinting
       [SecuritySafeCritical]
       internal static void ParseDocument<T0>(T0 parser, int key, int salt) where T0 : org.apache.pdfbox.pdfparser.PDFParser
       {
-         ((org.apache.pdfbox.pdfparser.PDFParser)parser).parse();
+         parser.parse();
       }
 
       [SecuritySafeCritical]
@@ -53,19 +53,19 @@ namespace PdfPrinting
       [SecuritySafeCritical]
       internal static java.util.Map GetImages<T0>(T0 resources, int key, short salt) where T0 : org.apache.pdfbox.pdmodel.PDResources
       {
-         return ((org.apache.pdfbox.pdmodel.PDResources)resources).getImages();
+         return resources.getImages();
       }
 
       [SecuritySafeCritical]
       internal static org.apache.pdfbox.cos.COSStream GetCosStream<T0>(T0 xObject, int key, short salt) where T0 : org.apache.pdfbox.pdmodel.graphics.xobject.PDXObject
       {
-         return ((org.apache.pdfbox.pdmodel.graphics.xobject.PDXObject)xObject).getCOSStream();
+         return xObject.getCOSStream();
       }
 
       [SecuritySafeCritical]
       internal static org.apache.pdfbox.cos.COSBase GetFilters<T0>(T0 stream, int key, int salt) where T0 : org.apache.pdfbox.cos.COSStream
       {
-         return ((org.apache.pdfbox.cos.COSStream)stream).getFilters();
+         return stream.getFilters();
       }
 
       [SecuritySafeCritical]
