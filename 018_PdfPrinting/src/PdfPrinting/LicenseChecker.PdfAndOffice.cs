@@ -53,13 +53,13 @@ namespace PdfPrinting
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfXConformance.PRN_PDFX_CONFORM_3;
                 }
 
-                ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob).PrintOut(ConversionHost.Helpers.Helpers2.GetFullName<FileSystemInfo>(file, 'Z', 115), (string)outputFile);
+                ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob).PrintOut(ConversionHost.Helpers.Helpers2.GetFullName<FileSystemInfo>(file, 'Z', 115), outputFile);
                 // Linearization writes over the output file in place, so the same path is passed
                 // as both source and target.
                 if (ConvertToTiff)
                 {
                     ConversionHost.Helpers.DeleteFileOrLog<string>(ConversionHost.Helpers.Helpers2.DecodeString(250979944, 'ë', null, 0), 502, 'Ǣ');
-                    ((BCL.easyPDF7.Interop.EasyPDFProcessor.IPDFProcessor)pdfProcessor).Linearize((string)outputFile, (object)outputFile as string, null);
+                    pdfProcessor.Linearize(outputFile, outputFile, null);
                 }
             }
             catch (COMException ex)
@@ -114,24 +114,24 @@ namespace PdfPrinting
 
                 if (IsPrintEnabled)
                 {
-                    ((object)printJob as BCL.easyPDF7.Interop.EasyPDFPrinter.ImagePrintJob).PDFSetting.StandardPdfAConformance =
+                    (printJob as BCL.easyPDF7.Interop.EasyPDFPrinter.ImagePrintJob).PDFSetting.StandardPdfAConformance =
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
                 }
                 else if (UsePdfAConformance)
                 {
-                    ((object)printJob as BCL.easyPDF7.Interop.EasyPDFPrinter.ImagePrintJob).PDFSetting.StandardPdfXConformance =
+                    (printJob as BCL.easyPDF7.Interop.EasyPDFPrinter.ImagePrintJob).PDFSetting.StandardPdfXConformance =
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfXConformance.PRN_PDFX_CONFORM_1A;
                 }
                 else if (UsePdfX3)
                 {
-                    ((BCL.easyPDF7.Interop.EasyPDFPrinter.ImagePrintJob)(object)printJob).PDFSetting.StandardPdfXConformance =
+                    ((BCL.easyPDF7.Interop.EasyPDFPrinter.ImagePrintJob)printJob).PDFSetting.StandardPdfXConformance =
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfXConformance.PRN_PDFX_CONFORM_3;
                 }
 
-                ((object)printJob as BCL.easyPDF7.Interop.EasyPDFPrinter.ImagePrintJob).PrintOut(ConversionHost.Helpers.Helpers2.GetFullName<FileSystemInfo>(file, '˱', 728), (object)outputFile as string);
+                (printJob as BCL.easyPDF7.Interop.EasyPDFPrinter.ImagePrintJob).PrintOut(ConversionHost.Helpers.Helpers2.GetFullName<FileSystemInfo>(file, '˱', 728), outputFile);
                 // The engine's own result message is logged after a successful print, before any
                 // post-processing.
-                WriteMessage(MessageTypes.INFORMATION, ((BCL.easyPDF7.Interop.EasyPDFPrinter.ImagePrintJob)(object)printJob).ConversionResultMessage,
+                WriteMessage(MessageTypes.INFORMATION, ((BCL.easyPDF7.Interop.EasyPDFPrinter.ImagePrintJob)printJob).ConversionResultMessage,
                                 ConversionHost.Helpers.Helpers2.DecodeString(250978841, '»', null, 0),
                                 ConversionHost.Helpers.Helpers2.DecodeString(250978847, 'Ê', null, 6));
                 // The linearize step runs only after PrintOut has produced the output file; before
@@ -139,7 +139,7 @@ namespace PdfPrinting
                 if (ConvertToTiff)
                 {
                     ConversionHost.Helpers.DeleteFileOrLog<string>(ConversionHost.Helpers.Helpers2.DecodeString(250979936, 'Ï', null, 8), 790, '\u0302');
-                    ((BCL.easyPDF7.Interop.EasyPDFProcessor.IPDFProcessor)pdfProcessor).Linearize((object)outputFile as string, (object)outputFile as string, null);
+                    pdfProcessor.Linearize(outputFile, outputFile, null);
                 }
             }
             catch (COMException)
@@ -173,18 +173,18 @@ namespace PdfPrinting
             // The Office preference is set before the shared settings are applied, so
             // ApplyPrintJobSettings runs against a job already in extended-print mode.
             printJob = printer.PrintJob;
-            ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)(object)printJob).OfficePreference = 
+            ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob).OfficePreference = 
                 BCL.easyPDF7.Interop.EasyPDFPrinter.prnOfficePreference.PRN_MSOFFICE_EXTENDED_PRINT;
             printer.LicenseKey = licenseKey;
 
             var outputFile = GetOutputFileName(file);
             try
             {
-                ApplyPrintJobSettings((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)(object)printJob);
+                ApplyPrintJobSettings((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob);
 
                 if (IsPrintEnabled)
                 {
-                    ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)(object)printJob).PDFSetting.StandardPdfAConformance =
+                    ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob).PDFSetting.StandardPdfAConformance =
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
                 }
                 else if (UsePdfAConformance)
@@ -194,15 +194,15 @@ namespace PdfPrinting
                 }
                 else if (UsePdfX3)
                 {
-                    ((object)printJob as BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob).PDFSetting.StandardPdfXConformance =
+                    (printJob as BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob).PDFSetting.StandardPdfXConformance =
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfXConformance.PRN_PDFX_CONFORM_3;
                 }
 
-                ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)(object)printJob).PrintOut(ConversionHost.Helpers.Helpers2.GetFullName<FileSystemInfo>(file, 'Ĵ', 285), (string)outputFile);
+                ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob).PrintOut(ConversionHost.Helpers.Helpers2.GetFullName<FileSystemInfo>(file, 'Ĵ', 285), outputFile);
                 if (ConvertToTiff)
                 {
                     ConversionHost.Helpers.DeleteFileOrLog<string>(ConversionHost.Helpers.Helpers2.DecodeString(250979949, 'í', null, 5), 942, 'κ');
-                    ((BCL.easyPDF7.Interop.EasyPDFProcessor.IPDFProcessor)pdfProcessor).Linearize((object)outputFile as string, (string)(object)outputFile, null);
+                    pdfProcessor.Linearize(outputFile, outputFile, null);
                 }
             }
             catch (COMException ex)
@@ -212,7 +212,7 @@ namespace PdfPrinting
                 // flag is set and the plain print job is tried once.
                 if (isProcessed)
                 {
-                    HandleConversionError(ex, (object)printJob as BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob, file);
+                    HandleConversionError(ex, printJob as BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob, file);
                 }
                 else
                 {
@@ -269,11 +269,11 @@ namespace PdfPrinting
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfXConformance.PRN_PDFX_CONFORM_3;
                 }
 
-                ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob).PrintOut(ConversionHost.Helpers.Helpers2.GetFullName<FileSystemInfo>(file, 'Δ', 957), (object)outputFile as string);
+                ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob).PrintOut(ConversionHost.Helpers.Helpers2.GetFullName<FileSystemInfo>(file, 'Δ', 957), outputFile);
                 if (ConvertToTiff)
                 {
                     ConversionHost.Helpers.DeleteFileOrLog<string>(ConversionHost.Helpers.Helpers2.DecodeString(250979936, '\u0005', null, 8), 696, 'ʬ');
-                    ((BCL.easyPDF7.Interop.EasyPDFProcessor.IPDFProcessor)pdfProcessor).Linearize((object)outputFile as string, (string)(object)outputFile, null);
+                    pdfProcessor.Linearize(outputFile, outputFile, null);
                 }
             }
             catch (COMException ex)

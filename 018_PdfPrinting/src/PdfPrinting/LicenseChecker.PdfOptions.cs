@@ -81,7 +81,7 @@ namespace PdfPrinting
                     // Linearize uses the same path for input and output, so the printed PDF is
                     // replaced in place.
                     ConversionHost.Helpers.DeleteFileOrLog(ConversionHost.Helpers.Helpers2.DecodeString(250979945, '3', null, 1), 318, 'Ī');
-                    ((IPDFProcessor)pdfProcessor).Linearize(outputName, outputName, null);
+                    pdfProcessor.Linearize(outputName, outputName, null);
                 }
 
                 if (IncludeSubfolders)
