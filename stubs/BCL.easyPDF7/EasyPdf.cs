@@ -1,5 +1,5 @@
 // Stand-in for the easyPDF 7 COM libraries (printer driver and PDF processor), which are not served.
-// The interfaces and enums are the interop declarations kept in 018_PdfPrinting; this file adds the
+// The interfaces and enums are the interop declarations kept in PdfPrinting; this file adds the
 // coclass interfaces they name and the classes the suite creates.
 namespace BCL.easyPDF7.Interop.EasyPDFPrinter
 {

@@ -1,6 +1,6 @@
 // Stand-in for the IsLicense50 licence manager COM server, which is not served. It validates no
 // key: every status it answers is EKeyInvalid, so the programs keep to their trial mode. The
-// interface and the status flags are the ones declared in 018_PdfPrinting/src/topdf/InteropDeclarations.cs.
+// interface and the status flags are the ones declared in PdfPrinting/src/topdf/InteropDeclarations.cs.
 namespace IsLicense50
 {
     public class IsLicenseMgr : IIsLicenseMgr

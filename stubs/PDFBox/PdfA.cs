@@ -1,4 +1,4 @@
-// Stand-in for the parts of PDFBox under IKVM that 012, 013 and 018 use for PDF/A conversion and
+// Stand-in for the parts of PDFBox under IKVM that PdfaTools, PDFJunction and PdfPrinting use for PDF/A conversion and
 // validation (preflight, XMP schemas, fonts, COS objects), with Java's calendar and logging types.
 // No served package does PDF/A work: these are plain stand-ins that keep what is set on them and
 // let the code run; a document is never found PDF/A valid.
