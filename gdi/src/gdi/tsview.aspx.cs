@@ -9,7 +9,7 @@ namespace gdi
     /// The viewer page. For the document FN it answers the image of page PN at WI x HI, turned by
     /// RO and stamped by SN/SV (a PNG), the page count with PC=Y, or the page size with SS=Y; a
     /// document that is not there, or not in the document folder, gives the error image. PDF
-    /// documents are drawn by 017 QualaRix.
+    /// documents are drawn by QualaRix.
     /// With the DB back end, FN is the key of a document kept in the database.
     /// </summary>
     public class tsview : Page
