@@ -11,7 +11,7 @@ namespace Welsavex.Tests
         [Fact]
         public void A_saved_job_loads_back_with_the_same_values()
         {
-            Type job = Assembly.LoadFrom(Path.Combine(Suite.Root, "011_PDFJunctionUI", "bin", "Debug", "PDFJunction.UI.exe")).GetType("PDFJunction.UI.JobDefinition");
+            Type job = Assembly.LoadFrom(Path.Combine(Suite.Root, "PDFJunction.UI", "bin", "Debug", "PDFJunction.UI.exe")).GetType("PDFJunction.UI.JobDefinition");
             object saved = Activator.CreateInstance(job, true);
             string[] names = { "Operation", "Sourcetype", "Sourcefiles", "Target", "Joboptions", "Advancedflags", "Metadata", "Security", "Docoptions", "Logfile" };
             foreach (string name in names)
