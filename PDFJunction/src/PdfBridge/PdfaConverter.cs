@@ -36,9 +36,9 @@ namespace PdfBridge
         {
             // A failure here is passed on to the caller, so Validate never works on a document that
             // was only partly loaded.
-            string codeBase = (string)(object)PdfBridge2.ObjectToString<object>(PdfBridge2.GetAssemblyCodeBase<Assembly>(DocumentBridge.GetAssemblyOfType<Type>(Arguments.GetObjectType<object>(this, 565, 586), 316, 'ŭ'), 521, 580), 'ɤ', 585);
-            string appDir = (string)(object)DocumentBridge.SubstringFrom<string>(codeBase, PdfBridge2.CompareStringValues<string, string>(codeBase, Bookmark.DecodeString(typeof(Bookmark), 395923028, 1), 292, 284) + 8, 549, 'ɘ');
-            appDir = (string)(object)PdfBridge2.SubstringOf<string>(appDir, 0, PdfBridge2.CompareStringValues<string, string>(appDir, Bookmark.DecodeString(typeof(PdfBridge2), 395923013, 7), 551, 543), 'ʇ', 732);
+            string codeBase = PdfBridge2.ObjectToString<object>(PdfBridge2.GetAssemblyCodeBase<Assembly>(DocumentBridge.GetAssemblyOfType<Type>(Arguments.GetObjectType<object>(this, 565, 586), 316, 'ŭ'), 521, 580), 'ɤ', 585);
+            string appDir = DocumentBridge.SubstringFrom<string>(codeBase, PdfBridge2.CompareStringValues<string, string>(codeBase, Bookmark.DecodeString(typeof(Bookmark), 395923028, 1), 292, 284) + 8, 549, 'ɘ');
+            appDir = PdfBridge2.SubstringOf<string>(appDir, 0, PdfBridge2.CompareStringValues<string, string>(appDir, Bookmark.DecodeString(typeof(PdfBridge2), 395923013, 7), 551, 543), 'ʇ', 732);
             DocumentBridge.SetCategoryLevel<Category, Level>(DocumentBridge.GetRootLogger('¥', 'Î'), Bookmark.GetLevelOff('ϝ', 965), 60, 120);
 
             // OutputPath holds the input file, so the final copy writes the result back over
@@ -63,7 +63,7 @@ namespace PdfBridge
             // All work happens on a copy in a per-run GUID folder under the temp root, so the
             // original is overwritten only after a successful run.
             Arguments.CopyFile<string, string>(state.OutputPath, workCopy, true, 419, 488);
-            PDDocument source = (PDDocument)(object)PdfBridgeHelpers.LoadPdfDocument<string>(workCopy, '°', 212);
+            PDDocument source = PdfBridgeHelpers.LoadPdfDocument<string>(workCopy, '°', 212);
 
             state.Document = new PDDocument();
             iConvertTemplate = convertTemplate;
@@ -157,7 +157,7 @@ namespace PdfBridge
                 // rather than trusting an unknown state.
                 if (result != null)
                 {
-                    java.util.List validationErrors = (java.util.List)(object)Bookmark.GetErrorsList<ValidationResult>(result, 586, 543);
+                    java.util.List validationErrors = Bookmark.GetErrorsList<ValidationResult>(result, 586, 543);
                     // Any single error with the matching code is enough to switch font embedding
                     // on.
                     for (int i = 0; i < validationErrors.size(); i++)
@@ -236,7 +236,7 @@ namespace PdfBridge
 
                 // Report the validation errors
                 Arguments.WriteMessage<string>(Bookmark.DecodeString(typeof(IIsLicenseMgr), 395922159, 5), 266, 275);
-                java.util.List errors = (java.util.List)(object)Bookmark.GetErrorsList<ValidationResult>(result, 227, 182);
+                java.util.List errors = Bookmark.GetErrorsList<ValidationResult>(result, 227, 182);
                 for (int i = 0; i < errors.size(); i++)
                 {
                     ValidationResult.ValidationError error = (ValidationResult.ValidationError)errors.get(i);
@@ -260,7 +260,7 @@ namespace PdfBridge
         // Convert helper functions for setting the MetaData, is required for PDF/A
         private Date CalendarToDate(Calendar calendar)
         {
-            java.util.TimeZone zone = (java.util.TimeZone)(object)Arguments.GetTimeZone<string>(Bookmark.DecodeString(typeof(Arguments), 395921917, 3), 429, 395);
+            java.util.TimeZone zone = Arguments.GetTimeZone<string>(Bookmark.DecodeString(typeof(Arguments), 395921917, 3), 429, 395);
 
             // A null calendar is replaced by a fresh instance, so a missing date yields the
             // current time.
@@ -269,7 +269,7 @@ namespace PdfBridge
 
             PdfBridge2.SetCalendarTimeZone<java.util.TimeZone, Calendar>(calendar, zone, 'ɠ', 573);
             // The Date is the calendar's instant, whatever zone the machine is in.
-            Date date = (Date)(object)PdfBridgeHelpers.GetCalendarTime<Calendar>(calendar, 78, '\u0001');
+            Date date = PdfBridgeHelpers.GetCalendarTime<Calendar>(calendar, 78, '\u0001');
 
             return date;
         }
@@ -286,12 +286,12 @@ namespace PdfBridge
 
             // The file name part of the name is looked up first; if no node matches, a second
             // fixed query is tried, and null means neither matched.
-            string query = (string)(object)PdfBridgeHelpers.FormatStrings<string, object>(Bookmark.DecodeString(typeof(IsLicenseMgr), 395921871, 6), DocumentBridge.GetFileNamePart<string>(name, 931, 935), 135, 246);
+            string query = PdfBridgeHelpers.FormatStrings<string, object>(Bookmark.DecodeString(typeof(IsLicenseMgr), 395921871, 6), DocumentBridge.GetFileNamePart<string>(name, 931, 935), 135, 246);
             XmlNode node = Arguments.SelectXmlNode<string, XmlNode>(doc, query, 'Ć', 339) as XmlNode;
             if (node != null)
                 return node.InnerText;
 
-            query = (string)(object)PdfBridgeHelpers.FormatStrings<string, object>(Bookmark.DecodeString(typeof(Bookmark), 395921857, 8), Bookmark.DecodeString(typeof(FontNameMatcher), 395921852, 2), 750, 671);
+            query = PdfBridgeHelpers.FormatStrings<string, object>(Bookmark.DecodeString(typeof(Bookmark), 395921857, 8), Bookmark.DecodeString(typeof(FontNameMatcher), 395921852, 2), 750, 671);
             node = Arguments.SelectXmlNode<string, XmlNode>(doc, query, 'ư', 485) as XmlNode;
             if (node != null)
                 return node.InnerText;
@@ -330,11 +330,11 @@ namespace PdfBridge
         // Update all MetaData components of the PDF
         private void DoMetaDataUpdate()
         {
-            java.util.TimeZone zone = (java.util.TimeZone)(object)Arguments.GetTimeZone<string>(Bookmark.DecodeString(typeof(Program.RangeComparer), 395921919, 1), 896, 934);
+            java.util.TimeZone zone = Arguments.GetTimeZone<string>(Bookmark.DecodeString(typeof(Program.RangeComparer), 395921919, 1), 896, 934);
             Calendar now = PdfBridgeHelpers.GetCalendarInstance(699, 653);
             PdfBridge2.SetCalendarTimeZone<java.util.TimeZone, Calendar>(now, zone, 'Ǭ', 433);
 
-            PDDocumentInformation info = (PDDocumentInformation)(object)DocumentBridge.GetDocumentInformation<PDDocument>(state.Document, '\u0011', '\u0003');
+            PDDocumentInformation info = DocumentBridge.GetDocumentInformation<PDDocument>(state.Document, '\u0011', '\u0003');
             // The date field is set to now first so that the later calendar conversion has a value
             // to read.
             Bookmark.SetDocumentDate<Calendar, PDDocumentInformation>(info, now, 365, 'Ŭ');
@@ -363,7 +363,7 @@ namespace PdfBridge
             // Create Metadata with XMP Data
             PDDocumentCatalog catalog = Arguments.GetDocumentCatalog<PDDocument>(state.Document, 'ϡ', 925);
             // Fresh read so the XMP values come from the saved dictionary.
-            info = (PDDocumentInformation)(object)DocumentBridge.GetDocumentInformation<PDDocument>(state.Document, 'ȝ', 'ȏ');
+            info = DocumentBridge.GetDocumentInformation<PDDocument>(state.Document, 'ȝ', 'ȏ');
             XMPMetadata xmp = new XMPMetadata();
 
             XMPSchemaPDF pdfSchema = PdfBridge2.AddPdfSchema<XMPMetadata>(xmp, 'ű', 'ű') as XMPSchemaPDF;
@@ -430,7 +430,7 @@ namespace PdfBridge
         // Clears colour spaces of image masks and removes soft masks
         private bool PrepareImages()
         {
-            java.util.List pages = (java.util.List)(object)DocumentBridge.GetAllPages<PDDocumentCatalog>(Arguments.GetDocumentCatalog<PDDocument>(state.Document, 'Γ', 1007), 713, 'ʨ');
+            java.util.List pages = DocumentBridge.GetAllPages<PDDocumentCatalog>(Arguments.GetDocumentCatalog<PDDocument>(state.Document, 'Γ', 1007), 713, 'ʨ');
             java.util.Iterator pageIterator = pages.iterator();
 
             while (pageIterator.hasNext())
