@@ -118,57 +118,57 @@ namespace PdfPrinting
                 OutputFolder = previousOutputFolder;
                 return;
             }
-            else if (ConversionHost.IndexOfText<string, string>(fifteenthKey, fileName, 'ȸ', 563) >= 0)
+            else if (ConversionHost.IndexOfText<string, string>(rejectedExtensions, fileName, 'ȸ', 563) >= 0)
             {
                 WriteMessage(MessageTypes.ERROR, Helpers.DecodeStringFromAlt(4, 'Ì', 538204551), Helpers2.GetFullName<FileSystemInfo>(workingFile, 'έ', 900), Helpers2.DecodeString(250978845, 'Í', null, 4));
                 OutputFolder = previousOutputFolder;
                 return;
             }
-            else if (ConversionHost.IndexOfText<string, string>(ConfigPath, fileName, 'Č', 263) >= 0)
+            else if (ConversionHost.IndexOfText<string, string>(openOfficeExtensions, fileName, 'Č', 263) >= 0)
             {
                 PrintFileFromOpenOffice(workingFile);
             }
-            else if (ConversionHost.IndexOfText<string, string>(WarningPrefix, fileName, 'Ƞ', 555) >= 0)
+            else if (ConversionHost.IndexOfText<string, string>(wordExtensions, fileName, 'Ƞ', 555) >= 0)
             {
                 PrintWordToPdf(workingFile);
             }
-            else if (ConversionHost.IndexOfText<string, string>(FontPath, fileName, 'Ë', 192) >= 0)
+            else if (ConversionHost.IndexOfText<string, string>(moreWordExtensions, fileName, 'Ë', 192) >= 0)
             {
                 PrintWordToPdf(workingFile);
             }
-            else if (ConversionHost.IndexOfText<string, string>(ResultPath, fileName, 'τ', 975) >= 0)
+            else if (ConversionHost.IndexOfText<string, string>(excelExtensions, fileName, 'τ', 975) >= 0)
             {
                 PrintExcelToPdf(workingFile);
             }
-            else if (ConversionHost.IndexOfText<string, string>(DefaultPassword, fileName, 'ϲ', 1017) >= 0)
+            else if (ConversionHost.IndexOfText<string, string>(powerPointExtensions, fileName, 'ϲ', 1017) >= 0)
             {
                 ExportPowerPointToPdf(workingFile);
             }
-            else if (ConversionHost.IndexOfText<string, string>(fileNamePrefix, fileName, '\u001F', 20) >= 0)
+            else if (ConversionHost.IndexOfText<string, string>(extendedPrintExtensions, fileName, '\u001F', 20) >= 0)
             {
                 PrintOfficeExtendedPrint(workingFile);
             }
-            else if (ConversionHost.IndexOfText<string, string>(fileNameSuffix, fileName, '̯', 804) >= 0)
+            else if (ConversionHost.IndexOfText<string, string>(nativePdfExtensions, fileName, '̯', 804) >= 0)
             {
                 PrintOfficeNativePdf(workingFile);
             }
-            else if (ConversionHost.IndexOfText<string, string>(pdfKeywords, fileName, 'ɀ', 587) >= 0)
+            else if (ConversionHost.IndexOfText<string, string>(printJobExtensions, fileName, 'ɀ', 587) >= 0)
             {
                 PrintPdfWithPrintJob(workingFile);
             }
-            else if (ConversionHost.IndexOfText<string, string>(eighthKey, fileName, '´', 191) >= 0)
+            else if (ConversionHost.IndexOfText<string, string>(visioExtensions, fileName, '´', 191) >= 0)
             {
-                ConvertPdf(workingFile);
+                PrintVisioToPdf(workingFile);
             }
-            else if (ConversionHost.IndexOfText<string, string>(includedFolderName, fileName, 'Â', 201) >= 0)
+            else if (ConversionHost.IndexOfText<string, string>(ieExtensions, fileName, 'Â', 201) >= 0)
             {
                 ExportIEToPdf(workingFile);
             }
-            else if (ConversionHost.IndexOfText<string, string>(archiveFolderName, fileName, '\u007F', 116) >= 0)
+            else if (ConversionHost.IndexOfText<string, string>(ieExtendedExtensions, fileName, '\u007F', 116) >= 0)
             {
                 PrintFileExtended(workingFile);
             }
-            else if (ConversionHost.IndexOfText<string, string>(imageFormat, fileName, 'ϭ', 998) >= 0)
+            else if (ConversionHost.IndexOfText<string, string>(outlookExtensions, fileName, 'ϭ', 998) >= 0)
             {
                 PrintFileFromOutlook(workingFile);
             }
@@ -176,7 +176,7 @@ namespace PdfPrinting
             {
                 PrintImagePdf(workingFile);
             }
-            else if (ConversionHost.IndexOfText<string, string>(TitleText, fileName, 'ɦ', 621) >= 0)
+            else if (ConversionHost.IndexOfText<string, string>(pdfExtensions, fileName, 'ɦ', 621) >= 0)
             {
                 PrintFile(workingFile);
             }
@@ -198,7 +198,7 @@ namespace PdfPrinting
                 ExternalTool.ReplaceFileCopy(outputFileName);
             }
 
-            if (IsPrintEnabled)
+            if (UsePdfA)
             {
                 PdfaConverter converter = new PdfaConverter(outputFileName, processedCount);
                 if (!converter.Run())

@@ -23,11 +23,11 @@ namespace PdfPrinting
             Helpers.DeleteFileOrLog<string>(Helpers.DecodeStringFromAlt(5, ')', 538205084), 146, '\u0086');
             IEExtendedPrintJob printJob = printer.IEExtendedPrintJob;
             printer.LicenseKey = licenseKey;
-            // At most one conformance is set. IsPrintEnabled selects PDF/A-1b and wins over both
+            // At most one conformance is set. UsePdfA selects PDF/A-1b and wins over both
             // PDF/X flags, and PDF/X-1a wins over PDF/X-3.
-            if (IsPrintEnabled)
+            if (UsePdfA)
                 printJob.PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
-            else if (UsePdfAConformance)
+            else if (UsePdfX1a)
                 printJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_1A;
             else if (UsePdfX3)
                 printJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_3;
@@ -35,21 +35,21 @@ namespace PdfPrinting
             try
             {
                 printJob.IEExtendedSetting.DisableScriptDebugger = disableScriptDebugger;
-                printJob.IEExtendedSetting.DisplayErrorDialogOnEveryError = autoCrop;
+                printJob.IEExtendedSetting.DisplayErrorDialogOnEveryError = displayErrorDialogOnEveryError;
                 // The IE settings are saved before ApplyPrintJobSettings, so that call starts from
                 // the stored script-debugger and error-dialog values.
                 printJob.IEExtendedSetting.Save();
                 ApplyPrintJobSettings((PrintJob)printJob);
                 // The conformance is applied a second time after ApplyPrintJobSettings, which
                 // leaves the conformance as it finds it.
-                if (IsPrintEnabled)
+                if (UsePdfA)
                     printJob.PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
-                else if (UsePdfAConformance)
+                else if (UsePdfX1a)
                     printJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_1A;
                 else if (UsePdfX3)
                     printJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_3;
                 printJob.PrintOut(Helpers2.GetFullName<FileSystemInfo>(file, '\u02B6', 671), outputFile);
-                if (ConvertToTiff)
+                if (LinearizeOutput)
                 {
                     Helpers.DeleteFileOrLog<string>(Helpers2.DecodeString(250979946, '\u0006', null, 2), 775, '\u0313');
                     // Input and output are the same path, so the printed PDF is linearized in
@@ -92,9 +92,9 @@ namespace PdfPrinting
             // In this method the conformance is applied only once, after ApplyPrintJobSettings, so
             // the value chosen here is the one that is kept.
             ApplyPrintJobSettings((PrintJob)printJob);
-            if (IsPrintEnabled)
+            if (UsePdfA)
                 printJob.PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
-            else if (UsePdfAConformance)
+            else if (UsePdfX1a)
                 printJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_1A;
             else if (UsePdfX3)
                 printJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_3;
@@ -102,7 +102,7 @@ namespace PdfPrinting
             try
             {
                 printJob.PrintOut(Helpers2.GetFullName<FileSystemInfo>(file, '\u0326', 783), outputFile);
-                if (ConvertToTiff)
+                if (LinearizeOutput)
                 {
                     Helpers.DeleteFileOrLog<string>(Helpers2.DecodeString(250979944, '\u00C5', null, 0), 645, '\u0291');
                     pdfProcessor.Linearize(outputFile, outputFile, null);
@@ -158,9 +158,9 @@ namespace PdfPrinting
             OpenOfficePrintJob printJob = printer.OpenOfficePrintJob;
             printer.LicenseKey = licenseKey;
             ApplyPrintJobSettings((PrintJob)printJob);
-            if (IsPrintEnabled)
+            if (UsePdfA)
                 printJob.PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
-            else if (UsePdfAConformance)
+            else if (UsePdfX1a)
                 printJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_1A;
             else if (UsePdfX3)
                 printJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_3;
@@ -168,7 +168,7 @@ namespace PdfPrinting
             try
             {
                 printJob.PrintOut(Helpers2.GetFullName<FileSystemInfo>(file, '\u01A3', 394), outputFile);
-                if (ConvertToTiff)
+                if (LinearizeOutput)
                 {
                     Helpers.DeleteFileOrLog<string>(Helpers2.DecodeString(250979948, '\u0090', null, 4), 74, '^');
                     pdfProcessor.Linearize(outputFile, outputFile, null);

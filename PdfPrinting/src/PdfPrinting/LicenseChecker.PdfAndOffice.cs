@@ -36,13 +36,13 @@ namespace PdfPrinting
                 ApplyPrintJobSettings((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob);
 
                 // Only one conformance setting is applied. The flags are checked in this order, so
-                // IsPrintEnabled wins over the other two.
-                if (IsPrintEnabled)
+                // UsePdfA wins over the other two.
+                if (UsePdfA)
                 {
                     (printJob as BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob).PDFSetting.StandardPdfAConformance =
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
                 }
-                else if (UsePdfAConformance)
+                else if (UsePdfX1a)
                 {
                     ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob).PDFSetting.StandardPdfXConformance =
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfXConformance.PRN_PDFX_CONFORM_1A;
@@ -56,7 +56,7 @@ namespace PdfPrinting
                 ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob).PrintOut(ConversionHost.Helpers.Helpers2.GetFullName<FileSystemInfo>(file, 'Z', 115), outputFile);
                 // Linearization writes over the output file in place, so the same path is passed
                 // as both source and target.
-                if (ConvertToTiff)
+                if (LinearizeOutput)
                 {
                     ConversionHost.Helpers.DeleteFileOrLog<string>(ConversionHost.Helpers.Helpers2.DecodeString(250979944, 'ë', null, 0), 502, 'Ǣ');
                     pdfProcessor.Linearize(outputFile, outputFile, null);
@@ -112,12 +112,12 @@ namespace PdfPrinting
                 // written for PrintJob.
                 ApplyPrintJobSettings((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)(object)(BCL.easyPDF7.Interop.EasyPDFPrinter.ImagePrintJob)printJob);
 
-                if (IsPrintEnabled)
+                if (UsePdfA)
                 {
                     (printJob as BCL.easyPDF7.Interop.EasyPDFPrinter.ImagePrintJob).PDFSetting.StandardPdfAConformance =
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
                 }
-                else if (UsePdfAConformance)
+                else if (UsePdfX1a)
                 {
                     (printJob as BCL.easyPDF7.Interop.EasyPDFPrinter.ImagePrintJob).PDFSetting.StandardPdfXConformance =
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfXConformance.PRN_PDFX_CONFORM_1A;
@@ -136,7 +136,7 @@ namespace PdfPrinting
                                 ConversionHost.Helpers.Helpers2.DecodeString(250978847, 'Ê', null, 6));
                 // The linearize step runs only after PrintOut has produced the output file; before
                 // that the source path does not exist yet.
-                if (ConvertToTiff)
+                if (LinearizeOutput)
                 {
                     ConversionHost.Helpers.DeleteFileOrLog<string>(ConversionHost.Helpers.Helpers2.DecodeString(250979936, 'Ï', null, 8), 790, '\u0302');
                     pdfProcessor.Linearize(outputFile, outputFile, null);
@@ -182,12 +182,12 @@ namespace PdfPrinting
             {
                 ApplyPrintJobSettings((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob);
 
-                if (IsPrintEnabled)
+                if (UsePdfA)
                 {
                     ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob).PDFSetting.StandardPdfAConformance =
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
                 }
-                else if (UsePdfAConformance)
+                else if (UsePdfX1a)
                 {
                     ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob).PDFSetting.StandardPdfXConformance =
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfXConformance.PRN_PDFX_CONFORM_1A;
@@ -199,7 +199,7 @@ namespace PdfPrinting
                 }
 
                 ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob).PrintOut(ConversionHost.Helpers.Helpers2.GetFullName<FileSystemInfo>(file, 'Ĵ', 285), outputFile);
-                if (ConvertToTiff)
+                if (LinearizeOutput)
                 {
                     ConversionHost.Helpers.DeleteFileOrLog<string>(ConversionHost.Helpers.Helpers2.DecodeString(250979949, 'í', null, 5), 942, 'κ');
                     pdfProcessor.Linearize(outputFile, outputFile, null);
@@ -253,12 +253,12 @@ namespace PdfPrinting
             {
                 ApplyPrintJobSettings((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob);
 
-                if (IsPrintEnabled)
+                if (UsePdfA)
                 {
                     (printJob as BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob).PDFSetting.StandardPdfAConformance =
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
                 }
-                else if (UsePdfAConformance)
+                else if (UsePdfX1a)
                 {
                     ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob).PDFSetting.StandardPdfXConformance =
                         BCL.easyPDF7.Interop.EasyPDFPrinter.prnPdfXConformance.PRN_PDFX_CONFORM_1A;
@@ -270,7 +270,7 @@ namespace PdfPrinting
                 }
 
                 ((BCL.easyPDF7.Interop.EasyPDFPrinter.PrintJob)printJob).PrintOut(ConversionHost.Helpers.Helpers2.GetFullName<FileSystemInfo>(file, 'Δ', 957), outputFile);
-                if (ConvertToTiff)
+                if (LinearizeOutput)
                 {
                     ConversionHost.Helpers.DeleteFileOrLog<string>(ConversionHost.Helpers.Helpers2.DecodeString(250979936, '\u0005', null, 8), 696, 'ʬ');
                     pdfProcessor.Linearize(outputFile, outputFile, null);

@@ -12,7 +12,7 @@ namespace PdfPrinting
 {
     sealed partial class LicenseChecker
     {
-        private static void ConvertPdf(FileInfo outputFile)
+        private static void PrintVisioToPdf(FileInfo file)
         {
             object printJob = null;
 
@@ -28,12 +28,12 @@ namespace PdfPrinting
             printer.LicenseKey = licenseKey;
 
             // Only one conformance standard is applied. The first true flag wins, in the order
-            // IsPrintEnabled (PDF/A-1b), UsePdfAConformance (PDF/X-1a), then UsePdfX3 (PDF/X-3).
-            if (IsPrintEnabled)
+            // UsePdfA (PDF/A-1b), UsePdfX1a (PDF/X-1a), then UsePdfX3 (PDF/X-3).
+            if (UsePdfA)
             {
                 ((VisioPrintJob)printJob).PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
             }
-            else if (UsePdfAConformance)
+            else if (UsePdfX1a)
             {
                 ((VisioPrintJob)printJob).PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_1A;
             }
@@ -44,7 +44,7 @@ namespace PdfPrinting
 
             // This runs outside the try, so an exception while building the output name skips the
             // COM retry below.
-            string outputName = GetOutputFileName(outputFile);
+            string outputName = GetOutputFileName(file);
 
             try
             {
@@ -61,11 +61,11 @@ namespace PdfPrinting
                 // The conformance choice is applied again after ApplyPrintJobSettings and before PrintOut, with
                 // the same precedence as above. This makes it the setting in force when the file
                 // is written.
-                if (IsPrintEnabled)
+                if (UsePdfA)
                 {
                     ((VisioPrintJob)printJob).PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
                 }
-                else if (UsePdfAConformance)
+                else if (UsePdfX1a)
                 {
                     ((VisioPrintJob)printJob).PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_1A;
                 }
@@ -74,9 +74,9 @@ namespace PdfPrinting
                     ((VisioPrintJob)printJob).PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_3;
                 }
 
-                ((VisioPrintJob)printJob).PrintOut(outputFile.FullName, outputName);
+                ((VisioPrintJob)printJob).PrintOut(file.FullName, outputName);
 
-                if (ConvertToTiff)
+                if (LinearizeOutput)
                 {
                     // Linearize uses the same path for input and output, so the printed PDF is
                     // replaced in place.
@@ -96,7 +96,7 @@ namespace PdfPrinting
                 // referenced after this.
                 printer = new PrinterClass();
                 Console.WriteLine(Resources.NotAValidLicenseKey);
-                PrintPdfWithPrintJob(outputFile);
+                PrintPdfWithPrintJob(file);
             }
         }
 

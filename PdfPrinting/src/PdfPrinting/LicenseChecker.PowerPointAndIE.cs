@@ -23,9 +23,9 @@ namespace PdfPrinting
 			PowerPointPrintJob pptJob = printer.PowerPointPrintJob;
 			printer.LicenseKey = licenseKey;
 			
-			if (IsPrintEnabled) {
+			if (UsePdfA) {
 				pptJob.PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
-			} else if (UsePdfAConformance) {
+			} else if (UsePdfX1a) {
 				pptJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_1A;
 			} else if (UsePdfX3) {
 				pptJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_3;
@@ -44,18 +44,18 @@ namespace PdfPrinting
 				
 				ApplyPrintJobSettings((PrintJob)pptJob);
 				// Conformance is set again after ApplyPrintJobSettings, so these flags are the
-				// values in force when PrintOut runs. The chain picks at most one: IsPrintEnabled
-				// wins over UsePdfAConformance, which wins over UsePdfX3.
-				if (IsPrintEnabled) {
+				// values in force when PrintOut runs. The chain picks at most one: UsePdfA
+				// wins over UsePdfX1a, which wins over UsePdfX3.
+				if (UsePdfA) {
 					pptJob.PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
-				} else if (UsePdfAConformance) {
+				} else if (UsePdfX1a) {
 					pptJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_1A;
 				} else if (UsePdfX3) {
 					pptJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_3;
 				}
 				pptJob.PrintOut(file.FullName, outputFile);
 
-				if (ConvertToTiff) {
+				if (LinearizeOutput) {
 					ConversionHost.Helpers.DeleteFileOrLog(ConversionHost.Helpers.Helpers2.DecodeString(250979946, '-', null, 2), 990, 'ϊ');
 					// Linearizes in place, with the same path as source and destination. This only
 					// runs after PrintOut has written outputFile.
@@ -87,9 +87,9 @@ namespace PdfPrinting
 			IEPrintJob printJob = printer.IEPrintJob;
 			printer.LicenseKey = licenseKey;
 			
-			if (IsPrintEnabled) {
+			if (UsePdfA) {
 				printJob.PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
-			} else if (UsePdfAConformance) {
+			} else if (UsePdfX1a) {
 				printJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_1A;
 			} else if (UsePdfX3) {
 				printJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_3;
@@ -98,7 +98,7 @@ namespace PdfPrinting
 			string outputFile = GetOutputFileName(file);
 			try {
 				printJob.IESetting.DisableScriptDebugger = disableScriptDebugger;
-				printJob.IESetting.DisplayErrorDialogOnEveryError = autoCrop;
+				printJob.IESetting.DisplayErrorDialogOnEveryError = displayErrorDialogOnEveryError;
 				printJob.IESetting.PrintBGColor = duplex;
 				// A null value leaves the existing footer in place, and line 93 does the same for
 				// the header. An empty string is still written.
@@ -127,16 +127,16 @@ namespace PdfPrinting
 				// PrintOut, so the print uses them.
 				printJob.IESetting.Save();
 				ApplyPrintJobSettings((PrintJob)printJob);
-				if (IsPrintEnabled) {
+				if (UsePdfA) {
 					printJob.PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
-				} else if (UsePdfAConformance) {
+				} else if (UsePdfX1a) {
 					printJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_1A;
 				} else if (UsePdfX3) {
 					printJob.PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_3;
 				}
 				printJob.PrintOut(file.FullName, outputFile);
 				
-				if (ConvertToTiff) {
+				if (LinearizeOutput) {
 					ConversionHost.Helpers.DeleteFileOrLog(ConversionHost.Helpers.Helpers2.DecodeString(250979948, 'E', null, 4), 78, 'Z');
 					pdfProcessor.Linearize(outputFile, outputFile, null);
 				}

@@ -24,22 +24,22 @@ namespace PdfPrinting
 
                 // Plain string settings are copied as they stand, so a missing key leaves the
                 // field null rather than an empty string.
-                fileNameSuffix = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers2.DecodeString(250978845, '\u001B', null, 7), 'φ', 910);
+                nativePdfExtensions = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers2.DecodeString(250978845, '\u001B', null, 7), 'φ', 910);
                 pdfTitle = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeStringFromAlt(8, 'U', 538205335), 'ʂ', 714);
-                fileNamePrefix = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeString(null, 152708478, 5), 'ò', 186);
-                pdfKeywords = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers2.DecodeString(250979299, '\u0097', null, 3), 'ˌ', 644);
-                WarningPrefix = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeStringFromAlt(6, '\u0093', 538206057), '̪', 866);
-                FontPath = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeString(null, 152708452, 1), '˵', 701);
+                extendedPrintExtensions = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeString(null, 152708478, 5), 'ò', 186);
+                printJobExtensions = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers2.DecodeString(250979299, '\u0097', null, 3), 'ˌ', 644);
+                wordExtensions = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeStringFromAlt(6, '\u0093', 538206057), '̪', 866);
+                moreWordExtensions = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeString(null, 152708452, 1), '˵', 701);
                 ErrorPrefix = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers2.DecodeString(250979279, ')', null, 5), 'Ͱ', 824);
-                ResultPath = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeStringFromAlt(8, '6', 538206071), 'ϣ', 939);
-                imageFormat = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeString(null, 152708447, 8), 'Č', 324);
-                ConfigPath = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers2.DecodeString(250979294, '\'', null, 8), 'ģ', 363);
-                DefaultPassword = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeStringFromAlt(5, '\u00A0', 538206027), 'Ĕ', 348);
-                eighthKey = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeString(null, 152708420, 6), 'κ', 1010);
-                includedFolderName = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers2.DecodeString(250979256, 'È', null, 4), '\u0080', 200);
-                archiveFolderName = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeStringFromAlt(2, '¦', 538206038), 'Ƣ', 490);
-                fifteenthKey = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeString(null, 152708276, 7), ']', 21);
-                TitleText = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers2.DecodeString(250979214, '¿', null, 4), 'ʬ', 740);
+                excelExtensions = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeStringFromAlt(8, '6', 538206071), 'ϣ', 939);
+                outlookExtensions = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeString(null, 152708447, 8), 'Č', 324);
+                openOfficeExtensions = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers2.DecodeString(250979294, '\'', null, 8), 'ģ', 363);
+                powerPointExtensions = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeStringFromAlt(5, '\u00A0', 538206027), 'Ĕ', 348);
+                visioExtensions = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeString(null, 152708420, 6), 'κ', 1010);
+                ieExtensions = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers2.DecodeString(250979256, 'È', null, 4), '\u0080', 200);
+                ieExtendedExtensions = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeStringFromAlt(2, '¦', 538206038), 'Ƣ', 490);
+                rejectedExtensions = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeString(null, 152708276, 7), ']', 21);
+                pdfExtensions = ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers2.DecodeString(250979214, '¿', null, 4), 'ʬ', 740);
 
                 // Only the title is required. This method does not return here; what happens after
                 // a FATAL_ERROR message depends on WriteMessage.
@@ -78,7 +78,7 @@ namespace PdfPrinting
                     disableScriptDebugger = Helpers.EvaluateStringFlag<string>(ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeStringFromAlt(0, '\u009F', 538206160), 'ć', 335), 618, 576);
 
                 if (ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeString(null, 152708334, 8), '\u0005', 77) != null)
-                    autoCrop = Helpers.EvaluateStringFlag<string>(ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeString(null, 152708325, 3), 'Ȑ', 600), 984, 1010);
+                    displayErrorDialogOnEveryError = Helpers.EvaluateStringFlag<string>(ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers.DecodeString(null, 152708325, 3), 'Ȑ', 600), 984, 1010);
 
                 if (ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers2.DecodeString(250979133, 'ä', null, 7), '\u0013', 91) != null)
                     duplex = Helpers.EvaluateStringFlag<string>(ConversionHost.GetNamedValue<string, NameValueCollection>(settings, Helpers2.DecodeString(250979134, 'P', null, 4), '»', 243), 46, 4);
@@ -119,9 +119,9 @@ namespace PdfPrinting
 
                 // There is no presence check here. Convert.ToBoolean on a null string returns
                 // false, so a missing key turns cleanup off rather than keeping any earlier value.
-                cleanupEnabled = System.Convert.ToBoolean(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers2.DecodeString(250978499, 'A', null, 8)));
+                createOutputFolder = System.Convert.ToBoolean(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers2.DecodeString(250978499, 'A', null, 8)));
                 // Stored as read; a missing key leaves this null.
-                CachedLicenseKey = System.Configuration.ConfigurationManager.AppSettings.Get(Helpers.DecodeString(null, 152708119, 4));
+                ExtraFolder = System.Configuration.ConfigurationManager.AppSettings.Get(Helpers.DecodeString(null, 152708119, 4));
 
                 if (System.Configuration.ConfigurationManager.AppSettings.Get(Helpers2.DecodeString(250978515, 'å', null, 8)) != null)
                     IsVerbose = System.Convert.ToBoolean(System.Configuration.ConfigurationManager.AppSettings.Get(Helpers2.DecodeString(250978525, '¡', null, 6)));

@@ -25,10 +25,10 @@ namespace PdfPrinting
 				// These switches need no value. The setting becomes true when the option is
 				// present, and nothing here ever sets it back to false.
 				if (ParsedArguments[ConversionHost.Helpers.Helpers2.DecodeString(250978598, '¯', null, 4)] != null)
-					IsPrintEnabled = true;
+					UsePdfA = true;
 
 				if (ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708974, 4)] != null)
-					UsePdfAConformance = true;
+					UsePdfX1a = true;
 
 				if (ParsedArguments[ConversionHost.Helpers.DecodeStringFromAlt(4, 'Ì', 538204478)] != null)
 					UsePdfX3 = true;
@@ -37,7 +37,7 @@ namespace PdfPrinting
 					AppName = ParsedArguments[ConversionHost.Helpers.Helpers2.DecodeString(250978617, '¢', null, 2)];
 
 				if (ParsedArguments[ConversionHost.Helpers.Helpers2.DecodeString(250978615, 'Ö', null, 8)] != null)
-					ConvertToTiff = true;
+					LinearizeOutput = true;
 
 				if (ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708967, 4)] != null)
 					addLinks = true;
@@ -54,7 +54,7 @@ namespace PdfPrinting
 					OutputPath = ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708791, 8)];
 
 				if (ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708123, 8)] != null)
-					CachedLicenseKey = ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708112, 3)];
+					ExtraFolder = ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708112, 3)];
 
 				// Boolean switches take an explicit value that EvaluateStringFlag interprets. The
 				// presence of the option alone does not turn the setting on.
@@ -62,7 +62,7 @@ namespace PdfPrinting
 					IsVerbose = ConversionHost.Helpers.EvaluateStringFlag<string>(ParsedArguments[ConversionHost.Helpers.Helpers2.DecodeString(250978526, 'Ï', null, 5)], 827, 785);
 
 				if (ParsedArguments[ConversionHost.Helpers.Helpers2.DecodeString(250978565, '\n', null, 8)] != null)
-					cleanupEnabled = ConversionHost.Helpers.EvaluateStringFlag<string>(ParsedArguments[ConversionHost.Helpers.Helpers2.DecodeString(250978571, 'ã', null, 6)], 249, 211);
+					createOutputFolder = ConversionHost.Helpers.EvaluateStringFlag<string>(ParsedArguments[ConversionHost.Helpers.Helpers2.DecodeString(250978571, 'ã', null, 6)], 249, 211);
 
 				if (ParsedArguments[ConversionHost.Helpers.DecodeStringFromAlt(2, '\u0016', 538204423)] != null)
 					ShowBanner = ConversionHost.Helpers.EvaluateStringFlag<string>(ParsedArguments[ConversionHost.Helpers.DecodeStringFromAlt(6, '^', 538204419)], 5, 47);
@@ -107,7 +107,7 @@ namespace PdfPrinting
 					disableScriptDebugger = ConversionHost.Helpers.EvaluateStringFlag<string>(ParsedArguments[ConversionHost.Helpers.DecodeStringFromAlt(1, 'î', 538206161)], 149, 191);
 
 				if (ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708324, 2)] != null)
-					autoCrop = ConversionHost.Helpers.EvaluateStringFlag<string>(ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708320, 6)], 11, 33);
+					displayErrorDialogOnEveryError = ConversionHost.Helpers.EvaluateStringFlag<string>(ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708320, 6)], 11, 33);
 
 				if (ParsedArguments[ConversionHost.Helpers.Helpers2.DecodeString(250979130, 'º', null, 0)] != null)
 					duplex = ConversionHost.Helpers.EvaluateStringFlag<string>(ParsedArguments[ConversionHost.Helpers.Helpers2.DecodeString(250979131, '\u0080', null, 1)], 676, 654);

@@ -102,11 +102,11 @@ namespace PdfPrinting
             // overwrite it.
             ApplyPrintJobSettings(printJob as PrintJob);
 
-            if (IsPrintEnabled)
+            if (UsePdfA)
                 (printJob as WordPrintJobEx).PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
 
-            // PDF/X-1a takes precedence; PDF/X-3 is used only when UsePdfAConformance is false.
-            if (UsePdfAConformance)
+            // PDF/X-1a takes precedence; PDF/X-3 is used only when UsePdfX1a is false.
+            if (UsePdfX1a)
             {
                 ((WordPrintJobEx)printJob).PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_1A;
             }
@@ -123,7 +123,7 @@ namespace PdfPrinting
                 printJob.PrintOut(ConversionHost.Helpers.Helpers2.GetFullName<FileSystemInfo>(sourceFile, 'ɭ', 580), outputFileName);
 
                 // Linearize the transformed output PDF.
-                if (ConvertToTiff)
+                if (LinearizeOutput)
                 {
                     ConversionHost.Helpers.DeleteFileOrLog<string>(ConversionHost.Helpers.Helpers2.DecodeString(250979936, 'j', null, 8), 148, '\u0080');
                     // Input and output are the same path, so the printed PDF is overwritten in
@@ -161,11 +161,11 @@ namespace PdfPrinting
             printJob = printer.ExcelPrintJob;
             // The license key is assigned before the job is configured and printed.
             printer.LicenseKey = licenseKey;
-            if (IsPrintEnabled)
+            if (UsePdfA)
                 (printJob as ExcelPrintJob).PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
 
-            // PDF/X-1a takes precedence; PDF/X-3 is used only when UsePdfAConformance is false.
-            if (UsePdfAConformance)
+            // PDF/X-1a takes precedence; PDF/X-3 is used only when UsePdfX1a is false.
+            if (UsePdfX1a)
             {
                 ((ExcelPrintJob)printJob).PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_1A;
             }
@@ -206,11 +206,11 @@ namespace PdfPrinting
 
                 // These conformance settings repeat the ones made before the try block, after
                 // ApplyPrintJobSettings has run, so they take effect even if that call overwrote
-                // them. Unlike the earlier block, the chain is exclusive: when IsPrintEnabled is
+                // them. Unlike the earlier block, the chain is exclusive: when UsePdfA is
                 // set, no PDF/X level is applied here.
-                if (IsPrintEnabled)
+                if (UsePdfA)
                     (printJob as ExcelPrintJob).PDFSetting.StandardPdfAConformance = prnPdfAConformance.PRN_PDFA_CONFORM_1B_TC1;
-                else if (UsePdfAConformance)
+                else if (UsePdfX1a)
                     (printJob as ExcelPrintJob).PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_1A;
                 else if (UsePdfX3)
                     (printJob as ExcelPrintJob).PDFSetting.StandardPdfXConformance = prnPdfXConformance.PRN_PDFX_CONFORM_3;
@@ -219,7 +219,7 @@ namespace PdfPrinting
                 (printJob as ExcelPrintJob).PrintOut(ConversionHost.Helpers.Helpers2.GetFullName<FileSystemInfo>(sourceFile, '¹', 144), outputFileName);
 
                 // Linearize the transformed output PDF.
-                if (ConvertToTiff)
+                if (LinearizeOutput)
                 {
                     ConversionHost.Helpers.DeleteFileOrLog<string>(ConversionHost.Helpers.Helpers2.DecodeString(250979946, '\u0094', null, 2), 981, 'ρ');
                     // Input and output are the same path, so the printed PDF is overwritten in

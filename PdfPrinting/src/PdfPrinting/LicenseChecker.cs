@@ -26,27 +26,27 @@ namespace PdfPrinting
 		private static string inputDirectory;
 		private static string OutputFolder;
 		private static string OutputPath;
-		private static string CachedLicenseKey;
+		private static string ExtraFolder;
 		private static bool IsVerbose;
 		private static bool ShowBanner;
-		private static bool cleanupEnabled;
+		private static bool createOutputFolder;
 		private static System.IO.FileInfo[] InputFiles;
 		private static string pdfTitle;
-		private static string fileNamePrefix;
-		private static string fileNameSuffix;
-		private static string pdfKeywords;
+		private static string extendedPrintExtensions;
+		private static string nativePdfExtensions;
+		private static string printJobExtensions;
 		private static string ErrorPrefix;
-		private static string WarningPrefix;
-		private static string FontPath;
-		private static string ResultPath;
-		private static string eighthKey;
-		private static string imageFormat;
-		private static string ConfigPath;
-		private static string DefaultPassword;
-		private static string includedFolderName;
-		private static string archiveFolderName;
-		private static string TitleText;
-		private static string fifteenthKey;
+		private static string wordExtensions;
+		private static string moreWordExtensions;
+		private static string excelExtensions;
+		private static string visioExtensions;
+		private static string outlookExtensions;
+		private static string openOfficeExtensions;
+		private static string powerPointExtensions;
+		private static string ieExtensions;
+		private static string ieExtendedExtensions;
+		private static string pdfExtensions;
+		private static string rejectedExtensions;
 		private static bool HasLicenseKey;
 		private static bool ConvertBookmarks;
 		private static string AuthorName;
@@ -59,7 +59,7 @@ namespace PdfPrinting
 		private static int dpiX;
 		private static int dpiY;
 		private static bool disableScriptDebugger;
-		private static bool autoCrop;
+		private static bool displayErrorDialogOnEveryError;
 		private static string LicenseKey;
 		private static string OutputExtension;
 		private static bool duplex;
@@ -85,11 +85,11 @@ namespace PdfPrinting
 		private static double PageWidth;
 		private static int columnIndex;
 		private static int rowIndex;
-		private static bool IsPrintEnabled;
+		private static bool UsePdfA;
 		private static bool isBold;
-		private static bool UsePdfAConformance;
+		private static bool UsePdfX1a;
 		private static bool UsePdfX3;
-		private static bool ConvertToTiff;
+		private static bool LinearizeOutput;
 		private static bool UseCompression;
 		private static bool addLinks;
 		private static BCL.easyPDF7.Interop.EasyPDFConverter.PDFConverter converter;
@@ -125,7 +125,7 @@ namespace PdfPrinting
 				CurrentPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 				// Makes sure the work folder exists and is empty before any conversion writes into
 				// it.
-				ProcessCurrentFile();
+				PrepareWorkFolder();
 				WriteMessage(MessageTypes.BANNER, OutputDirectory, ConversionHost.Helpers.Helpers2.DecodeString(250978847, 'Á', null, 6), ConversionHost.Helpers.Helpers2.DecodeString(250978840, '6', null, 1));
 				LicenseChecker topdfInstance = new LicenseChecker();
 				ParsedArguments = new CommandLine.Utility.Arguments(args);
@@ -172,7 +172,7 @@ namespace PdfPrinting
 		/// If the work folder already exists it is emptied rather than recreated, so stale files
 		/// from an earlier use of the same path are not picked up.
 		/// </summary>
-		private static void ProcessCurrentFile()
+		private static void PrepareWorkFolder()
 		{
 			if (Directory.Exists(CurrentPath))
 				CleanDirectory(CurrentPath);
@@ -187,9 +187,9 @@ namespace PdfPrinting
 		/// </summary>
 		public static void CleanDirectory(string path)
 		{
-			var directory = new System.IO.DirectoryInfo(path) as System.IO.FileSystemInfo;
-			var files = ((System.IO.DirectoryInfo)(directory)).GetFiles();
-			for (int i = default(int); i < files.Length; i++)
+			var directory = new System.IO.DirectoryInfo(path);
+			var files = directory.GetFiles();
+			for (int i = 0; i < files.Length; i++)
 			{
 				try
 				{
@@ -200,8 +200,8 @@ namespace PdfPrinting
 					WriteMessage(MessageTypes.ERROR, ex.Message, ConversionHost.Helpers.Helpers2.DecodeString(250978842, '?', null, 3), ConversionHost.Helpers.Helpers2.DecodeString(250978841, '´', null, 0));
 				}
 			}
-			var subdirectories = ((System.IO.DirectoryInfo)(directory)).GetDirectories();
-			for (int i = default(int); i < subdirectories.Length; i++)
+			var subdirectories = directory.GetDirectories();
+			for (int i = 0; i < subdirectories.Length; i++)
 			{
 				try
 				{
@@ -224,8 +224,8 @@ namespace PdfPrinting
 		}
 
 		/// <summary>
-		/// The output folder is created only when cleanupEnabled is set. Otherwise a missing output
-		/// folder is reported as a fatal error. The folder named by CachedLicenseKey is always
+		/// The output folder is created only when createOutputFolder is set. Otherwise a missing output
+		/// folder is reported as a fatal error. The folder named by ExtraFolder is always
 		/// created when it is set and missing.
 		/// </summary>
 		private static void PrepareDirectories()
@@ -238,16 +238,16 @@ namespace PdfPrinting
 					directory = new System.IO.DirectoryInfo(OutputFolder);
 					if (!directory.Exists)
 					{
-						if (cleanupEnabled)
+						if (createOutputFolder)
 							directory.Create();
 						else
-							WriteMessage(MessageTypes.FATAL_ERROR, string.Format(ConversionHost.Helpers.DecodeStringFromAlt(6, 'f', 538205394), (object)OutputFolder), ConversionHost.Helpers.Helpers2.DecodeString(250978842, '²', null, 3), ConversionHost.Helpers.Helpers2.DecodeString(250978846, '$', null, 7));
+							WriteMessage(MessageTypes.FATAL_ERROR, string.Format(ConversionHost.Helpers.DecodeStringFromAlt(6, 'f', 538205394), OutputFolder), ConversionHost.Helpers.Helpers2.DecodeString(250978842, '²', null, 3), ConversionHost.Helpers.Helpers2.DecodeString(250978846, '$', null, 7));
 					}
 				}
 				// A null value skips this folder entirely; no default location is used.
-				if (CachedLicenseKey != null)
+				if (ExtraFolder != null)
 				{
-					directory = new System.IO.DirectoryInfo(CachedLicenseKey);
+					directory = new System.IO.DirectoryInfo(ExtraFolder);
 					if (!directory.Exists)
 						directory.Create();
 				}
