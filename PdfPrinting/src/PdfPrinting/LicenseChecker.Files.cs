@@ -193,14 +193,14 @@ namespace PdfPrinting
             // output folder; outputFileName and targetFileName differ for this reason.
             string targetFileName = ResolveOutputName(file, true);
 
-            if (isBold)
+            if (replaceOutputWithCopy)
             {
                 ExternalTool.ReplaceFileCopy(outputFileName);
             }
 
             if (UsePdfA)
             {
-                PdfaConverter converter = new PdfaConverter(outputFileName, processedCount);
+                PdfaConverter converter = new PdfaConverter(outputFileName, pdfaPart);
                 if (!converter.Run())
                 {
                     // A failed PDF/A check ends the whole process with exit code 1001, so the

@@ -86,7 +86,7 @@ namespace PdfPrinting
 		private static int columnIndex;
 		private static int rowIndex;
 		private static bool UsePdfA;
-		private static bool isBold;
+		private static bool replaceOutputWithCopy;
 		private static bool UsePdfX1a;
 		private static bool UsePdfX3;
 		private static bool LinearizeOutput;
@@ -97,7 +97,7 @@ namespace PdfPrinting
 		private static string licenseKey;
 		private static BCL.easyPDF7.Interop.EasyPDFPrinter.Printer printer;
 		private static BCL.easyPDF7.Interop.EasyPDFLoader.Loader loader;
-		private static int processedCount;
+		private static int pdfaPart;
 		private static string OutputFileName;
 		private static int ImageResolution;
 		private static string inputFileName;
@@ -130,7 +130,7 @@ namespace PdfPrinting
 				LicenseChecker topdfInstance = new LicenseChecker();
 				ParsedArguments = new CommandLine.Utility.Arguments(args);
 				LoadSettings();
-				LoadStrings();
+				LoadOptions();
 				// A true result from the licence check only sets exitRequested; the steps below
 				// still run.
 				if (topdfInstance.RunLicenseCheck())

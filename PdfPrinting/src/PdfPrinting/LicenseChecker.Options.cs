@@ -10,7 +10,7 @@ namespace PdfPrinting
 		/// does the setting keep its current value. Options are applied one at a time in the order
 		/// below, so a later line overwrites an earlier one that writes the same field.
 		/// </summary>
-		private static void LoadStrings()
+		private static void LoadOptions()
 		{
 			try
 			{
@@ -184,24 +184,24 @@ namespace PdfPrinting
 				if (ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708776, 0)] != null)
 					OutputFileName = ConversionHost.ToLowerText<string>(ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708780, 4)], 152, 'ç');
 
-				// isBold is set to true whenever any one of these three path options is given.
-				// Giving none of them leaves isBold at its previous value.
+				// replaceOutputWithCopy is set to true whenever any one of these three path options is given.
+				// Giving none of them leaves replaceOutputWithCopy at its previous value.
 				if (ParsedArguments[ConversionHost.Helpers.Helpers2.DecodeString(250978560, '\u0096', null, 1)] != null)
 				{
 					DefaultFileName = ConversionHost.ToLowerText<string>(ParsedArguments[ConversionHost.Helpers.Helpers2.DecodeString(250978561, 'Ä', null, 0)], 90, '%');
-					isBold = true;
+					replaceOutputWithCopy = true;
 				}
 
 				if (ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708766, 4)] != null)
 				{
 					LicenseFilePath = ConversionHost.ToLowerText<string>(ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708766, 4)], 199, '¸');
-					isBold = true;
+					replaceOutputWithCopy = true;
 				}
 
 				if (ParsedArguments[ConversionHost.Helpers.DecodeStringFromAlt(7, 'Þ', 538204446)] != null)
 				{
 					BackupFolder = Convert.ToString(ParsedArguments[ConversionHost.Helpers.DecodeStringFromAlt(5, 'ø', 538204444)]);
-					isBold = true;
+					replaceOutputWithCopy = true;
 				}
 
 				// Convert.ToInt16 accepts only whole numbers from -32768 to 32767. A text such as
@@ -213,7 +213,7 @@ namespace PdfPrinting
 				// This uses the same Int16 parse. Out-of-range or non-integer text aborts the rest
 				// of the option reading in the same way.
 				if (ParsedArguments[ConversionHost.Helpers.DecodeStringFromAlt(7, 'Ë', 538204434)] != null)
-					processedCount = Convert.ToInt16(ParsedArguments[ConversionHost.Helpers.DecodeStringFromAlt(3, '^', 538204438)]);
+					pdfaPart = Convert.ToInt16(ParsedArguments[ConversionHost.Helpers.DecodeStringFromAlt(3, '^', 538204438)]);
 
 				if (ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708754, 4)] != null)
 					inputFileName = Convert.ToString(ParsedArguments[ConversionHost.Helpers.DecodeString(null, 152708753, 7)]);
