@@ -66,8 +66,8 @@ namespace PdfPrinting
 
             WriteMessage(MessageTypes.CONVERSION_ERROR, ex.Message, file.FullName, MessageMetadata.EASYPDF_ERROR);
 
-            // This one COM error code also gets the general conversion-failed message.
-            if (ex.ErrorCode == -2147155958)
+            // A failed conversion also gets the general conversion-failed message.
+            if (ex.ErrorCode == (int)BCL.easyPDF7.Interop.EasyPDFPrinter.prnResult.PRN_R_CONVERSION_FAILED)
             {
                 WriteMessage(MessageTypes.CONVERSION_ERROR, MessageMetadata.TOPDF_CONVERSIONFAILED, file.FullName, MessageMetadata.EASYPDF_ERROR);
             }
