@@ -59,7 +59,7 @@ namespace PdfPrinting
             internal static object ReadFieldValue<T0, T1>(T0 field, T1 instance, short key, char mode) where T0 : FieldInfo
             {
                 // For a static field, the instance argument is not used.
-                return field.GetValue((object)instance);
+                return field.GetValue(instance);
             }
         }
     }

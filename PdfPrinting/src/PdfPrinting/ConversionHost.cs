@@ -230,7 +230,7 @@ namespace PdfPrinting {
         [System.Security.SecuritySafeCritical]
         internal static string ConcatObjectParts<T0, T1, T2>(T2 first, T0 second, T1 third, int firstKey, char secondKey) {
             // Null objects count as empty strings, so this never throws on null arguments.
-            return string.Concat((object)first, (object)second, (object)third);
+            return string.Concat(first, second, third);
         }
 
         /// <summary>

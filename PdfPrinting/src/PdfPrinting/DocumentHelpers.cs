@@ -71,7 +71,7 @@ namespace PdfPrinting
         }
 
         [SecuritySafeCritical]
-        internal static Type GetObjectType<T0>(T0 instance, int seed, int check) => ((object)instance).GetType();
+        internal static Type GetObjectType<T0>(T0 instance, int seed, int check) => instance.GetType();
 
         [SecuritySafeCritical]
         internal static System.Reflection.Assembly GetTypeAssembly<T0>(T0 type, int seed, short check) where T0 : Type => System.Reflection.Assembly.GetAssembly(type);
@@ -213,7 +213,7 @@ namespace PdfPrinting
         internal static string CombinePathSegments<T0, T1, T2>(T1 first, T0 second, T2 third, char seed, char check) where T0 : class where T1 : class where T2 : class => System.IO.Path.Combine(first as String, second as String, third as String);
 
         [SecuritySafeCritical]
-        internal static string ConcatToString<T0, T1>(T0 first, T1 second, int seed, short check) => string.Concat((object)first, (object)second);
+        internal static string ConcatToString<T0, T1>(T0 first, T1 second, int seed, short check) => string.Concat(first, second);
 
         [SecuritySafeCritical]
         internal static object ToEnumObject<T0>(T0 enumType, int value, char seed, int check) where T0 : Type => Enum.ToObject(enumType, value);
