@@ -94,7 +94,7 @@ internal sealed class ReflectionHelpers
         internal static Type GetRuntimeType<T0>(T0 value, short key, short salt)
         {
             // value must not be null, because calling GetType on a null reference throws.
-            return ((object) value).GetType();
+            return value.GetType();
         }
 
         [SecuritySafeCritical]
