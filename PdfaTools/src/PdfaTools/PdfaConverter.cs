@@ -143,21 +143,21 @@ namespace PdfaTools
                     // parts only a single message is written.
                     if (_pdfaPart == 1)
                     {
-                        FileHelpers.DeletePath<string>("", 81, 93);
+                        FileHelpers.WriteLine<string>("", 81, 93);
 
                         java.util.List errors = checkResult != null ? checkResult.getErrorsList() : new java.util.ArrayList();
 
                         for (int idx = 0; idx < errors.size(); idx++)
                         {
                             var bufer = errors.get(idx) as org.apache.pdfbox.preflight.ValidationResult.ValidationError;
-                            FileHelpers.DeletePath<string>(bufer.getDetails(), 830, 818);
+                            FileHelpers.WriteLine<string>(bufer.getDetails(), 830, 818);
                         }
 
                         rtn = false;
                     }
                     else
                     {
-                        FileHelpers.DeletePath<string>("", 736, 748);
+                        FileHelpers.WriteLine<string>("", 736, 748);
                         rtn = false;
                     }
                 }
@@ -165,7 +165,7 @@ namespace PdfaTools
                 {
                     if (_pdfaPart == 1)
                     {
-                        FileHelpers.DeletePath<string>("", 636, 624);
+                        FileHelpers.WriteLine<string>("", 636, 624);
                         // The overwrite flag is true, so an existing output file is replaced. The
                         // output file is written only when the final check passes.
                         System.IO.File.Copy(_temparg.SourceFile, _temparg.OutputFile, true);
@@ -230,7 +230,7 @@ namespace PdfaTools
             doc.Load(System.IO.Path.Combine(new string[] { _settingFile }));
 
             var node = doc.SelectSingleNode(string.Format("x:xmpmeta/rdf:RDF/rdf:Description/dc:title/rdf:Alt/rdf:li",
-                FileHelpers.ConvertPathPart<string>(xmpStr, 'Ǭ', 'ǘ')));
+                FileHelpers.ToLowerText<string>(xmpStr, 'Ǭ', 'ǘ')));
 
             // The title entry wins. The creator entry is read only when no title node exists, and
             // null is returned when neither exists.
@@ -286,7 +286,7 @@ namespace PdfaTools
 
             // A value rejected by this check gives null. Otherwise the value is read from the key
             // a second time and returned.
-            if (CommandLine.Utility.Arguments.IsPathUnusable<string>(hexValue, 966, 1017))
+            if (CommandLine.Utility.Arguments.IsEmptyOrBlank<string>(hexValue, 966, 1017))
             {
                 return null;
             }
@@ -317,8 +317,8 @@ namespace PdfaTools
                 DictionaryHelpers.SetDocumentInfoField<PDDocumentInformation, string>(pdDocinfo, "", 387, 468);
             }
 
-            if (CommandLine.Utility.Arguments.IsPathUnusable<string>(pdDocinfo.getProducer(), 925, 930) ||
-                CommandLine.Utility.Arguments.IsPathUnusable<string>(pdDocinfo.getProducer(), 692, 756))
+            if (CommandLine.Utility.Arguments.IsEmptyOrBlank<string>(pdDocinfo.getProducer(), 925, 930) ||
+                CommandLine.Utility.Arguments.IsEmptyOrBlank<string>(pdDocinfo.getProducer(), 692, 756))
             {
                 DictionaryHelpers.SetDocumentInfoField<PDDocumentInformation, string>(pdDocinfo, "", 82, 10);
             }
@@ -452,8 +452,8 @@ namespace PdfaTools
                     {
                         // When the filter matches, the method returns false at once and skips
                         // every remaining image and page.
-                        if (FileHelpers.ConvertPathPart<string>(filter.toString(), 'Ǎ', 'ǹ') == "" ||
-                            FileHelpers.ConvertPathPart<string>(filter.toString(), 'Œ', 'Ŧ') == "")
+                        if (FileHelpers.ToLowerText<string>(filter.toString(), 'Ǎ', 'ǹ') == "" ||
+                            FileHelpers.ToLowerText<string>(filter.toString(), 'Œ', 'Ŧ') == "")
                         {
                             return false;
                         }

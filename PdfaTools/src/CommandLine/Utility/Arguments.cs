@@ -19,7 +19,7 @@ namespace CommandLine.Utility
         }
 
         /// <summary>Selector 63 tests for an empty string, 64 for a blank one.</summary>
-        internal static bool IsPathUnusable<T0>(T0 text, int key1, int key2) where T0 : class
+        internal static bool IsEmptyOrBlank<T0>(T0 text, int key1, int key2) where T0 : class
         {
             switch (key1 ^ key2)
             {
@@ -35,14 +35,14 @@ namespace CommandLine.Utility
         internal sealed class FileHelpers
         {
             /// <summary>Writes a message line, as its twin in PDFJunction does at the same places.</summary>
-            internal static void DeletePath<T0>(T0 message, int key1, int key2) where T0 : class
+            internal static void WriteLine<T0>(T0 message, int key1, int key2) where T0 : class
             {
                 if ((key1 ^ key2) - 12 != 0)
                     return;
                 Console.WriteLine(message as string);
             }
 
-            internal static string ConvertPathPart<T0>(T0 text, char key1, char key2) where T0 : class
+            internal static string ToLowerText<T0>(T0 text, char key1, char key2) where T0 : class
             {
                 if ((key1 ^ key2) - 52 != 0)
                     return null;
