@@ -91,8 +91,7 @@ namespace PdfPrinting
         [SecuritySafeCritical]
         internal static ProcessStartInfo GetStartInfo<T0>(T0 process, short seed, int check) where T0 : Process
         {
-            ProcessStartInfo si = process.StartInfo;
-            return si as ProcessStartInfo;
+            return process.StartInfo;
         }
 
         [SecuritySafeCritical]
@@ -100,8 +99,7 @@ namespace PdfPrinting
         {
             // Throws ArgumentOutOfRangeException when start + length runs past the end of the
             // text.
-            string result = (text as string).Substring(start, length);
-            return result as string;
+            return (text as string).Substring(start, length);
         }
 
         /// <summary>
@@ -114,23 +112,23 @@ namespace PdfPrinting
         [SecuritySafeCritical]
         internal static string GetThrowableMessage<T0>(T0 throwable, char seed, short check) where T0 : java.lang.Throwable
         {
-            return (throwable as java.lang.Throwable).getMessage();
+            return throwable.getMessage();
         }
 
         /// <summary>
         /// The version is written as a float header value, such as 1.4f.
         /// </summary>
         [SecuritySafeCritical]
-        internal static void SetDocumentVersion<T0>(T0 document, float version, int seed, short check) where T0 : COSDocument => (document as COSDocument).setVersion(version);
+        internal static void SetDocumentVersion<T0>(T0 document, float version, int seed, short check) where T0 : COSDocument => document.setVersion(version);
 
         [SecuritySafeCritical]
-        internal static PDDocumentCatalog GetDocumentCatalog<T0>(T0 document, int seed, char check) where T0 : PDDocument => (document as PDDocument).getDocumentCatalog();
+        internal static PDDocumentCatalog GetDocumentCatalog<T0>(T0 document, int seed, char check) where T0 : PDDocument => document.getDocumentCatalog();
 
         [SecuritySafeCritical]
-        internal static void AddPage<T0, T1>(T0 document, T1 page, char seed, char check) where T0 : PDDocument where T1 : PDPage => (document as PDDocument).addPage(page as PDPage);
+        internal static void AddPage<T0, T1>(T0 document, T1 page, char seed, char check) where T0 : PDDocument where T1 : PDPage => document.addPage(page);
 
         [SecuritySafeCritical]
-        internal static bool IsValid<T0>(T0 result, short seed, int check) where T0 : ValidationResult => (result as ValidationResult).isValid();
+        internal static bool IsValid<T0>(T0 result, short seed, int check) where T0 : ValidationResult => result.isValid();
         
         [SecuritySafeCritical]
         internal static bool TextMatches<T0, T1>(T0 text, T1 value, char seed, char check) where T0 : class where T1 : class
@@ -159,16 +157,16 @@ namespace PdfPrinting
             switch ((check ^ seed) - 60)
             {
                 case 0:
-                    (intent as PDOutputIntent).setInfo(value as string);
+                    intent.setInfo(value as string);
                     break;
                 case 1:
-                    (intent as PDOutputIntent).setOutputConditionIdentifier(value as string);
+                    intent.setOutputConditionIdentifier(value as string);
                     break;
             }
         }
 
         [SecuritySafeCritical]
-        internal static java.util.Set GetEntrySet<T0>(T0 map, char seed, short check) where T0 : java.util.AbstractMap => (map as java.util.AbstractMap).entrySet();
+        internal static java.util.Set GetEntrySet<T0>(T0 map, char seed, short check) where T0 : java.util.AbstractMap => map.entrySet();
         
         [SecuritySafeCritical]
         internal static void LoadXmlDocument<T0, T1>(T1 document, T0 path, short seed, short check) where T0 : class where T1 : System.Xml.XmlDocument
@@ -176,14 +174,14 @@ namespace PdfPrinting
             // Clearing the resolver before Load keeps external DTDs and entities from being
             // fetched while the file is parsed.
             document.XmlResolver = null;
-            (document as System.Xml.XmlDocument).Load(path as string);
+            document.Load(path as string);
         }
 
         [SecuritySafeCritical]
-        internal static void ValidatePreflight<T0>(T0 document, char seed, int check) where T0 : PreflightDocument => (document as PreflightDocument).validate();
+        internal static void ValidatePreflight<T0>(T0 document, char seed, int check) where T0 : PreflightDocument => document.validate();
 
         [SecuritySafeCritical]
-        internal static java.util.List GetAllPages<T0>(T0 catalog, char seed, char check) where T0 : PDDocumentCatalog => (catalog as PDDocumentCatalog).getAllPages();
+        internal static java.util.List GetAllPages<T0>(T0 catalog, char seed, char check) where T0 : PDDocumentCatalog => catalog.getAllPages();
         
         [SecuritySafeCritical]
         internal static int GetLength<T0>(T0 text, char seed, char check) where T0 : class
