@@ -17,7 +17,7 @@ namespace Welsavex.PDFJunction
         /// -r "ranges" such as "1-2,4" and -g n to repeat them every n pages), merge (the PDFs of
         /// the source folder, -b adds a bookmark per input), get (the information file), pdfa
         /// (/version=n). -m keeps the source's document properties. Every setting is read through
-        /// vString, so it may also come from the application settings.
+        /// GetOptionValue, so it may also come from the application settings.
         /// </summary>
         static void Main(string[] args)
         {
