@@ -29,7 +29,7 @@ namespace Welsavex.PDFJunction
         internal static bool IsRunning;
         internal static bool KeepOriginal;
         internal static bool VerboseErrors;
-        internal static bool DeleteSource;
+        internal static bool CreateOutputFolder;
         internal static bool HasPassword;
         internal static bool OverwriteOutput;
         internal static bool ShowHelp;
@@ -40,7 +40,7 @@ namespace Welsavex.PDFJunction
         internal static string PdfVersion;
         internal static string Creator;
         internal static string BookmarkData;
-        internal static string Subject;
+        internal static string EncryptionOption;
         internal static string Language;
         internal static int[] RangeStarts;
         internal static int[] RangeEnds;
@@ -642,9 +642,9 @@ namespace Welsavex.PDFJunction
                 DirectoryInfo directory = new DirectoryInfo(outputFile.DirectoryName);
                 if (!directory.Exists)
                 {
-                    // A missing output folder is only created when DeleteSource is set; otherwise
+                    // A missing output folder is only created when CreateOutputFolder is set; otherwise
                     // the run stops with an error.
-                    if (DeleteSource == true)
+                    if (CreateOutputFolder == true)
                     {
                         try
                         {
@@ -701,7 +701,7 @@ namespace Welsavex.PDFJunction
                 #region encryptDocument
                 // Encryption is set on the copier before Open, because PdfCopy reads its settings
                 // when the document is opened.
-                if (Subject != null)
+                if (EncryptionOption != null)
                 {
                     OutputCopier.SetEncryption(UserPasswordBytes, OwnerPasswordBytes, Permissions, Use128BitEncryption);
                 }
@@ -741,13 +741,13 @@ namespace Welsavex.PDFJunction
                     PdfReader reader;
                     // An encrypted file is reopened with the owner password so the stamper may
                     // change it; the same encryption is then applied again to the result.
-                    if (Subject != null)
+                    if (EncryptionOption != null)
                         reader = new PdfReader(path, OwnerPasswordBytes);
                     else
                         reader = new PdfReader(path);
 
                     PdfStamper stamper = new PdfStamper(reader, stream);
-                    if (Subject != null)
+                    if (EncryptionOption != null)
                     {
                         DocumentBridge.EncryptStamper<PdfStamper>(stamper, UserPasswordBytes, OwnerPasswordBytes, Permissions, Use128BitEncryption, 'ǔ', 'ǒ');
                     }
