@@ -642,8 +642,8 @@ namespace Welsavex.PDFJunction
                 DirectoryInfo directory = new DirectoryInfo(outputFile.DirectoryName);
                 if (!directory.Exists)
                 {
-                    // A missing output folder is only created when CreateOutputFolder is set; otherwise
-                    // the run stops with an error.
+                    // A missing output folder is only created when CreateOutputFolder is set;
+                    // otherwise the run stops with an error.
                     if (CreateOutputFolder == true)
                     {
                         try
